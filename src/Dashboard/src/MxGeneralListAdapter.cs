@@ -1,0 +1,138 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Android.Widget;
+using Android.Views;
+
+namespace DorriTor
+{
+    class MxGeneralListAdapter: BaseAdapter
+    {
+        string[] mList;
+        MxGeneralSettingsActivity mActivityContext;
+
+        public MxGeneralListAdapter(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        : base(javaReference, transfer)
+        {
+
+        }
+
+        public MxGeneralListAdapter(MxBaseActivity context, string[] list)
+        {
+            try
+            {
+                System.WeakReference refActivity = new System.WeakReference(context);		
+
+                mActivityContext = refActivity.Target as MxGeneralSettingsActivity;
+                mList = mActivityContext.mGeneralOptions;
+            }
+            catch (Exception ex)
+            {
+                MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.EXCEPTION, $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
+            }
+        }
+
+        ~MxGeneralListAdapter()
+        {
+            
+        }
+
+
+        #region implementation
+
+        public override int Count
+        {
+            get
+            {
+                int count = 0;
+
+                try
+                {
+                    if (mList != null)
+                    {
+                        count = mList.Count();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.EXCEPTION, $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
+                }
+
+                return count;
+            }
+        }
+
+        public override Java.Lang.Object GetItem(int position)
+        {
+            Java.Lang.Object retVal = null;
+
+            try 
+            { 
+                if (mList.Count() > position)
+                {
+                    retVal = mList[position];
+                }
+            }
+            catch (Exception ex)
+            {
+                MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.EXCEPTION, $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
+            }
+
+            return retVal;
+        }
+
+        public override long GetItemId(int position)
+        {
+            return 0;
+        }
+
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            try
+            {
+                if (position == 0)
+                {
+                    convertView = ((Android.App.Activity)mActivityContext).LayoutInflater.Inflate(Resource.Layout.mx_settings_tempalte_item, null);
+                    convertView.FindViewById<TextView>(Resource.Id.tvName).Text = mList[position];
+                    convertView.FindViewById<TextView>(Resource.Id.tvValue).Text = mActivityContext.mGeneralAdapter.mSelectedSequence.ToString() + " " + mActivityContext.mGeneralAdapter.SequenceTimeSubTitle;
+				}
+				else
+				{
+					convertView = ((Android.App.Activity)mActivityContext).LayoutInflater.Inflate(Resource.Layout.mx_setting_list_item, null);
+					convertView.FindViewById<TextView>(Resource.Id.tv_setting_name).Text = mList[position];
+
+					TextView tvValue = convertView.FindViewById<TextView>(Resource.Id.tv_setting_value);
+					CheckBox switchView = convertView.FindViewById<CheckBox>(Resource.Id.checkbox_setting);
+#pragma warning disable 0618
+					switchView.SetButtonDrawable(Resource.Drawable.mx_toggle_selector_button_color);
+#pragma warning restore 0618
+				}
+
+				return convertView;
+			}
+            catch (Exception ex)
+            {
+                MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.EXCEPTION, $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
+
+                return convertView;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            try
+            {
+                base.Dispose(disposing);
+
+                mList = null;
+                mActivityContext = null;
+            }
+            catch (Exception ex)
+            {
+                MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.EXCEPTION, $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
+            }
+        }
+
+#endregion implementation
+    }
+}

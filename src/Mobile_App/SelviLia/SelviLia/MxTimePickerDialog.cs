@@ -1,0 +1,86 @@
+using Android.OS;
+using Android.App;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using MeldaLor;
+using System.Reflection;
+using System;
+
+namespace DorriTor
+{
+    public class MxTimePickerDialog : DialogFragment, TimePickerDialog.IOnTimeSetListener
+    {
+        public const string KEY_HOUR = "hour";
+        public const string KEY_MINUTE = "minute";
+        string dialog_tag = "";
+        int mHour, mMinute;
+        IMxOnTimeSetListner mxTimeSetListner;
+        DateTime mDateTime;
+
+
+        public MxTimePickerDialog(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public MxTimePickerDialog() : base()
+        {
+        }
+
+        public MxTimePickerDialog(DateTime dTime, IMxOnTimeSetListner listner, string tag)
+        {
+            try
+            {
+                mDateTime = dTime;
+                mxTimeSetListner = listner;
+                dialog_tag = tag;
+                mHour = dTime.Hour;
+                mMinute = dTime.Minute;
+            }
+            catch (Exception e)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, e.Message));
+            }
+        }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+
+        public override Dialog OnCreateDialog(Bundle savedInstanceState)
+        {
+            TimePickerDialog timepickerdialog = null;
+            try
+            {
+                int style = Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.LollipopMr1 ? 16974126 : 4;
+
+                timepickerdialog = new TimePickerDialog(Activity, style, this, mHour, mMinute, true);
+            }
+            catch (Exception e)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, e.Message));
+            }
+
+            return timepickerdialog;
+        }
+
+        public void OnTimeSet(TimePicker view, int hourOfDay, int minute)
+        {
+            try
+            {
+                var dt = new DateTime(mDateTime.Year, mDateTime.Month, mDateTime.Day, hourOfDay, minute, 0);
+
+                mxTimeSetListner.onMxDialogTimeSet(dt, dialog_tag);
+            }
+            catch (Exception e)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, e.Message));
+            }
+        }
+
+        public interface IMxOnTimeSetListner
+        {
+            void onMxDialogTimeSet(DateTime dt, string tag);
+        }
+    }
+}

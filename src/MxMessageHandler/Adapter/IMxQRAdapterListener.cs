@@ -1,0 +1,9 @@
+using System;
+
+namespace MeldaLor.Adapter
+{
+    public interface IMxQRAdapterListener : IMxBaseAdapterListener
+    {
+        void onQRScannedData(String macAddress, String errorMsg);
+    }
+}

@@ -1,0 +1,9 @@
+namespace MeldaLor
+{
+    public enum MxNetworkType
+    {
+        PUBLIC,
+        PRIVATE,
+        NONE
+    };
+}

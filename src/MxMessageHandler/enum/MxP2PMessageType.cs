@@ -1,0 +1,10 @@
+namespace MeldaLor
+{
+    public enum MxP2PMessageType : byte
+    {
+        P2PSession,
+        Control,
+        Data,
+        Default
+    };
+}

@@ -1,0 +1,10 @@
+namespace MeldaLor
+{
+    public enum MxPageMode
+    {
+        ONEXONE,
+        TWOXTWO,
+        THREEXTHREE,
+        FOURXFOUR
+    }
+}

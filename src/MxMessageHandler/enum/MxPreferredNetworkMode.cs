@@ -1,0 +1,11 @@
+namespace MeldaLor
+{
+    public enum MxPreferredNetworkMode
+    {
+        AUTO,
+        PUBLIC,
+        PRIVATE,
+        NONE
+    };
+
+}

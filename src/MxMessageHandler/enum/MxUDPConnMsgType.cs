@@ -1,0 +1,10 @@
+namespace MeldaLor
+{
+    public enum MxUDPConnMsgType : byte
+    {
+        Cloud_Server,
+        P2P_Session,
+        P2P_Control,
+        P2P_Data
+    };
+}

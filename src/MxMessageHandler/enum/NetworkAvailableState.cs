@@ -1,0 +1,9 @@
+namespace MeldaLor
+{
+    public enum NetworkAvailableState
+    {
+        NONE,
+        SUCCESS,
+        FAILURE
+    };
+}

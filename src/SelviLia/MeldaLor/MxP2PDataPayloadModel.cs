@@ -1,0 +1,7 @@
+namespace MeldaLor
+{
+    public class MxP2PDataPayloadModel
+    {
+        public MxP2PDataPayloadModel() { }
+    }
+}

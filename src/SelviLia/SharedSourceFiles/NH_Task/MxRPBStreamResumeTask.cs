@@ -1,0 +1,139 @@
+using System;
+using System.Text;
+
+namespace MeldaLor
+{
+    public class MxRPBStreamResumeTask : MxBaseTask
+    {
+        #region variable
+        private WeakReference mWeakRef;
+        private WeakReference mWeakRefListr;
+        private WeakReference mWeakRequestModel;
+        #endregion
+        private MxChannelDBModel mChnlDbModel
+        {
+            get
+            {
+                if (mWeakRef != null)
+                {
+                    return mWeakRef.Target as MxChannelDBModel;
+                }
+                return null;
+            }
+            set { mWeakRef = new WeakReference(value); }
+        }
+        private IMxRPBResumeStrmTaskListener mRPBResumeStrmTaskListener
+        {
+            get
+            {
+                if (mWeakRefListr != null)
+                {
+                    return mWeakRefListr.Target as IMxRPBResumeStrmTaskListener;
+                }
+                return null;
+            }
+            set { mWeakRefListr = new WeakReference(value); }
+        }
+        private MxRPBRequestModel mRPBRequestModel
+        {
+            get
+            {
+                if (mWeakRequestModel != null)
+                {
+                    return mWeakRequestModel.Target as MxRPBRequestModel;
+                }
+                return null;
+            }
+            set 
+            {
+                mWeakRequestModel = new WeakReference(value);
+            }
+        }
+
+        public MxRPBStreamResumeTask(MxChannelDBModel chnlDbModel, IMxRPBResumeStrmTaskListener listner):base(chnlDbModel.mDeviceRefObj.mLocalIP, chnlDbModel.mDeviceRefObj.mLocalPort)
+        {
+            mChnlDbModel = chnlDbModel;
+            mDeviceDBModel = mChnlDbModel.mDeviceRefObj;
+            mRPBResumeStrmTaskListener = listner;
+        }
+
+        ~MxRPBStreamResumeTask()
+        {
+            MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "{0} - {1}", GetType().Name, MxUtils.getCallerName(nameof(Finalize)));
+            Dispose();
+        }
+
+        public override void Dispose()
+        {
+            try
+            {
+                mWeakRef = null;
+                mChnlDbModel = null;
+                mWeakRefListr = null;
+                mRPBResumeStrmTaskListener = null;
+                mWeakRequestModel = null;
+                mRPBRequestModel = null;
+                base.Dispose();
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+        
+        public void startRPBResumeTask(MxRPBRequestModel reqModel)
+        {
+            try
+            {
+                if (mChnlDbModel != null)
+                {
+                    mRPBRequestModel = reqModel;
+                    string command = MxCommandBuilder.getRPBCommand(MxCommandBuilder.MxRPBCommand.RESUME_PLAY_RPB_STREAM, mChnlDbModel, reqModel);
+                    startTaskWithCommand(command, (byte)MxChannelManager.MxChannelTask.RESUME_RPB, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+
+        protected override void taskResult(int error, MxBaseTask baseTask, byte[] recBytes)
+        {
+            try
+            {
+                base.taskResult(error, baseTask, recBytes);
+                if (error == MxError.ERR_NONE)
+                {
+                    if (recBytes != null && recBytes.Length != 0)
+                    {
+                        error = MxResponseParser.parseHeaderErrorMsg(Encoding.UTF8.GetString(recBytes, 0, recBytes.Length));
+                       
+                        if (mRPBResumeStrmTaskListener != null)
+                        {
+                            mRPBResumeStrmTaskListener.onRPBResumeStreamTaskResult(this, mChnlDbModel, error, null);
+                        }
+                    }
+                    else
+                    {
+                        if (mRPBResumeStrmTaskListener != null)
+                        {
+                            mRPBResumeStrmTaskListener.onRPBResumeStreamTaskResult(this, mChnlDbModel, error, "Receive byte is Zero");
+                        }
+                    }
+                }
+                else
+                {
+                    if (mRPBResumeStrmTaskListener != null)
+                    {
+                        mRPBResumeStrmTaskListener.onRPBResumeStreamTaskResult(this, mChnlDbModel, error, null);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+    }
+}

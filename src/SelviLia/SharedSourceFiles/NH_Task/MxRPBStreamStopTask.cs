@@ -1,0 +1,152 @@
+using System;
+using System.Text;
+using static MeldaLor.MxChannelManager;
+
+namespace MeldaLor
+{
+    public class MxRPBStreamStopTask : MxBaseTask
+    {
+        #region variable
+        private WeakReference mWeakRef;
+        private WeakReference mWeakRefListr;
+        private WeakReference mWeakRequestModel;
+        #endregion
+        private MxChannelDBModel mChnlDbModel
+        {
+            get
+            {
+                if (mWeakRef != null)
+                {
+                    return mWeakRef.Target as MxChannelDBModel;
+                }
+                return null;
+            }
+            set { mWeakRef = new WeakReference(value); }
+        }
+        private IMxRPBStopStrmTaskListener mRPBStopStrmTaskListener
+        {
+            get
+            {
+                if (mWeakRefListr != null)
+                {
+                    return mWeakRefListr.Target as IMxRPBStopStrmTaskListener;
+                }
+                return null;
+            }
+            set { mWeakRefListr = new WeakReference(value); }
+        }
+        private MxRPBRequestModel mRPBRequestModel
+        {
+            get
+            {
+                if (mWeakRequestModel != null)
+                {
+                    return mWeakRequestModel.Target as MxRPBRequestModel;
+                }
+                return null;
+            }
+            set
+            {
+                if (value != null)
+                {
+                    mWeakRequestModel = new WeakReference(value);
+                }
+            }
+        }
+
+        public MxRPBStreamStopTask(MxChannelDBModel chnlDbModel, IMxRPBStopStrmTaskListener listner):base(chnlDbModel.mDeviceRefObj.mLocalIP, chnlDbModel.mDeviceRefObj.mLocalPort)
+        {
+            mChnlDbModel = chnlDbModel;
+            mDeviceDBModel = mChnlDbModel.mDeviceRefObj;
+            mRPBStopStrmTaskListener = listner;
+        }
+
+        ~MxRPBStreamStopTask()
+        {
+            MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "{0} - {1}", GetType().Name, MxUtils.getCallerName(nameof(Finalize)));
+            Dispose();
+        }
+        public override void Dispose()
+        {
+            try
+            {
+                mWeakRef = null;
+                mChnlDbModel = null;
+                mWeakRefListr = null;
+                mRPBStopStrmTaskListener = null;
+                mWeakRequestModel = null;
+                mRPBRequestModel = null;
+                base.Dispose();
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+
+        public void startRPBStopTask(MxRPBRequestModel reqModel)
+        {
+            try
+            {
+                MxDeviceManager deviceMgrInstance = null;
+                if (MxApplication.mSharedInstance.mPoolManager.mDevicePool.mDeviceMgrs.TryGetValue(mDeviceDBModel?.mDeviceUUID, out deviceMgrInstance) && deviceMgrInstance.mDeviceStatus == MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE)
+                {                
+                    if (mChnlDbModel != null)
+                    {
+                        mRPBRequestModel = reqModel;
+                        string command = MxCommandBuilder.getRPBCommand(MxCommandBuilder.MxRPBCommand.STOP_RPB_STREAM, mChnlDbModel, reqModel);
+                        startTaskWithCommand(command, (byte)MxChannelManager.MxChannelTask.STOP_RPB_STREAM, false);
+                    }
+                }
+                else
+                {
+                    if (mRPBStopStrmTaskListener != null)
+                    {
+                        mRPBStopStrmTaskListener.onRPBStopStreamTaskResult(this, mChnlDbModel, 501, null);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+        
+        protected override void taskResult(int error, MxBaseTask baseTask, byte[] recBytes)
+        {
+            try
+            {
+                base.taskResult(error, baseTask, recBytes);
+                if (error == MxError.ERR_NONE)
+                {
+                    if (recBytes != null && recBytes.Length != 0)
+                    {
+                        error = MxResponseParser.parseHeaderErrorMsg(Encoding.UTF8.GetString(recBytes, 0, recBytes.Length));
+                        if (mRPBStopStrmTaskListener != null)
+                        {
+                            mRPBStopStrmTaskListener.onRPBStopStreamTaskResult(this, mChnlDbModel, error, null);
+                        }
+                    }
+                    else
+                    {
+                        if (mRPBStopStrmTaskListener != null)
+                        {
+                            mRPBStopStrmTaskListener.onRPBStopStreamTaskResult(this, mChnlDbModel, error, "Receive byte is Zero");
+                        }
+                    }
+                }
+                else
+                {
+                    if (mRPBStopStrmTaskListener != null)
+                    {
+                        mRPBStopStrmTaskListener.onRPBStopStreamTaskResult(this, mChnlDbModel, error, null);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+    }
+}
