@@ -1637,6 +1637,15 @@ namespace DorriTor {
 			/// <summary>String resource</summary>
 			public const int Time_00 = 2131820554;
 			
+			// aapt resource value: 0x7f11021f
+			public const int preferred_network_mode = 2131821087;
+			
+			// aapt resource value: 0x7f110220
+			public const int str_connection_mode = 2131821088;
+			
+			// aapt resource value: 0x7f110221
+			public const int time_squence_change = 2131821089;
+			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}

@@ -10,6 +10,21 @@ namespace DorriTor {
 		
 		public partial class Dimension {
 			
+			// aapt resource value: 0x7f060000
+			public const int leftarrow_width = 2131099648;
+			
+			// aapt resource value: 0x7f060001
+			public const int mx_horizontal_line_size = 2131099649;
+			
+			// aapt resource value: 0x7f060002
+			public const int mx_horizontal_line_width = 2131099650;
+			
+			// aapt resource value: 0x7f060003
+			public const int mx_hour_text_size = 2131099651;
+			
+			// aapt resource value: 0x7f060004
+			public const int mx_linetoptomiddle = 2131099652;
+			
 			static Dimension() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1231,6 +1246,174 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f080199
 			public const int zoom_out = 2131231129;
+			
+			// aapt resource value: 0x7f08019a
+			public const int App_Logo_Brilarix_Land_SplashSecLogo = 2131231130;
+			
+			// aapt resource value: 0x7f08019b
+			public const int App_Logo_Brilarix_Port_SplashSecLogo = 2131231131;
+			
+			// aapt resource value: 0x7f08019c
+			public const int RPBAudio = 2131231132;
+			
+			// aapt resource value: 0x7f08019d
+			public const int RPBAudioMute = 2131231133;
+			
+			// aapt resource value: 0x7f08019e
+			public const int RPBClipDownload = 2131231134;
+			
+			// aapt resource value: 0x7f08019f
+			public const int RPBDownloadClip = 2131231135;
+			
+			// aapt resource value: 0x7f0801a0
+			public const int RPBPause = 2131231136;
+			
+			// aapt resource value: 0x7f0801a1
+			public const int RPBPlay = 2131231137;
+			
+			// aapt resource value: 0x7f0801a2
+			public const int RPBRevPlay = 2131231138;
+			
+			// aapt resource value: 0x7f0801a3
+			public const int alarm_seen = 2131231139;
+			
+			// aapt resource value: 0x7f0801a4
+			public const int checkbox_off = 2131231140;
+			
+			// aapt resource value: 0x7f0801a5
+			public const int checkbox_on = 2131231141;
+			
+			// aapt resource value: 0x7f0801a6
+			public const int dialog_check_active = 2131231142;
+			
+			// aapt resource value: 0x7f0801a7
+			public const int dialog_checked = 2131231143;
+			
+			// aapt resource value: 0x7f0801a8
+			public const int dialog_checked_active = 2131231144;
+			
+			// aapt resource value: 0x7f0801a9
+			public const int emt_layout_1x1_dfocus = 2131231145;
+			
+			// aapt resource value: 0x7f0801aa
+			public const int emt_layout_1x1_focus = 2131231146;
+			
+			// aapt resource value: 0x7f0801ab
+			public const int emt_layout_2x2_dfocus = 2131231147;
+			
+			// aapt resource value: 0x7f0801ac
+			public const int emt_layout_2x2_focus = 2131231148;
+			
+			// aapt resource value: 0x7f0801ad
+			public const int emt_layout_3x3_dfocus = 2131231149;
+			
+			// aapt resource value: 0x7f0801ae
+			public const int emt_layout_3x3_focus = 2131231150;
+			
+			// aapt resource value: 0x7f0801af
+			public const int emt_layout_4x4_dfocus = 2131231151;
+			
+			// aapt resource value: 0x7f0801b0
+			public const int emt_layout_4x4_focus = 2131231152;
+			
+			// aapt resource value: 0x7f0801b1
+			public const int gasdetection_seen = 2131231153;
+			
+			// aapt resource value: 0x7f0801b2
+			public const int ic_p2pconnected = 2131231154;
+			
+			// aapt resource value: 0x7f0801b3
+			public const int ic_p2pdisconnected = 2131231155;
+			
+			// aapt resource value: 0x7f0801b4
+			public const int ic_p2prelay = 2131231156;
+			
+			// aapt resource value: 0x7f0801b5
+			public const int ic_records = 2131231157;
+			
+			// aapt resource value: 0x7f0801b6
+			public const int ic_speaker = 2131231158;
+			
+			// aapt resource value: 0x7f0801b7
+			public const int ic_speaker_on = 2131231159;
+			
+			// aapt resource value: 0x7f0801b8
+			public const int icon_camera = 2131231160;
+			
+			// aapt resource value: 0x7f0801b9
+			public const int icon_nvr = 2131231161;
+			
+			// aapt resource value: 0x7f0801ba
+			public const int icon_sensor = 2131231162;
+			
+			// aapt resource value: 0x7f0801bb
+			public const int img_chkbox_off = 2131231163;
+			
+			// aapt resource value: 0x7f0801bc
+			public const int img_chkbox_on = 2131231164;
+			
+			// aapt resource value: 0x7f0801bd
+			public const int img_chkbox_semi = 2131231165;
+			
+			// aapt resource value: 0x7f0801be
+			public const int mx_download = 2131231166;
+			
+			// aapt resource value: 0x7f0801bf
+			public const int mx_img_download_stop = 2131231167;
+			
+			// aapt resource value: 0x7f0801c0
+			public const int mx_img_share = 2131231168;
+			
+			// aapt resource value: 0x7f0801c1
+			public const int mx_img_splash = 2131231169;
+			
+			// aapt resource value: 0x7f0801c2
+			public const int mx_img_splash_portrait = 2131231170;
+			
+			// aapt resource value: 0x7f0801c3
+			public const int mx_toggle_selector_button_color = 2131231171;
+			
+			// aapt resource value: 0x7f0801c4
+			public const int nmActivateClear = 2131231172;
+			
+			// aapt resource value: 0x7f0801c5
+			public const int rounded_calendar_green = 2131231173;
+			
+			// aapt resource value: 0x7f0801c6
+			public const int seen_camera = 2131231174;
+			
+			// aapt resource value: 0x7f0801c7
+			public const int server_seen = 2131231175;
+			
+			// aapt resource value: 0x7f0801c8
+			public const int tab_select_background = 2131231176;
+			
+			// aapt resource value: 0x7f0801c9
+			public const int tab_unselect_background = 2131231177;
+			
+			// aapt resource value: 0x7f0801ca
+			public const int toolbar_audio_off = 2131231178;
+			
+			// aapt resource value: 0x7f0801cb
+			public const int toolbar_audio_on = 2131231179;
+			
+			// aapt resource value: 0x7f0801cc
+			public const int toolbar_recording_off = 2131231180;
+			
+			// aapt resource value: 0x7f0801cd
+			public const int toolbar_recording_on = 2131231181;
+			
+			// aapt resource value: 0x7f0801ce
+			public const int toolbar_sequence_off = 2131231182;
+			
+			// aapt resource value: 0x7f0801cf
+			public const int toolbar_sequence_on = 2131231183;
+			
+			// aapt resource value: 0x7f0801d0
+			public const int toolbar_start_off = 2131231184;
+			
+			// aapt resource value: 0x7f0801d1
+			public const int toolbar_start_on = 2131231185;
 			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
