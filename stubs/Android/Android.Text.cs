@@ -42,3 +42,8 @@ namespace Android.Text
         public IEditable Editable { get; }
     }
 }
+
+namespace Android.Text.Style
+{
+    public abstract class CharacterStyle : Java.Lang.Object { }
+}

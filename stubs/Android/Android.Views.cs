@@ -367,6 +367,7 @@ namespace Android.Views
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
         public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context) { }
+        public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context) { }
         protected View(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public Context Context { get; }
@@ -598,6 +599,7 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
+        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         protected ViewGroup(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         internal IReadOnlyList<View> Children => mChildren;
@@ -658,10 +660,33 @@ namespace Android.Views
 
     public class SurfaceView : View
     {
+        sealed class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
+        {
+            internal readonly List<ISurfaceHolderCallback> Callbacks = new List<ISurfaceHolderCallback>();
+            internal Format Format = Format.Opaque;
+            public void AddCallback(ISurfaceHolderCallback callback) => Callbacks.Add(callback);
+            public void RemoveCallback(ISurfaceHolderCallback callback) => Callbacks.Remove(callback);
+            public void SetFormat(Format format) => Format = format;
+        }
+
+        readonly SurfaceHolder mHolder = new SurfaceHolder();
         public SurfaceView(Context context) : base(context) { }
         public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected SurfaceView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+        public ISurfaceHolder Holder => mHolder;
+
+        public void CreateSurface(int width, int height)
+        {
+            foreach (var c in mHolder.Callbacks.ToArray()) { c.SurfaceCreated(mHolder); c.SurfaceChanged(mHolder, mHolder.Format, width, height); }
+        }
+
+        public void DestroySurface() { foreach (var c in mHolder.Callbacks.ToArray()) c.SurfaceDestroyed(mHolder); }
     }
+}
+
+namespace Android.Views.Animations
+{
+    public abstract class Animation : Java.Lang.Object { }
 }
 
 namespace Android.Views.InputMethods

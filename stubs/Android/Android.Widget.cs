@@ -209,6 +209,7 @@ namespace Android.Widget
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected AdapterView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public IOnItemClickListener OnItemClickListener { get; set; }
@@ -269,6 +270,7 @@ namespace Android.Widget
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected AdapterView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public virtual T Adapter
@@ -321,6 +323,7 @@ namespace Android.Widget
         protected AbsListView(Context context) : base(context) { }
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected AbsListView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public ChoiceMode ChoiceMode { get; set; }
         public int CheckedItemPosition { get; private set; } = InvalidPosition;
@@ -360,6 +363,7 @@ namespace Android.Widget
         public GridView(Context context) : base(context) { }
         public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public GridView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public GridView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected GridView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public int NumColumns { get; set; } = 1;
         public void SetNumColumns(int numColumns) => NumColumns = numColumns;
@@ -555,14 +559,11 @@ namespace Android.Widget
 
         public override void ScrollTo(int x, int y)
         {
-            int max = 0;
-            for (int i = 0; i < ChildCount; i++) max = Math.Max(max, GetChildAt(i).Width - Width);
-            base.ScrollTo(Math.Clamp(x, 0, Math.Max(0, max)), y);
+            base.ScrollTo(Math.Max(0, x), y);
             ViewTreeObserver.DispatchOnScrollChanged();
         }
 
         public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public bool FullScroll(FocusSearchDirection direction) { ScrollTo(direction == FocusSearchDirection.Left ? 0 : int.MaxValue, ScrollY); return true; }
     }
 
     public class TextView : View
@@ -746,6 +747,7 @@ namespace Android.Widget
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public ImageView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected ImageView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public int ImageResource { get; private set; }
         public Drawable Drawable { get; private set; }
