@@ -59,22 +59,13 @@ namespace Android.Views
 
     public interface IViewParent : IJavaObject { IViewParent Parent { get; } }
 
-    public interface IMenu : IJavaObject
-    {
-        IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem FindItem(int id);
-        void Clear();
-        int Size();
-    }
+    public interface IMenu : IJavaObject { }
 
     public interface IMenuItem : IJavaObject
     {
         int ItemId { get; }
         IMenuItem SetActionView(View view);
         IMenuItem SetActionView(int resId);
-        IMenuItem SetVisible(bool visible);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetTitle(string title);
     }
 
     public interface ISurfaceHolder : IJavaObject
@@ -235,7 +226,6 @@ namespace Android.Views
     public class ViewTreeObserver : Java.Lang.Object
     {
         public interface IOnScrollChangedListener : IJavaObject { void OnScrollChanged(); }
-        public interface IOnGlobalLayoutListener : IJavaObject { void OnGlobalLayout(); }
 
         readonly List<IOnScrollChangedListener> mScroll = new List<IOnScrollChangedListener>();
         public bool IsAlive => true;
@@ -316,10 +306,8 @@ namespace Android.Views
     public partial class View : Java.Lang.Object, IViewParent
     {
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
-        public interface IOnLongClickListener : IJavaObject { bool OnLongClick(View v); }
         public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange(View v, bool hasFocus); }
-        public interface IOnKeyListener : IJavaObject { bool OnKey(View v, [GeneratedEnum] Keycode keyCode, KeyEvent e); }
 
         public class TouchEventArgs : EventArgs
         {
@@ -334,20 +322,6 @@ namespace Android.Views
             public bool HasFocus { get; }
         }
 
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
-
-        public class KeyEventArgs : EventArgs
-        {
-            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
-            public bool Handled { get; set; }
-            public Keycode KeyCode { get; }
-            public KeyEvent Event { get; }
-        }
-
         public static class MeasureSpec
         {
             public static int MakeMeasureSpec(int size, [GeneratedEnum] MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
@@ -359,10 +333,8 @@ namespace Android.Views
         bool mFocused;
         ViewTreeObserver mTreeObserver;
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
-        public event EventHandler<KeyEventArgs> KeyPress;
 
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -380,7 +352,6 @@ namespace Android.Views
         public Drawable Background { get; set; }
         public int BackgroundResource { get; private set; }
         public bool Clickable { get; set; }
-        public bool LongClickable { get; set; }
         public bool Focusable { get; set; }
         public bool FocusableInTouchMode { get; set; }
         public string ContentDescription { get; set; }
@@ -396,9 +367,7 @@ namespace Android.Views
         public int NextFocusForwardId { get; set; } = -1;
         public IOnFocusChangeListener OnFocusChangeListener { get; set; }
         public IOnClickListener OnClickListener { get; private set; }
-        public IOnLongClickListener OnLongClickListener { get; private set; }
         public IOnTouchListener OnTouchListener { get; private set; }
-        public IOnKeyListener OnKeyListener { get; private set; }
         public bool WillNotDraw { get; private set; }
         public bool WillNotCacheDrawing { get; private set; }
         public int Left { get; private set; }
@@ -458,9 +427,7 @@ namespace Android.Views
         public virtual View FindFocus() => mFocused ? this : null;
 
         public void SetOnClickListener(IOnClickListener l) { OnClickListener = l; if (l != null) Clickable = true; }
-        public void SetOnLongClickListener(IOnLongClickListener l) { OnLongClickListener = l; if (l != null) LongClickable = true; }
         public void SetOnTouchListener(IOnTouchListener l) => OnTouchListener = l;
-        public void SetOnKeyListener(IOnKeyListener l) => OnKeyListener = l;
         public void SetOnFocusChangeListener(IOnFocusChangeListener l) => OnFocusChangeListener = l;
 
         public virtual bool PerformClick()
@@ -469,14 +436,6 @@ namespace Android.Views
             bool handled = false;
             if (OnClickListener != null) { OnClickListener.OnClick(this); handled = true; }
             if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
-            return handled;
-        }
-
-        public virtual bool PerformLongClick()
-        {
-            if (!Enabled) return false;
-            bool handled = OnLongClickListener?.OnLongClick(this) ?? false;
-            if (LongClick != null) { var a = new LongClickEventArgs(true); LongClick(this, a); handled |= a.Handled; }
             return handled;
         }
 
@@ -496,8 +455,6 @@ namespace Android.Views
 
         public virtual bool DispatchKeyEvent(KeyEvent e)
         {
-            if (OnKeyListener != null && OnKeyListener.OnKey(this, e.KeyCode, e)) return true;
-            if (KeyPress != null) { var a = new KeyEventArgs(true, e.KeyCode, e); KeyPress(this, a); if (a.Handled) return true; }
             return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
         }
 
@@ -702,7 +659,5 @@ namespace Android.Views.InputMethods
         public bool IsSoftInputShown { get; private set; }
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, [GeneratedEnum] HideSoftInputFlags flags) { bool was = IsSoftInputShown; IsSoftInputShown = false; return was; }
         public void ToggleSoftInputFromWindow(Android.OS.IBinder windowToken, [GeneratedEnum] ShowSoftInputFlags showFlags, [GeneratedEnum] HideSoftInputFlags hideFlags) => IsSoftInputShown = !IsSoftInputShown;
-        public bool ShowSoftInput(View view, [GeneratedEnum] ShowSoftInputFlags flags) { IsSoftInputShown = true; return true; }
-        public void ToggleSoftInput([GeneratedEnum] ShowSoftInputFlags showFlags, [GeneratedEnum] HideSoftInputFlags hideFlags) => IsSoftInputShown = !IsSoftInputShown;
     }
 }

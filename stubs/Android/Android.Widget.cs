@@ -536,17 +536,6 @@ namespace Android.Widget
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
     }
 
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context) { }
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ScrollView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public bool FillViewport { get; set; }
-        public bool SmoothScrollingEnabled { get; set; } = true;
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-    }
-
     public class HorizontalScrollView : FrameLayout
     {
         public HorizontalScrollView(Context context) : base(context) { }
@@ -734,14 +723,6 @@ namespace Android.Widget
         protected CheckBox(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
     }
 
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Switch(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
@@ -852,8 +833,6 @@ namespace Android.Widget
         public int Year { get; private set; } = DateTime.Now.Year;
         public int Month { get; private set; } = DateTime.Now.Month - 1;
         public int DayOfMonth { get; private set; } = DateTime.Now.Day;
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
         public void UpdateDate(int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; }
     }
 
