@@ -1,0 +1,11 @@
+using System;
+
+namespace MeldaLor
+{
+    public class MxConnectivityTask : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}

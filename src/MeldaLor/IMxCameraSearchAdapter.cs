@@ -1,0 +1,6 @@
+namespace MeldaLor
+{
+    public interface IMxCameraSearchAdapter
+    {
+    }
+}
