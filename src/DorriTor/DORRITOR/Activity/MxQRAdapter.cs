@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using MeldaLor;
+using MeldaLor.Adapter;
 using Newtonsoft.Json.Linq;
 
 namespace DorriTor
