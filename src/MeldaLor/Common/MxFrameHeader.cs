@@ -9,7 +9,6 @@ namespace MeldaLor
     {
         public const uint FSH_MAGIC_CODE = 0x000001FF;
 
-        public uint magicCode = FSH_MAGIC_CODE;
         public uint mediaFrmLen;
         public uint timeStampSec;
         public ushort timeStampMsec;
@@ -27,7 +26,7 @@ namespace MeldaLor
         {
         }
 
-        public MxFrameHeader copy()
+        internal MxFrameHeader copy()
         {
             return (MxFrameHeader)this.MemberwiseClone();
         }
@@ -50,7 +49,6 @@ namespace MeldaLor
                 {
                     return false;
                 }
-                magicCode = FSH_MAGIC_CODE;
                 mediaFrmLen = len;
                 timeStampSec = BinaryPrimitives.ReadUInt32LittleEndian(b.Slice(8));
                 timeStampMsec = BinaryPrimitives.ReadUInt16LittleEndian(b.Slice(12));

@@ -24,7 +24,7 @@ namespace MeldaLor
         private long mBufSz;
         private int mMaxFrames;
         private bool mIsDisposed;
-        public MEDIA_QUEUE_TYPE_e mQueueType;
+        private MEDIA_QUEUE_TYPE_e mQueueType;
         public bool mEnableEnqueF = true;
 
         public MxMediaQueue(MEDIA_QUEUE_TYPE_e queueType)
