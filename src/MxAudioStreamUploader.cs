@@ -124,7 +124,7 @@ namespace MeldaLor
                 {
                     mEncodeAudio = new MxEncoderAudio();
                     /* Step-2:: Initialise Encoder */
-                    error = mEncodeAudio.InitAudEncoder(1);
+                    error = (sbyte)mEncodeAudio.InitAudEncoder(1);
                 }
                 else
                 {

@@ -101,7 +101,7 @@ namespace MeldaLor
                 mErrorCode = errorCode;
                 if (this.mVideoPlayer != null)
                 {
-                    this.mVideoPlayer.setPlayerStatus(isVideoError ? MxVideoPlayerStatus_e.PLAYER_STATUS_VIDEO_ERROR : MxVideoPlayerStatus_e.PLAYER_STATUS_AUDIO_ERROR);
+                    this.mVideoPlayer.setPlayerStatus(isVideoError ? MxVideoPlayerStatus_e.SURFACE_STATUS_VIDEO_ERROR : MxVideoPlayerStatus_e.SURFACE_STATUS_ERROR);
                 }
             }
             catch (Exception ex)

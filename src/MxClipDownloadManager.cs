@@ -768,7 +768,7 @@ namespace MeldaLor
                         {
                             MxMediaFrame videoFrame = null;
                             MxMediaFrame audioFrame = null;
-                            getDraretiaVideoAudio(ref downloadedFrame, ref videoFrame, ref audioFrame);
+                            getMobotixVideoAudio(ref downloadedFrame, ref videoFrame, ref audioFrame);
 
                             if (audioFrame != null)
                             {
@@ -1380,7 +1380,7 @@ namespace MeldaLor
                 mVideoCodecType = mediaFrame.frameHeader.codecType;
                 mFPS = mediaFrame.frameHeader.fps;
                 string ext = ".mp4";
-                if (mVideoCodecType == (byte)MxVideoCodecType.JPEG)
+                if (mVideoCodecType == (byte)MxVideoCodecType.mjpeg)
                 {
                     ext = ".avi";
                 }

@@ -539,8 +539,8 @@ namespace MeldaLor
                         }
                         break;
 
-                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_D1:
-                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_HYBRID:
+                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_NVR:
+                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_HVR:
                         {
                             reqParams = new String[6];
                             reqParams[0] = rpbReqModel.mStartTime;

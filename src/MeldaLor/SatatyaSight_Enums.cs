@@ -37,7 +37,8 @@ namespace MeldaLor
     {
         MODE_ADD = 0,
         MODE_EDIT = 1,
-        MODE_EDIT_MODIFY = 2
+        MODE_EDIT_MODIFY = 2,
+        MODE_NAV = 3
     };
 
     public enum DialogCellType_e

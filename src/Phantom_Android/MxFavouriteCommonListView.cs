@@ -66,7 +66,7 @@ namespace DorriTor
                     var favourite = this.mListAdapter.getFavouritesList(false)[position];
                     this.mFavListner.onSelectedMyView(favourite);
 
-                    if(this.mFavouriteStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_NORMAL)
+                    if(this.mFavouriteStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_SELECTION)
                     {
                         this.mSelectedIndex = position;
                     }
@@ -198,7 +198,7 @@ namespace DorriTor
                     viewHolder.mTxtViewHolder.Text = itemName;
                 }
 
-                if (this.mFavouriteList.mFavouriteStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_NORMAL)
+                if (this.mFavouriteList.mFavouriteStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_SELECTION)
                 {
                     viewHolder.mDeleteImgView.Visibility = Android.Views.ViewStates.Gone;
                 }

@@ -53,6 +53,7 @@ namespace MeldaLor
             LEN_SUB_TYPE_PAYLOAD,
             LEN_SUB_TYPE_MAX
         }
+        public enum MxChannelTask : byte { PLAY_RPB_STREAM, PAUSE_RPB, RESUME_RPB, STOP_RPB_STREAM, STOP_STREAM_ID }
 
         private bool mIsVideoDecoderOn
         {

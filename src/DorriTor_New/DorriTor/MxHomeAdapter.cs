@@ -161,7 +161,7 @@ namespace MeldaLor
                         mSelectedChannelIndex = mApplication.mCurrentPage;
                     else
                     {
-                        int page = (int)(mCurrentLayoutMode == MxConstants.LayoutMode_e.LayoutMode_1X1 ? mApplication.mCurrentPage : mCurrentLayoutMode);
+                        int page = (int)(mCurrentLayoutMode == MxConstants.LayoutMode_e.LayoutMode_1X1 ? mApplication.mCurrentPage : (int)mCurrentLayoutMode);
                         mSelectedChannelIndex = mSelectedChannelIndex - page;
                     }
                     Console.WriteLine("mSelected Index and Current Page : {0} {1} Right Swipe ", mSelectedChannelIndex, mApplication.mCurrentPage);
@@ -555,7 +555,7 @@ namespace MeldaLor
             bool status = false;
             try
             {
-                if (mApplication.mCurrViewMode != MxConstants.ViewMode_e.ViewMode_FAV)
+                if (mApplication.mCurrViewMode != MxConstants.ViewMode_e.ViewMode_MYVIEW)
                     status = mApplication.mSelectedChannelList.FindAll(delegate (MxChannelDBModel channel) { return channel != null && channel.GetType() == typeof(MxChannelDBModel); }).Count > 0;
             }
             catch (Exception ex)
@@ -1123,7 +1123,7 @@ namespace MeldaLor
                 }
                 if (livePlayer != null && livePlayer.mChannelDbModel != null)
                 {
-                    channelSoundActionType = livePlayer.mChannelDbModel.mCameraType == CameraType.MOBILIX1080H ? DialogCellType_e.DialogCellType_Disable : DialogCellType_e.DialogCellType_Enable;
+                    channelSoundActionType = livePlayer.mChannelDbModel.mCameraType == MxConstants.MXCamera_Type.MOBILIX1080H ? DialogCellType_e.DialogCellType_Disable : DialogCellType_e.DialogCellType_Enable;
                 }
                 MxTwoWayCommMode_e mode = livePlayer.mChannelDbModel.mTwoWayMode;
                 switch (mode)

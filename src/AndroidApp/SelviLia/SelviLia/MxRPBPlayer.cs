@@ -75,7 +75,7 @@ namespace DorriTor
        
         public MxGLSurfaceView mSurface { get; private set; }
 
-        MxVideoPlayerStatus_e mDisplayStatus = MxVideoPlayerStatus_e.SURFACE_STATUS_IDLE;
+        MxVideoPlayerStatus_e mDisplayStatus = MxVideoPlayerStatus_e.SURFACE_STATUS_NONE;
 
         double mCurrentime;
 
@@ -697,7 +697,7 @@ namespace DorriTor
         {
             try
             {
-                if ((mRPBChannelManager.mRPBState == MxPlayerViewState_e.eNormal) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
+                if ((mRPBChannelManager.mRPBState == MxRPB_State_e.RPB_State_STOP) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
                 {
                     return;
                 }
@@ -770,7 +770,7 @@ namespace DorriTor
         {
             try
             {
-                if ((mRPBChannelManager.mRPBState == MxPlayerViewState_e.eNormal) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
+                if ((mRPBChannelManager.mRPBState == MxRPB_State_e.RPB_State_STOP) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
                 {
                     return;
                 }

@@ -59,7 +59,7 @@ namespace MeldaLor
                     if (mChnlDbModel.mDeviceRefObj != null)
                     {
                         setConnectionParam(mChnlDbModel.mDeviceRefObj.mLocalIP, mChnlDbModel.mDeviceRefObj.mLocalPort);
-                        int connMode = mChnlDbModel.mDeviceRefObj.mConnectionMode;
+                        int connMode = (int)mChnlDbModel.mDeviceRefObj.mConnectionMode;
                     }
 
                     // Set PTZ zoom command dictionary elements

@@ -46,6 +46,8 @@ namespace MeldaLor
             DISCONNECTED_DEVICE,
             LOG_OUT,
             LOGIN_FAILED,
+            AUTHENTICATING_CLOUD,
+            AUTHENTICATING_CLOUD_FOR_RELAY,
         }
 
         public DEVICE_STATUS mDeviceStatus { get; private set; }

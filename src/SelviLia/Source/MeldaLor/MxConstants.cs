@@ -19,6 +19,9 @@ namespace MeldaLor
     /** @brief This class contains MxConstants with various properties, static methods. */
     public sealed class MxConstants
     {
+        public const string EXCEPTION_MSG_FORMAT = "{0} - {1}, {2}";
+        public const string EmptyString = "";
+        public enum StreamType : byte { VIDEO = 0, AUDIO = 1 }
         public enum MxClipDownloadStatus : byte
         {
             OFF = 0x00,
@@ -742,7 +745,8 @@ namespace MeldaLor
         {
             ANALOG_CAMERA = 0x00,
             IP_CAMERA = 0x01,
-            AUTO_ADDED_CAMERA = 0x02
+            AUTO_ADDED_CAMERA = 0x02,
+            MOBILIX1080H = 0x03
         }
 
         public enum EvtForLiveViewPlaybackCAM
@@ -776,11 +780,13 @@ namespace MeldaLor
             ViewMode_NONE,
             ViewMode_LIVE,
             ViewMode_MYVIEW,
-            ViewMode_RPB
+            ViewMode_RPB,
+            ViewMode_DEVICE
         };
 
         public enum LayoutMode_e
         {
+            LayoutMode_Unknown = 0,
             LayoutMode_1X1 = 1,
             LayoutMode_2X2 = 4,
             LayoutMode_3X3 = 9,

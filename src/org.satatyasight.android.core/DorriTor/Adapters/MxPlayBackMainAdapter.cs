@@ -313,7 +313,7 @@ namespace MeldaLor
 
         public Surface_Screen_Mode_e getCurrentDisplayViewMode()
         {
-            if (mApplication.mSettingManager.mSettingInfoModal.mDefaultview == SettingModal.Default_view_e.FULL_VIEW)
+            if (mApplication.mSettingManager.mSettingInfoModal.mDefaultview == Default_View.FIT_TO_WINDOW)
             {
                 return Surface_Screen_Mode_e.SURFACE_SCREEN_MODE_FULL_SCREEN;
             }

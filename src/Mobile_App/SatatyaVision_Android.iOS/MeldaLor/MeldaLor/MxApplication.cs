@@ -351,7 +351,7 @@ namespace MeldaLor
         {
             try
             {
-                List<MxChannelDBModel> channelList = mSelectedChannelList.FindAll(channelDBModel => (channelDBModel != null && channelDBModel.GetType() == typeof(MxChannelDBModel) && channelDBModel.mTwoWayMode != MxChannelTwoWayMode_e.NONE));
+                List<MxChannelDBModel> channelList = mSelectedChannelList.FindAll(channelDBModel => (channelDBModel != null && channelDBModel.GetType() == typeof(MxChannelDBModel) && channelDBModel.mTwoWayMode != MxTwoWayCommMode_e.TWO_WAY_NONE_MODE));
         
 
                 if (channelList == null || channelList.Count() == 0)

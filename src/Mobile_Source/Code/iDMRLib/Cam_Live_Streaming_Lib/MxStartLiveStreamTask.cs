@@ -76,7 +76,7 @@ namespace MeldaLor
                 this.mDeviceDBModel = mChnlDbModel.mDeviceRefObj;
                 this.mStartLiveStreamTaskListener = listner;
                 mIsForcedStopStream = false;
-                if (mDeviceDBModel != null && mDeviceDBModel.mP2PConnectionMode == MxDeviceDBModel.MxP2PStreamingMode_e.CONTINOUS_LIVE_STREAM)
+                if (mDeviceDBModel != null && mDeviceDBModel.mP2PConnectionMode == MxP2PConnectionMode.UDP)
                 {
                     this.setP2PVariables(MxUDPConnMsgType.P2P_Control, -1, -1, true, Math.Abs(this.GetHashCode()));
                 }

@@ -172,7 +172,7 @@ namespace DorriTor
                     mFavHolder.mFav.Click += delegate { FavouriteSelect(groupPosition, mFavList[groupPosition]); };
                     mFavHolder.mIndicator.Click += delegate { if(mExpListListner != null) { mExpListListner.onIndicatorClick(groupPosition, isExpanded); } };
                 }
-                else if (mFavStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_BASIC)
+                else if (mFavStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_SELECTION)
                 {
                     mFavHolder.mDelete.Visibility = ViewStates.Gone;
                     mFavHolder.mIndicator.Visibility = ViewStates.Gone;

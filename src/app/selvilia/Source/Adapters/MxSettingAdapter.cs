@@ -82,10 +82,10 @@ namespace MeldaLor
                     sbyte tStatus = MxError.SOCKET_NAT_CHECK_ERROR;
                     STUN.STUNNATType tUdpResult = STUN.STUNNATType.Unspecified;
                     STUN.STUNNATType tTcpResult = STUN.STUNNATType.Unspecified;
-                    if (this.checkNATType(STUN.STUNQueryProtocol.Udp, out tUdpResult) == STUN.STUNQueryError.Success)
+                    if (this.checkNATType(STUN.STUNQueryProtocol.UDP, out tUdpResult) == STUN.STUNQueryError.Success)
                     {
                         tIsUdpSuccess = true;
-                        if (this.checkNATType(STUN.STUNQueryProtocol.Tcp, out tTcpResult) == STUN.STUNQueryError.Success)
+                        if (this.checkNATType(STUN.STUNQueryProtocol.TCP, out tTcpResult) == STUN.STUNQueryError.Success)
                         {
                             tStatus = 0;
                         }
@@ -140,7 +140,7 @@ namespace MeldaLor
             {
                 STUN.STUNClient.ReceiveTimeout = 5000;
                 System.Net.IPEndPoint server;
-                if (queryProtocol == STUN.STUNQueryProtocol.Udp)
+                if (queryProtocol == STUN.STUNQueryProtocol.UDP)
                 {
                     if (STUN.Attributes.STUNUtils.TryParseHostAndPort(MxSettingAdapter.STUN_SERVER_TCP, out server) == false)
                         return STUN.STUNQueryError.Failed;

@@ -179,7 +179,7 @@ namespace MeldaLor
 
 
         //*----------------seek variables-------------*/
-        public volatile MxConstants.MxRPB_State_e mRPBState;
+        public volatile MxRPB_State_e mRPBState;
         public volatile bool mSeekOperationOn;
 
         private CancellationTokenSource mSeekToken = new CancellationTokenSource();
@@ -457,7 +457,7 @@ namespace MeldaLor
                 mAudioDecoder = null;
 
                 mGotIFrame = false;
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_STOP;
+                mRPBState = MxRPB_State_e.RPB_State_STOP;
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "start task dispose Done----------");
 
                 if (mChannelModel != null)
@@ -575,7 +575,7 @@ namespace MeldaLor
                         var dequeStatus = MxError.ERR_FAILED;
 
                         /* wait till mRPBState = RPB_State_PLAY (play)*/
-                        if (mRPBState == MxConstants.MxRPB_State_e.RPB_State_PAUSE)
+                        if (mRPBState == MxRPB_State_e.RPB_State_PAUSE)
                             mAudioPauseEvent.WaitOne();
 
                         //*------------get frames from the queue-------------*/
@@ -630,7 +630,7 @@ namespace MeldaLor
                                             {
                                                 if (mAudioState == Audio_state_e.ON || mAudioState == Audio_state_e.PLAY)
                                                 {
-                                                    if (mRPBState == MxConstants.MxRPB_State_e.RPB_State_PLAY)
+                                                    if (mRPBState == MxRPB_State_e.RPB_State_PLAY)
                                                     {
                                                         getAudioPlayer().processAudio(audioTempBuffer, (int) samples, samplesPerSec, channels,
                                                             audioFormat);
@@ -740,7 +740,7 @@ namespace MeldaLor
                         long channelID;
 
                         //*--------wait till mRPBState = RPB_State_PLAY (play)------*/
-                        if (mRPBState == MxConstants.MxRPB_State_e.RPB_State_PAUSE)
+                        if (mRPBState == MxRPB_State_e.RPB_State_PAUSE)
                         {
                             if (mIsPause == MxConstants.RPB_PAUSE_CMD_NOT_SENT)
                             {
@@ -1123,7 +1123,7 @@ namespace MeldaLor
                 }
 
                 setPlaybackSpeed(getRequestObj().speed);
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_PLAY;
+                mRPBState = MxRPB_State_e.RPB_State_PLAY;
                 if (mStrmPlayTask == null)
                     mStrmPlayTask = new MxRPBStreamPlayTask(mChannelModel, this);
                 var strmReqObj = getRequestObj();
@@ -1208,11 +1208,11 @@ namespace MeldaLor
                 mStrmIDClearTask.startRPBClearStrmIDTask(getRequestObj());
 
                 mSkipSleep = false;
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_STOP;
+                mRPBState = MxRPB_State_e.RPB_State_STOP;
                 mSeekOperationOn = false;
                 resetRequestModel();
                 assignChannelVideoPlayer(
-                    new MxChannelVideoPlayerModel((MxDevicePool.ChannelCell) null, mVideoPlayer), true);
+                    new MxChannelVideoPlayerModel((MxChannelDBModel) null, mVideoPlayer), true);
             }
             catch (Exception ex)
             {
@@ -1264,12 +1264,12 @@ namespace MeldaLor
             try
             {
                 mPerformRPBOperation = MxRPBToolBarType.RPB_TOOLBAR_FORWARD_PLAY;
-                if (mRPBState == MxConstants.MxRPB_State_e.RPB_State_STOP)
+                if (mRPBState == MxRPB_State_e.RPB_State_STOP)
                 {
                     mVideoPlayer.setPlayerStatus(MxVideoPlayerStatus_e.SURFACE_STATUS_CONNECTING);
                 }
 
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_PLAY;
+                mRPBState = MxRPB_State_e.RPB_State_PLAY;
                 mPauseEvent.Set();
                 mAudioPauseEvent.Set();
 
@@ -1290,7 +1290,7 @@ namespace MeldaLor
             try
             {
                 mPerformRPBOperation = MxRPBToolBarType.RPB_TOOLBAR_REVERSE_PLAY;
-                if (mRPBState == MxConstants.MxRPB_State_e.RPB_State_STOP)
+                if (mRPBState == MxRPB_State_e.RPB_State_STOP)
                 {
                     mVideoPlayer.setPlayerStatus(MxVideoPlayerStatus_e.SURFACE_STATUS_CONNECTING);
                 }
@@ -1333,7 +1333,7 @@ namespace MeldaLor
             {
                 mPauseEvent.Reset();
                 mAudioPauseEvent.Reset();
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_PAUSE;
+                mRPBState = MxRPB_State_e.RPB_State_PAUSE;
                 if (isForClip)
                     pauseStream();
             }
@@ -1352,7 +1352,7 @@ namespace MeldaLor
             try
             {
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "RPBChannel Manager - onResume");
-                mRPBState = MxConstants.MxRPB_State_e.RPB_State_PLAY;
+                mRPBState = MxRPB_State_e.RPB_State_PLAY;
                 if (mPauseEvent != null)
                 {
                     mPauseEvent.Set();
@@ -1585,11 +1585,11 @@ namespace MeldaLor
                     if (mGotIFrame || downloadedFrame.frameHeader.vidLoss != 0)
                     {
                         if (downloadedFrame.frameHeader.frmType == 0 &&
-                            downloadedFrame.frameHeader.codecType == (int) MxConstants.Audio_Codec.MX_G711)
+                            downloadedFrame.frameHeader.codecType == (int) MxDecoder.eMainDecoderType.AUD_DECODER_G711)
                         {
                             MxMediaFrame videoFrame = null;
                             MxMediaFrame audioFrame = null;
-                            getDraretiaVideoAudio(ref downloadedFrame, ref videoFrame, ref audioFrame);
+                            getMobotixVideoAudio(ref downloadedFrame, ref videoFrame, ref audioFrame);
 
                             if (audioFrame != null)
                                 mAudioQueue.enque(audioFrame, out subs);
