@@ -6,7 +6,7 @@ namespace MeldaLor
 {
     public static class MxStringExtensionMethods
     {
-        public static List<string> ExtractFromString(string text, string startString, string endString)
+        public static List<string> ExtractFromString(this string text, string startString, string endString)
         {
             List<String> matched = new List<string>();
             int indexStart = 0, indexEnd = 0;

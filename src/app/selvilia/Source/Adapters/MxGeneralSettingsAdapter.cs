@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MeldaLor;
+using MatrixExtensions_New;
 
 namespace MeldaLor
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MeldaLor;
+using MatrixExtensions_New;
 
 namespace MeldaLor
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using SelviLia;
+using MatrixExtensions_New;
 
 namespace MeldaLor
 {
