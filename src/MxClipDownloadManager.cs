@@ -1,5 +1,4 @@
 using Android.Content;
-using LibDraretia;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

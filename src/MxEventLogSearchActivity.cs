@@ -11,14 +11,12 @@ using Android.Widget;
 using Google.Android.Material.Tabs;
 using Newtonsoft.Json;
 using MeldaLor;
-using BrilarixVision_Droid;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Timers;
 using static MeldaLor.MxDateTimeUtil;
-using static MeldaLor.MxPlayListManager;
 
 namespace DorriTor
 {

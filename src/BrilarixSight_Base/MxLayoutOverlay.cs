@@ -11,7 +11,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Webkit;
 using AndroidX.Fragment.App;
-using Camera_Preview_Android;
 using Newtonsoft.Json;
 using System;
 using Android.Graphics;

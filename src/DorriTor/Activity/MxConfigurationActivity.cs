@@ -17,8 +17,6 @@ using System.Reflection;
 using Xamarin.Essentials;
 using static MeldaLor.MxDeviceDBModel;
 using static MeldaLor.MxDeviceManager;
-using static MeldaLor.MxShortcuts;
-using static MeldaLor.MxShortcuts.MxShortcutsActions;
 using Android.Runtime;
 
 namespace DorriTor

@@ -4,9 +4,7 @@ using Android.Opengl;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using DorriTor.Constants;
 using MeldaLor;
-using MeldaLor.Interface;
 using System;
 using static MeldaLor.MxLogger;
 

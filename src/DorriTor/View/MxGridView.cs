@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using MeldaLor;
-using IDGTV;
 
 namespace DorriTor
 {

@@ -5,12 +5,10 @@ using Android.Content;
 using Android.OS;
 using Android.Text;
 using Java.Security;
-using SatatyaVision_Android;
 using Xamarin.Essentials;
 using System.Text;
 using System.Security.Cryptography;
 using System.Linq;
-using static SatatyaVision_Android.MxDeviceBaseFragment;
 using Activity = Android.App.Activity;
 using Android.Media;
 

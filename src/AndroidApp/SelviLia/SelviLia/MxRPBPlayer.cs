@@ -10,7 +10,6 @@ using MeldaLor;
 using System.Timers;
 using Timer = System.Timers.Timer;
 using Android.Media;
-using GL.Surface;
 using static Android.Views.View;
 using Android.Provider;
 using static Java.Util.Regex.Matcher;

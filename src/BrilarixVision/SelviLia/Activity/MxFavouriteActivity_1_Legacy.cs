@@ -14,7 +14,6 @@ using Android.Graphics;
 using MeldaLor;
 
 using static MeldaLor.MxConstants;
-using static MeldaLor.MxMethodCallback;
 using static MeldaLor.MxUtils;
 
 namespace DorriTor

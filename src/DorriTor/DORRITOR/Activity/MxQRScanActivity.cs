@@ -17,7 +17,6 @@ using DeveloperGit;
 using Com.Matrix.Camerapreview.FR;
 using MeldaLor;
 using MeldaLor.Adapter;
-using MeldaLor.Common;
 using System;
 using System.IO;
 using System.Reflection;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using MeldaLor.Database;
-using static MeldaLor.MxApplicationModel;
-using MxDeviceDBModel = MeldaLor.Database.MxDeviceDBModel;
+using MxDeviceDBModel = MeldaLor.MxDeviceDBModel;
 using System.Reflection;
 
 namespace MeldaLor

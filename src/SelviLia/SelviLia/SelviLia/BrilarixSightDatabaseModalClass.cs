@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using SelviLia;
 using System;
 
 namespace MeldaLor

@@ -9,21 +9,14 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Camera_Preview_Android;
 using Firebase.Messaging;
 using Newtonsoft.Json;
 using MeldaLor;
 using static MeldaLor.IMxBaseAdapterListener;
-using static MeldaLor.LoginNewActivity;
 using static MeldaLor.MxEventsDBModel;
 using static MeldaLor.MxEventType;
 using static MeldaLor.MxApplication;
-using SelviLia;
 using Xamarin.Essentials;
-using static MeldaLor.MxPLAYBACKFLW;
-using MeldaLor.LocaleNew;
-using static MeldaLor.MxClientDetails;
-using static MeldaLor.MxEventNotificationDetailedViewActivity;
 using static MeldaLor.MxEventNotificationListAdapter;
 
 namespace DorriTor

@@ -12,8 +12,6 @@ using MeldaLor;
 using static MeldaLor.IMxBaseAdapterListener;
 using static MeldaLor.MxConstants;
 using static MeldaLor.MxDateTimeUtil;
-using static MeldaLor.MxPlazaInfoType;
-using SelviLia;
 using Android.Provider;
 using static MeldaLor.MxApplication;
 

@@ -8,11 +8,7 @@ using Android.Media;
 using Android.Net;
 using Android.Runtime;
 using DorriTor;
-using DorriTor.SAL.SAM;
-using DorriTor.SAL.SAM.RPlayBack;
 using MeldaLor;
-using DorriTor.UI;
-using DorriTor.SAL;
 using Android.Content.Res;
 
 namespace DorriTor

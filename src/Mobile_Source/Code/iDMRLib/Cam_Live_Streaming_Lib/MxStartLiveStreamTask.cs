@@ -4,10 +4,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using MeldaLor;
-using SelviLia;
 using System.IO;
 using System.Timers;
-using DMRCloud_Shared_Models.Mobile;
 
 namespace MeldaLor
 {

@@ -5,11 +5,9 @@ using System.Threading;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
-using static SatatyaMatrixPlayer.MxSubscriptionModel;
 using static MeldaLor.MxLogger;
 
 using MatrixExtensions_New;
-using static MatrixCommDataModels.MxManageDevicesDataModel.MxGetEventListResponseModel;
 using Android.OS;
 using System.Threading.Tasks;
 

@@ -1,16 +1,14 @@
 #region NameSpaces
 
-using AT.Company.Product.Components.Mobile.Log;
 using Newtonsoft.Json;
 using DorriTor;
-using SatatyaSightMVVM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using static DorriTor.MxConstants;
+using static MeldaLor.MxConstants;
 
 #endregion NameSpaces
 
