@@ -6,6 +6,8 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
+using Activity = Android.App.Activity;
+using Orientation = Android.Content.Res.Orientation;
 using Android.OS;
 using Android.Preferences;
 using Android.Widget;

@@ -560,7 +560,7 @@ namespace DorriTor
         }
     }
 
-    public class MxBaseDialogFragment : DialogFragment
+    public class MxBaseDialogFragment : AndroidX.Fragment.App.DialogFragment
     {
         [Android.Runtime.Preserve]
         public MxBaseDialogFragment() : base()
@@ -581,7 +581,7 @@ namespace DorriTor
         private Button mBtnCancel;
         private EditText mEditViewName;
         private string mStrViewName;
-        private System.Runtime.Remoting.Contexts.Context mContext;
+        private Context mContext;
         public INewAddViewDialog mListner;
         private Dialog mDialog;
 

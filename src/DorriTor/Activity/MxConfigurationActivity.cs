@@ -35,7 +35,7 @@ namespace DorriTor
         public MeldaLor.MxDeviceConfigurationPageMode mCurrentMode = MeldaLor.MxDeviceConfigurationPageMode.MODE_ADD;
         private MeldaLor.MxDeviceDBModel mDevConfigModel = null;
 
-        public ActionBar mActionBar = null;
+        public Android.App.ActionBar mActionBar = null;
         public TextView mRightActionTV = null;
 
         private EditText mDeviceNameED = null;

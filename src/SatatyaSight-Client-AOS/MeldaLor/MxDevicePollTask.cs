@@ -95,7 +95,7 @@ namespace MeldaLor
 
                 if (mLoginTask == null)
                 {
-                    mLoginTask = new MxLoginTask(mTempDBModel, this, isErrorRequired: false);
+                    mLoginTask = new MxLoginTask(mTempDBModel, this, isFromDeviceConfigPage: false);
                 }
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Login request sent from Device Poll Task");
                 mLoginTask.startLoginTask();

@@ -11,6 +11,7 @@ using System.Security.Cryptography;
 using System.Linq;
 using Activity = Android.App.Activity;
 using Android.Media;
+using Encoding = System.Text.Encoding;
 
 namespace MeldaLor
 {

@@ -19,7 +19,7 @@ using JavaObject = Java.Lang.Object;
 
 namespace DorriTor
 {
-    public class MxReceiveEventFilterDialogFragment : DialogFragment, View.IOnClickListener, AdapterView.IOnItemClickListener
+    public class MxReceiveEventFilterDialogFragment : AndroidX.Fragment.App.DialogFragment, View.IOnClickListener, AdapterView.IOnItemClickListener
     {
         //--------------------------------------------------
         #region Constructor & Destructor

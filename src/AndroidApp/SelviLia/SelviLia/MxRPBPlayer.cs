@@ -407,7 +407,7 @@ namespace DorriTor
             }
         }
 
-        public MxBaseChannelManager getRPBChnlManager()
+        public MxRPBChannelManager getRPBChnlManager()
         {
             return mRPBChannelManager;
         }

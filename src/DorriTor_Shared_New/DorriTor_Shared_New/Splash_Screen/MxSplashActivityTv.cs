@@ -7,6 +7,7 @@ using MeldaLor;
 using Android.Widget;
 using Android.Content.PM;
 using Android.Content.Res;
+using Orientation = Android.Content.Res.Orientation;
 using Android.Content;
 
 namespace DorriTor

@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace DorriTor
 {
-    public class MxDatePickerDialog : DialogFragment, DatePickerDialog.IOnDateSetListener
+    public class MxDatePickerDialog : AndroidX.Fragment.App.DialogFragment, DatePickerDialog.IOnDateSetListener
     {
         public const string KEY_YEAR = "year";
         public const string KEY_MONTH = "month";

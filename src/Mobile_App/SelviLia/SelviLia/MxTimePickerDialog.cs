@@ -8,7 +8,7 @@ using System;
 
 namespace DorriTor
 {
-    public class MxTimePickerDialog : DialogFragment, TimePickerDialog.IOnTimeSetListener
+    public class MxTimePickerDialog : AndroidX.Fragment.App.DialogFragment, TimePickerDialog.IOnTimeSetListener
     {
         public const string KEY_HOUR = "hour";
         public const string KEY_MINUTE = "minute";

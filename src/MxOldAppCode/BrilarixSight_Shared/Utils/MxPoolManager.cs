@@ -101,7 +101,7 @@ namespace MeldaLor
             }
         }
 
-        public void startNonP2PDeviceConnection(MxDeviceDBModel deviceDBModel, IMxDeviceLoginListener listener)
+        public void startNonP2PDeviceConnection(MxDeviceDBModel deviceDBModel, IMxDeviceLoginListener listener = null)
         {
             try
             {
@@ -117,7 +117,7 @@ namespace MeldaLor
                 MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, e.Message));
             }
         }
-        public void startDeviceConnection(MxDeviceDBModel deviceDBModel, IMxDeviceLoginListener listener)
+        public void startDeviceConnection(MxDeviceDBModel deviceDBModel, IMxDeviceLoginListener listener = null)
         {
             try
             {

@@ -15,7 +15,7 @@ using Object = Java.Lang.Object;
 
 namespace DorriTor;
 
-public class MxFilterDialogFragment : DialogFragment, View.IOnClickListener, AdapterView.IOnItemClickListener
+public class MxFilterDialogFragment : AndroidX.Fragment.App.DialogFragment, View.IOnClickListener, AdapterView.IOnItemClickListener
 {
     IMxFilterViewListener mListener
     { 

@@ -132,7 +132,7 @@ namespace MeldaLor
             }
         }
 
-        public void checkAndRetryLoginOnDeviceIfNeeded (int errorCode, String errorMsg)
+        public void checkAndRetryLoginOnDeviceIfNeeded (int errorCode, String errorMsg = null)
         {
             try
             {

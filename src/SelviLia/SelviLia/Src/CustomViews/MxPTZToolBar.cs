@@ -368,7 +368,7 @@ namespace DorriTor
 
                 if (mDelegate != null)
                 {
-                    mDelegate.onPTZToolBarItemClicked(mType, mVideoPlayer.getChannelManager());
+                    mDelegate.onPTZToolBarItemClicked(mType, (MxChannelManager)mVideoPlayer.getChannelManager());
                 }
             }
             catch (Exception excep)

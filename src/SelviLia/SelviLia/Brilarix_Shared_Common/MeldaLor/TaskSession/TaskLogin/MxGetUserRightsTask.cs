@@ -118,7 +118,7 @@ namespace MeldaLor
                         {
                             if (this.mListener != null)
                             {
-                                this.mListener.onGetUserRightsTaskResult(this, error);
+                                this.mListener.onGetUserRightsTaskResult(this, error, null);
                             }
                         }
                         else
