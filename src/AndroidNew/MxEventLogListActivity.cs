@@ -127,7 +127,7 @@ namespace DorriTor
             {
                 SetContentView(Resource.Layout.activity_event_search_results);
                 mActionBar = ActionBar;
-                mActionBar.DisplayOptions = ActionBarDisplayOptions.CustomView;
+                mActionBar.DisplayOptions = ActionBarDisplayOptions.ShowCustom;
                 mActionBar.SetDisplayHomeAsUpEnabled(false);
                 mActionBar.SetDisplayShowHomeEnabled(false);
                 mActionBar.SetDisplayShowTitleEnabled(false);

@@ -95,7 +95,7 @@ namespace MeldaLor
 
                     string changeLiveStreamCmd = MxCommandBuilder.getChannelCommand(MxCommandBuilder.MxChannelCommand.CHANGE_LIVE_STREAM, this.mChnlDbModel, customDict);
 
-                    this.startTaskWithCommand(changeLiveStreamCmd, (int)MxError.MxTCPTaskResult.TASK_RESULT_CHANGE_LIVE_STREAM);
+                    this.startTaskWithCommand(changeLiveStreamCmd, (int)MxTCPTaskResult.TASK_RESULT_CHANGE_LIVE_STREAM);
                 }
             }
             catch (Exception ex)

@@ -89,7 +89,7 @@ namespace DorriTor
                 TextView optionsTxt = (TextView)convertView.FindViewById(Resource.Id.OptionTxtID);
                 CheckBox logsChk = (CheckBox)convertView.FindViewById(Resource.Id.LogsChkBoxID);
                 logsChk.Checked = mEnableLogs;
-                logsChk.SetOnCheckedChangeListener(mActivityContext);
+                logsChk.SetOnCheckedChangeListener((CompoundButton.IOnCheckedChangeListener)mActivityContext);
                 optionsTxt.Text = mList[position];
                 var chk_visibility = position == 2 ? ViewStates.Visible : ViewStates.Gone;
                 logsChk.Visibility = chk_visibility;

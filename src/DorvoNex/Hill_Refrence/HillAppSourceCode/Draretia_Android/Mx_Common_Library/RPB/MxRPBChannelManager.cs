@@ -572,7 +572,7 @@ namespace MeldaLor
                         long audioChannelID;
                         long qLength;
                         long audioPhyChnlNo;
-                        var dequeStatus = MxError.ERR_FAILED;
+                        int dequeStatus = MxError.ERR_FAILED;
 
                         /* wait till mRPBState = RPB_State_PLAY (play)*/
                         if (mRPBState == MxRPB_State_e.RPB_State_PAUSE)
@@ -751,7 +751,7 @@ namespace MeldaLor
                         }
 
                         //*---------------call deque to get the video frame--------*/
-                        var dequeueStatus =
+                        int dequeueStatus =
                             mVideoQueue.deque(out videoFrameInfo, out videoPhyChnlNo, out qLength, out channelID);
 
                         byte[][] bitmapData = null;
