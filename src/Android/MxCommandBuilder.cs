@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using SatatyaSightMobile.Shared;
 
 namespace MeldaLor
 {
@@ -539,8 +538,8 @@ namespace MeldaLor
                         }
                         break;
 
-                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_D1:
-                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_HYBRID:
+                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_NVR:
+                    case MxDeviceDBModel.MxDeviceType_e.DEVICE_TYPE_HVR:
                         {
                             reqParams = new String[6];
                             reqParams[0] = rpbReqModel.mStartTime;

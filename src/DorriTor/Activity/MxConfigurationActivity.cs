@@ -17,8 +17,6 @@ using System.Reflection;
 using Xamarin.Essentials;
 using static MeldaLor.MxDeviceDBModel;
 using static MeldaLor.MxDeviceManager;
-using static MeldaLor.MxShortcuts;
-using static MeldaLor.MxShortcuts.MxShortcutsActions;
 using Android.Runtime;
 
 namespace DorriTor
@@ -37,7 +35,7 @@ namespace DorriTor
         public MeldaLor.MxDeviceConfigurationPageMode mCurrentMode = MeldaLor.MxDeviceConfigurationPageMode.MODE_ADD;
         private MeldaLor.MxDeviceDBModel mDevConfigModel = null;
 
-        public ActionBar mActionBar = null;
+        public Android.App.ActionBar mActionBar = null;
         public TextView mRightActionTV = null;
 
         private EditText mDeviceNameED = null;

@@ -5,19 +5,19 @@ using Android.Content;
 using Android.OS;
 using Android.Text;
 using Java.Security;
-using SatatyaVision_Android;
 using Xamarin.Essentials;
 using System.Text;
 using System.Security.Cryptography;
 using System.Linq;
-using static SatatyaVision_Android.MxDeviceBaseFragment;
 using Activity = Android.App.Activity;
 using Android.Media;
+using Encoding = System.Text.Encoding;
 
 namespace MeldaLor
 {
     internal static class MxUtils
     {
+        public enum MxModel_DeviceType_e { MX_DVR_MODEL = 0, MX_NVR_MODEL = 1, MX_AUTO_MODEL = 2 }
         #region - Static Function -
         public static string getCallerName([System.Runtime.CompilerServices.CallerMemberName] string callerName = "")
         {

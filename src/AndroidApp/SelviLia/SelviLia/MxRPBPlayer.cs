@@ -10,7 +10,6 @@ using MeldaLor;
 using System.Timers;
 using Timer = System.Timers.Timer;
 using Android.Media;
-using GL.Surface;
 using static Android.Views.View;
 using Android.Provider;
 using static Java.Util.Regex.Matcher;
@@ -75,7 +74,7 @@ namespace DorriTor
        
         public MxGLSurfaceView mSurface { get; private set; }
 
-        MxVideoPlayerStatus_e mDisplayStatus = MxVideoPlayerStatus_e.SURFACE_STATUS_IDLE;
+        MxVideoPlayerStatus_e mDisplayStatus = MxVideoPlayerStatus_e.SURFACE_STATUS_NONE;
 
         double mCurrentime;
 
@@ -408,7 +407,7 @@ namespace DorriTor
             }
         }
 
-        public MxBaseChannelManager getRPBChnlManager()
+        public MxRPBChannelManager getRPBChnlManager()
         {
             return mRPBChannelManager;
         }
@@ -697,7 +696,7 @@ namespace DorriTor
         {
             try
             {
-                if ((mRPBChannelManager.mRPBState == MxPlayerViewState_e.eNormal) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
+                if ((mRPBChannelManager.mRPBState == MxRPB_State_e.RPB_State_STOP) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
                 {
                     return;
                 }
@@ -770,7 +769,7 @@ namespace DorriTor
         {
             try
             {
-                if ((mRPBChannelManager.mRPBState == MxPlayerViewState_e.eNormal) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
+                if ((mRPBChannelManager.mRPBState == MxRPB_State_e.RPB_State_STOP) || (mDisplayStatus == MxVideoPlayerStatus_e.SURFACE_STATUS_DISCONNECT))
                 {
                     return;
                 }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using MeldaLor.Database;
-using static MeldaLor.MxApplicationModel;
-using MxDeviceDBModel = MeldaLor.Database.MxDeviceDBModel;
+using MxDeviceDBModel = MeldaLor.MxDeviceDBModel;
 using System.Reflection;
 
 namespace MeldaLor
@@ -46,6 +44,8 @@ namespace MeldaLor
             DISCONNECTED_DEVICE,
             LOG_OUT,
             LOGIN_FAILED,
+            AUTHENTICATING_CLOUD,
+            AUTHENTICATING_CLOUD_FOR_RELAY,
         }
 
         public DEVICE_STATUS mDeviceStatus { get; private set; }

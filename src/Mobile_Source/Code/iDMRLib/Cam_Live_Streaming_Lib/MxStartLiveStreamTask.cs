@@ -4,10 +4,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using MeldaLor;
-using SelviLia;
 using System.IO;
 using System.Timers;
-using DMRCloud_Shared_Models.Mobile;
 
 namespace MeldaLor
 {
@@ -76,7 +74,7 @@ namespace MeldaLor
                 this.mDeviceDBModel = mChnlDbModel.mDeviceRefObj;
                 this.mStartLiveStreamTaskListener = listner;
                 mIsForcedStopStream = false;
-                if (mDeviceDBModel != null && mDeviceDBModel.mP2PConnectionMode == MxDeviceDBModel.MxP2PStreamingMode_e.CONTINOUS_LIVE_STREAM)
+                if (mDeviceDBModel != null && mDeviceDBModel.mP2PConnectionMode == MxP2PConnectionMode.UDP)
                 {
                     this.setP2PVariables(MxUDPConnMsgType.P2P_Control, -1, -1, true, Math.Abs(this.GetHashCode()));
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MeldaLor;
+using MatrixExtensions_New;
 
 namespace MeldaLor
 {
@@ -82,10 +83,10 @@ namespace MeldaLor
                     sbyte tStatus = MxError.SOCKET_NAT_CHECK_ERROR;
                     STUN.STUNNATType tUdpResult = STUN.STUNNATType.Unspecified;
                     STUN.STUNNATType tTcpResult = STUN.STUNNATType.Unspecified;
-                    if (this.checkNATType(STUN.STUNQueryProtocol.Udp, out tUdpResult) == STUN.STUNQueryError.Success)
+                    if (this.checkNATType(STUN.STUNQueryProtocol.UDP, out tUdpResult) == STUN.STUNQueryError.Success)
                     {
                         tIsUdpSuccess = true;
-                        if (this.checkNATType(STUN.STUNQueryProtocol.Tcp, out tTcpResult) == STUN.STUNQueryError.Success)
+                        if (this.checkNATType(STUN.STUNQueryProtocol.TCP, out tTcpResult) == STUN.STUNQueryError.Success)
                         {
                             tStatus = 0;
                         }
@@ -140,7 +141,7 @@ namespace MeldaLor
             {
                 STUN.STUNClient.ReceiveTimeout = 5000;
                 System.Net.IPEndPoint server;
-                if (queryProtocol == STUN.STUNQueryProtocol.Udp)
+                if (queryProtocol == STUN.STUNQueryProtocol.UDP)
                 {
                     if (STUN.Attributes.STUNUtils.TryParseHostAndPort(MxSettingAdapter.STUN_SERVER_TCP, out server) == false)
                         return STUN.STUNQueryError.Failed;
