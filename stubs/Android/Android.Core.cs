@@ -1,4 +1,4 @@
-// Stand-in for the core of Mono.Android: Context, View, ViewGroup, Activity, Bundle, IAttributeSet.
+// Stand-in for the core of Mono.Android: View, ViewGroup, ContextThemeWrapper, IAttributeSet.
 // Each namespace's file grows these; this file holds only the shared bases.
 using System;
 using Android.Runtime;
@@ -6,31 +6,6 @@ using Android.Runtime;
 namespace Android.Util
 {
     public interface IAttributeSet : IJavaObject { }
-}
-
-namespace Android.OS
-{
-    public partial class Bundle : Java.Lang.Object
-    {
-        public Bundle() { }
-    }
-}
-
-namespace Android.Content
-{
-    public abstract partial class Context : Java.Lang.Object
-    {
-        protected Context() { }
-        protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-    }
-
-    public partial class ContextWrapper : Context
-    {
-        public ContextWrapper() { }
-        public ContextWrapper(Context baseContext) { BaseContext = baseContext; }
-        protected ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public Context BaseContext { get; protected set; }
-    }
 }
 
 namespace Android.Views
@@ -56,14 +31,5 @@ namespace Android.Views
         public ViewGroup(Android.Content.Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
         public ViewGroup(Android.Content.Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected ViewGroup(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-    }
-}
-
-namespace Android.App
-{
-    public partial class Activity : Android.Views.ContextThemeWrapper
-    {
-        public Activity() { }
-        protected Activity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
     }
 }
