@@ -145,7 +145,7 @@ namespace Android.App
         public override Context ApplicationContext => Application.Context;
         public ActionBar ActionBar => mActionBar ??= new ActionBar();
         public Window Window => mWindow ??= new Window(this);
-        public IWindowManager WindowManager => Window.WindowManager;
+        public IWindowManager WindowManager { get; } = new HostWindowManager();
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public View CurrentFocus => Window.CurrentFocus;
         public FragmentManager FragmentManager => mFragmentManager ??= new FragmentManager(this);
@@ -157,9 +157,9 @@ namespace Android.App
         public Intent ResultData { get; private set; }
 
         public void SetTitle(int titleId) => Title = GetString(titleId);
-        public virtual void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);
+        public virtual void SetContentView(int layoutResID) => Window.SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null));
         public virtual void SetContentView(View view) => Window.SetContentView(view);
-        public View FindViewById(int id) => Window.FindViewById(id);
+        public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
         public virtual void InvalidateOptionsMenu() { }
@@ -211,6 +211,11 @@ namespace Android.App
             e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : e.Action == KeyEventActions.Up && OnKeyUp(e.KeyCode, e);
     }
 
+    sealed class HostWindowManager : Java.Lang.Object, IWindowManager
+    {
+        public Display DefaultDisplay { get; } = new Display();
+    }
+
     [Flags]
     public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16 }
 
@@ -253,9 +258,9 @@ namespace Android.App
         public string Title { get; private set; }
         public bool IsCancelable => mCancelable;
 
-        public void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);
+        public void SetContentView(int layoutResID) => Window.SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null));
         public void SetContentView(View view) => Window.SetContentView(view);
-        public View FindViewById(int id) => Window.FindViewById(id);
+        public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public virtual void SetTitle(string title) => Title = title;
         public virtual void SetTitle(int titleId) => Title = Context?.GetString(titleId);

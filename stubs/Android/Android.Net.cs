@@ -108,3 +108,8 @@ namespace Android.Telephony
         public void Listen(PhoneStateListener listener, PhoneStateListenerFlags events) { }
     }
 }
+
+namespace Android.Net.Rtp
+{
+    public partial class AudioGroup : Java.Lang.Object { }
+}

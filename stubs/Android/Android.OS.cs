@@ -10,6 +10,8 @@ namespace Android.OS
 {
     public interface IParcelable : IJavaObject { }
 
+    public interface IBinder : IJavaObject { }
+
     public partial class Bundle : Java.Lang.Object, IParcelable
     {
         readonly Dictionary<string, object> mValues = new Dictionary<string, object>();

@@ -52,25 +52,25 @@ namespace Android.Views
 {
     public interface IMenu : IJavaObject { }
     public interface IMenuItem : IJavaObject { }
-    public interface IWindowManager : IJavaObject { }
+    public interface IWindowManager : IJavaObject { Display DefaultDisplay { get; } }
+    public partial class Display : Java.Lang.Object { }
+    public partial class View { public View FindViewById(int id) => null; }
     public enum WindowFeatures { NoTitle = 1 }
     public enum KeyEventActions { Down = 0, Up = 1 }
     public enum Keycode { Back = 4 }
     public sealed partial class MotionEvent : Java.Lang.Object { }
     public partial class KeyEvent : Java.Lang.Object { public KeyEventActions Action { get; } public Keycode KeyCode { get; } }
 
-    public abstract partial class LayoutInflater : Java.Lang.Object { public static LayoutInflater From(Context context) => null; }
+    public partial class LayoutInflater : Java.Lang.Object { public static LayoutInflater From(Context context) => null; public View Inflate(int resource, ViewGroup root) => null; }
 
     public partial class ViewGroup { protected virtual void OnLayout(bool changed, int l, int t, int r, int b) { } }
 
     public partial class Window : Java.Lang.Object
     {
         public Window(Context context) { }
-        public IWindowManager WindowManager => null;
+        public View DecorView => null;
         public View CurrentFocus => null;
-        public void SetContentView(int layoutResID) { }
         public void SetContentView(View view) { }
-        public View FindViewById(int id) => null;
         public bool RequestFeature(WindowFeatures featureId) => true;
     }
 }
