@@ -217,7 +217,7 @@ namespace Android.App
     }
 
     [Flags]
-    public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16 }
+    public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16, CustomView = ShowCustom }
 
     public partial class ActionBar : Java.Lang.Object
     {

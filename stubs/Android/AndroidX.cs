@@ -85,7 +85,7 @@ namespace AndroidX.Core.Content
 {
     public partial class ContextCompat : Java.Lang.Object
     {
-        public static int CheckSelfPermission(Context context, string permission) => (int)Permission.Granted;
+        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
     }
 
     public partial class FileProvider : Java.Lang.Object
