@@ -91,7 +91,7 @@ namespace Android.App
         public Application() { sCurrent = this; }
         protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { sCurrent = this; }
 
-        public static new Context Context => sCurrent ?? new Application();
+        public static Context Context => sCurrent ?? new Application();
         internal static Application Current => (Application)Context;
 
         internal static Java.IO.File DataFolder(string relative)
