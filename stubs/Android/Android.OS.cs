@@ -108,7 +108,7 @@ namespace Android.OS
         public ParcelFileDescriptor(string path, string mode) { Path = path; Mode = mode; }
         public string Path { get; }
         public string Mode { get; }
-        public Java.IO.FileDescriptor FileDescriptor { get; } = new Java.IO.FileDescriptor();
+        public Java.IO.FileDescriptor FileDescriptor => new Java.IO.FileDescriptor(Path);
         public bool IsClosed { get; private set; }
         public void Close() { IsClosed = true; }
     }

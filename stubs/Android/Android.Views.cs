@@ -496,6 +496,8 @@ namespace Android.Views
 
         public static Action<Action, long> PostHook;
         public bool Post(Action action) => PostDelayed(action, 0);
+        public bool Post(Java.Lang.IRunnable action) => PostDelayed(action.Run, 0);
+        public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) => PostDelayed(action.Run, delayMillis);
         public bool PostDelayed(Action action, long delayMillis)
         {
             if (PostHook != null) PostHook(action, delayMillis);

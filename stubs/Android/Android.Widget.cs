@@ -845,3 +845,29 @@ namespace Android.Widget
         public int Minute { get; set; } = DateTime.Now.Minute;
     }
 }
+
+namespace Android.Widget
+{
+    public class PopupWindow : Java.Lang.Object
+    {
+        public static readonly System.Collections.Generic.List<PopupWindow> Showing = new System.Collections.Generic.List<PopupWindow>();
+        public PopupWindow(Android.Content.Context context) { }
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public bool Touchable { get; set; }
+        public bool Focusable { get; set; }
+        public bool OutsideTouchable { get; set; }
+        public Android.Views.View ContentView { get; set; }
+        public bool IsShowing { get; private set; }
+        public void ShowAtLocation(Android.Views.View parent, Android.Views.GravityFlags gravity, int x, int y)
+        {
+            IsShowing = true;
+            lock (Showing) Showing.Add(this);
+        }
+        public void Dismiss()
+        {
+            IsShowing = false;
+            lock (Showing) Showing.Remove(this);
+        }
+    }
+}

@@ -40,3 +40,9 @@ namespace Android
         }
     }
 }
+
+// Platform namespaces the app imports without using a type from them.
+namespace Android.Preferences { internal static class NamespaceAnchor { } }
+namespace Android.Hardware { internal static class NamespaceAnchor { } }
+namespace Android.Annotation { internal static class NamespaceAnchor { } }
+namespace AndroidX.AppCompat.Widget { internal static class NamespaceAnchor { } }

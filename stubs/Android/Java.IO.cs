@@ -83,8 +83,16 @@ namespace Java.IO
         public override void Close() => mStream.Dispose();
     }
 
+    public sealed class FileDescriptor : Java.Lang.Object
+    {
+        public FileDescriptor() { }
+        public FileDescriptor(string path) { Path = path; }
+        public string Path { get; }
+    }
+
     public class FileOutputStream : OutputStream
     {
+        public FileOutputStream(FileDescriptor fd) : this(fd.Path) { }
         readonly FileStream mStream;
         public FileOutputStream(string name, bool append = false)
         {

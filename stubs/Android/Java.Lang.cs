@@ -26,6 +26,18 @@ namespace Java.Lang
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static explicit operator string(Object value) => value?.ToString();
+        public static implicit operator Object(int value) => new Boxed(value);
+        public static explicit operator int(Object value) => (int)((Boxed)value).Value;
+        public static implicit operator Object(byte[] value) => value == null ? null : new Boxed(value);
+        public static explicit operator byte[](Object value) => (byte[])((Boxed)value)?.Value;
+        sealed class Boxed : Object
+        {
+            public readonly object Value;
+            public Boxed(object value) { Value = value; }
+            public override string ToString() => Value.ToString();
+            public override bool Equals(object o) => o is Boxed b && Equals(Value, b.Value);
+            public override int GetHashCode() => Value.GetHashCode();
+        }
     }
 
     public sealed class Class : Object

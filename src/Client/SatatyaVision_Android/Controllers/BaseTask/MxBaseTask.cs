@@ -117,11 +117,6 @@ namespace MeldaLor
             mDeviceDBModel = deviceDBModel;
         }
 
-        protected void startTaskWithCommand(string command, COMM_TASK_TYPE_e taskType, bool shouldRetainSocket)
-        {
-            startTaskWithCommand(command, (int)taskType, shouldRetainSocket);
-        }
-
         protected void startTaskWithCommand(string command, int taskType = 0, bool shouldRetainSocket = false, List<int> customIDs = null, int TCP_READ_TIMEOUT = (int)TASK_TIME_OUT.MX_TASK_TIME_OUT_15_SEC)
         {
             try
