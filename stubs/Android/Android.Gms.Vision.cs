@@ -1,4 +1,4 @@
-// Stand-in for Play Services' Android.Gms.Vision and Android.Gms.Vision.Barcodes namespaces (barcode detection; nothing detected yet).
+// Stand-in for Play Services' Android.Gms.Vision and Android.Gms.Vision.Barcodes namespaces (barcode detection through ZXing.Net).
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
@@ -34,7 +34,24 @@ namespace Android.Gms.Vision.Barcodes
         BarcodeDetector(BarcodeFormat formats) { Formats = formats; }
         internal BarcodeFormat Formats { get; }
 
-        public SparseArray Detect(Frame frame) => new SparseArray();
+        public bool IsOperational => true;
+
+        public SparseArray Detect(Frame frame)
+        {
+            var result = new SparseArray();
+            var sk = frame?.Bitmap?.Sk;
+            if (sk == null) return result;
+            using (var rgba = sk.ColorType == SkiaSharp.SKColorType.Rgba8888 ? null : sk.Copy(SkiaSharp.SKColorType.Rgba8888))
+            {
+                var src = rgba ?? sk;
+                var reader = new ZXing.BarcodeReaderGeneric();
+                reader.Options.TryHarder = true;
+                if (Formats.HasFlag(BarcodeFormat.QrCode)) reader.Options.PossibleFormats = new[] { ZXing.BarcodeFormat.QR_CODE };
+                var found = reader.DecodeMultiple(new ZXing.RGBLuminanceSource(src.Bytes, src.Width, src.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32));
+                for (int i = 0; found != null && i < found.Length; i++) result.Append(i, new Barcode { RawValue = found[i].Text });
+            }
+            return result;
+        }
 
         public class Builder : Java.Lang.Object
         {
