@@ -202,7 +202,9 @@ namespace STUN
 
         private static byte[] buildBindingRequest(byte changeFlags, out byte[] transactionId)
         {
+            // the RFC 5389 magic cookie opens the transaction ID: an RFC 3489 server echoes it, coturn answers TCP only with it
             transactionId = RandomNumberGenerator.GetBytes(16);
+            Buffer.BlockCopy(new byte[] { 0x21, 0x12, 0xA4, 0x42 }, 0, transactionId, 0, 4);
             int length = changeFlags != 0 ? 8 : 0;
             byte[] msg = new byte[20 + length];
             writeUInt16(msg, 0, (ushort)STUNMessageTypes.BindingRequest);

@@ -7,6 +7,8 @@ namespace STUN.Attributes
 {
     public static class STUNUtils
     {
+        public static Func<string, IPAddress[]> Resolve = Dns.GetHostAddresses;
+
         public static bool TryParseHostAndPort(string hostAndPort, out IPEndPoint endPoint)
         {
             endPoint = null;
@@ -26,7 +28,7 @@ namespace STUN.Attributes
             {
                 try
                 {
-                    IPAddress[] addresses = Dns.GetHostAddresses(host);
+                    IPAddress[] addresses = Resolve(host);
                     address = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses.FirstOrDefault();
                 }
                 catch (Exception)
