@@ -15,7 +15,7 @@ namespace DorriTor.Tests
     {
         private readonly TaskCompletionSource<(bool, sbyte, STUNNATType, STUNNATType)> mResult = new TaskCompletionSource<(bool, sbyte, STUNNATType, STUNNATType)>();
 
-        public void onNATTypeResult(bool success, sbyte error, STUNNATType tcpNATType, STUNNATType udpNATType)
+        void IMxSettingAdapterListener.onNATTypeResult(bool success, sbyte error, STUNNATType tcpNATType, STUNNATType udpNATType)
         {
             mResult.TrySetResult((success, error, tcpNATType, udpNATType));
         }
