@@ -226,7 +226,7 @@ namespace RecorderStandIn
             int.TryParse(arg(f, 5), out int type);
             if (!int.TryParse(arg(f, 6), out int count) || count <= 0) count = int.MaxValue;
             if (!int.TryParse(arg(f, 7), out int mask) || mask <= 0) mask = 511;
-            List<RecorderEvent> found = mEvents.Where(e => e.mTime >= start && e.mTime < end.AddMinutes(1)
+            List<RecorderEvent> found = mEvents.Where(e => e.mTime >= start && e.mTime.AddTicks(-(e.mTime.Ticks % TimeSpan.TicksPerMinute)) <= end
                 && (type == 0 || e.mType == type) && ((mask >> (e.mType - 1)) & 1) == 1).ToList();
             string[] items = found.Take(count).Select((e, i) => eventItem(e, (i + 1).ToString())).ToArray();
             return reply("RPL_CMD", found.Count > count ? MORE_EVENTS : OK, items);
@@ -295,7 +295,9 @@ namespace RecorderStandIn
                     string request = Encoding.UTF8.GetString(pending.GetRange(0, eom + 1).ToArray());
                     pending.RemoveRange(0, eom + 1);
                     Log($"#{id} <- {Readable(request)}");
-                    string answer = Handle(request);
+                    string answer;
+                    try { answer = Handle(request); }
+                    catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is OverflowException) { answer = reply("RPL_CMD", ERR_REQUEST_FAILED); }
                     Log($"#{id} -> {Readable(answer)}");
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);
                     stream.Write(bytes, 0, bytes.Length);
