@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Reflection;
+using MeldaLor;
+using Xunit;
+
+namespace DorriTor.Tests
+{
+    [CollectionDefinition("AppData", DisableParallelization = true)]
+    public class AppDataCollection : ICollectionFixture<AppDataFixture> { }
+
+    // Starts the app's logic as SightApplication.OnCreate does, with the stand-in's data root in a temp folder.
+    public sealed class AppDataFixture : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "dorritor-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly MxApplication App;
+
+        public AppDataFixture()
+        {
+            Android.App.Application.DataRoot = Root;
+            App = new MxApplication();
+        }
+
+        // A first start on a new data folder: the helper is built again from Context.FilesDir/DBStorage.
+        public MxSightDBHelper freshDatabase(Action<string> seedDbStorage = null)
+        {
+            Android.App.Application.DataRoot = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+            seedDbStorage?.Invoke(Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "DBStorage"));
+            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            return MxSightDBHelper.sharedInstance;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+}
