@@ -26,6 +26,11 @@ namespace DorriTor
             {
                 updateComparators();
                 mHomeAdapter = new MxHomeAdapter(this, SightApplication.mApplicationNew);
+                SightApplication.mHomeAdapter = mHomeAdapter;
+                if ((HomePageAction)Intent.GetIntExtra(MxConstants.KEY_HOME_ACTION, (int)HomePageAction.LIVE_VIEW_DEFAULT) == HomePageAction.DEVICE_LIST)
+                {
+                    StartActivity(typeof(MxDeviceListActivity));
+                }
             }
             catch (Exception ex)
             {

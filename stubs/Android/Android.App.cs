@@ -177,7 +177,7 @@ namespace Android.App
         }
 
         public void RequestPermissions(string[] permissions, int requestCode) =>
-            RunOnUiThread(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
+            RunOnUiThread(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => PackageManager.CheckPermission(p, PackageName)).ToArray()));
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
         protected virtual void OnStart() => Application.Dispatch(c => c.OnActivityStarted(this));
@@ -189,6 +189,16 @@ namespace Android.App
         protected virtual void OnSaveInstanceState(Bundle outState) => Application.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+
+        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        public void PerformStart() => OnStart();
+        public void PerformRestart() => OnRestart();
+        public void PerformResume() => OnResume();
+        public void PerformPause() => OnPause();
+        public void PerformStop() => OnStop();
+        public void PerformDestroy() => OnDestroy();
+        public void PerformNewIntent(Intent intent) { Intent = intent; OnNewIntent(intent); }
+        public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
         public virtual void OnBackPressed() => Finish();
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
@@ -269,10 +279,13 @@ namespace Android.App
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => mDismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => mCancelListener = listener;
 
+        public static readonly List<Dialog> Showing = new List<Dialog>();
+
         public virtual void Show()
         {
             if (IsShowing) return;
             IsShowing = true;
+            lock (Showing) Showing.Add(this);
             ShowEvent?.Invoke(this, EventArgs.Empty);
         }
 
@@ -280,6 +293,7 @@ namespace Android.App
         {
             if (!IsShowing) return;
             IsShowing = false;
+            lock (Showing) Showing.Remove(this);
             DismissEvent?.Invoke(this, EventArgs.Empty);
             mDismissListener?.OnDismiss(this);
         }

@@ -316,6 +316,17 @@ namespace Android.Content.PM
         public static int VersionCode = 1;
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
             new PackageInfo { PackageName = packageName, VersionName = VersionName, VersionCode = VersionCode };
-        public Permission CheckPermission(string permName, string packageName) => Permission.Granted;
+        static HashSet<string> sDeclared;
+        public Permission CheckPermission(string permName, string packageName)
+        {
+            if (sDeclared == null)
+            {
+                string path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+                var android = System.Xml.Linq.XNamespace.Get("http://schemas.android.com/apk/res/android");
+                sDeclared = File.Exists(path) ? System.Xml.Linq.XDocument.Load(path).Root.Elements("uses-permission")
+                    .Select(e => (string)e.Attribute(android + "name")).ToHashSet() : new HashSet<string>();
+            }
+            return sDeclared.Contains(permName) ? Permission.Granted : Permission.Denied;
+        }
     }
 }

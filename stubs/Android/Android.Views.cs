@@ -1,6 +1,9 @@
 // Stand-in for Mono.Android's Android.Views and Android.Views.InputMethods namespaces.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -288,10 +291,74 @@ namespace Android.Views
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = InflateHook?.Invoke(Context, resource, root) ?? new Android.Widget.FrameLayout(Context);
+            var view = InflateHook?.Invoke(Context, resource, root) ?? FromXml(resource);
             if (root != null && attachToRoot) { root.AddView(view); return root; }
             return view;
         }
+
+        sealed class XmlAttributes : Java.Lang.Object, IAttributeSet
+        {
+            public XmlAttributes(XElement e) { Element = e; }
+            public XElement Element { get; }
+        }
+
+        const string AndroidNs = "http://schemas.android.com/apk/res/android";
+        static Dictionary<string, Type> sWidgets;
+        static readonly Dictionary<string, Type> sAppViews = new Dictionary<string, Type>();
+
+        View FromXml(int resource)
+        {
+            var res = Android.Content.Res.Resources.System;
+            string path = Path.Combine(Android.Content.Res.Resources.ResourceDirectory, "layout", res.GetResourceEntryName(resource) + ".xml");
+            if (!File.Exists(path)) throw new InflateException("Binary XML file: layout " + path + " not found");
+            return Create(XDocument.Load(path).Root, res);
+        }
+
+        View Create(XElement e, Android.Content.Res.Resources res)
+        {
+            string Attr(string name) => e.Attribute(XName.Get(name, AndroidNs))?.Value;
+            int Ref(string value, string kind) => res.GetIdentifier(value.Substring(value.IndexOf('/') + 1), kind, null);
+            if (e.Name.LocalName == "include") return Inflate(Ref(e.Attribute("layout").Value, "layout"), null);
+            var type = ViewType(e.Name.LocalName) ?? throw new InflateException("Binary XML file: Error inflating class " + e.Name.LocalName);
+            var view = (View)Activator.CreateInstance(type, Context, new XmlAttributes(e));
+            if (Attr("id") is string id) view.Id = Ref(id, "id");
+            if (view is Android.Widget.TextView tv)
+            {
+                if (Attr("text") is string text) tv.Text = text.StartsWith("@string/") ? res.GetString(Ref(text, "string")) : text;
+                if (Attr("hint") is string hint) tv.Hint = hint.StartsWith("@string/") ? res.GetString(Ref(hint, "string")) : hint;
+            }
+            if (Attr("visibility") is string vis) view.Visibility = vis == "gone" ? ViewStates.Gone : vis == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
+            if (view is ViewGroup group) foreach (var child in e.Elements()) group.AddView(Create(child, res));
+            return view;
+        }
+
+        static Type ViewType(string name)
+        {
+            lock (sAppViews)
+            {
+                if (sWidgets == null)
+                {
+                    sWidgets = new Dictionary<string, Type>();
+                    foreach (var t in typeof(View).Assembly.GetTypes().Where(t => typeof(View).IsAssignableFrom(t) && t.IsPublic && !t.IsAbstract))
+                        if (!sWidgets.TryGetValue(t.Name, out var had) || (t.Namespace.StartsWith("Android.") && !had.Namespace.StartsWith("Android.")))
+                            sWidgets[t.Name] = t;
+                }
+                if (!name.Contains('.')) return sWidgets.GetValueOrDefault(name);
+                if (!sAppViews.TryGetValue(name, out var type))
+                {
+                    type = AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(View).Assembly)
+                        .Select(a => a.GetType(name, false, true)).FirstOrDefault(t => t != null && typeof(View).IsAssignableFrom(t))
+                        ?? sWidgets.GetValueOrDefault(name.Substring(name.LastIndexOf('.') + 1));
+                    sAppViews[name] = type;
+                }
+                return type;
+            }
+        }
+    }
+
+    public class InflateException : Exception
+    {
+        public InflateException(string message) : base(message) { }
     }
 
     public partial class ContextThemeWrapper : ContextWrapper

@@ -85,7 +85,7 @@ namespace AndroidX.Core.Content
 {
     public partial class ContextCompat : Java.Lang.Object
     {
-        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
+        public static Permission CheckSelfPermission(Context context, string permission) => context.PackageManager.CheckPermission(permission, context.PackageName);
     }
 
     public partial class FileProvider : Java.Lang.Object
