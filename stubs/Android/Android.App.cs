@@ -294,14 +294,20 @@ namespace Android.App
             if (!IsShowing) return;
             IsShowing = false;
             lock (Showing) Showing.Remove(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
-            mDismissListener?.OnDismiss(this);
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                DismissEvent?.Invoke(this, EventArgs.Empty);
+                mDismissListener?.OnDismiss(this);
+            });
         }
 
         public virtual void Cancel()
         {
-            CancelEvent?.Invoke(this, EventArgs.Empty);
-            mCancelListener?.OnCancel(this);
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                CancelEvent?.Invoke(this, EventArgs.Empty);
+                mCancelListener?.OnCancel(this);
+            });
             Dismiss();
         }
 

@@ -189,6 +189,7 @@ namespace AndroidHost
                     mPendingPick = (caller, requestCode);
                 return;
             }
+            mOut.WriteLine("-> " + type.Name + (intent.Extras == null ? "" : " " + intent.Extras));
             var mode = type.GetCustomAttribute<ActivityAttribute>(false)?.LaunchMode ?? LaunchMode.Multiple;
             var prev = Top;
             var existing = Activities.LastOrDefault(a => a.GetType() == type);
