@@ -82,8 +82,10 @@ namespace AndroidHost
                 if (line == "quit") break;
                 mOut.Write(Do(line));
             }
-            mQueue.CompleteAdding();
+            Stop();
         }
+
+        public void Stop() => mQueue.CompleteAdding();
 
         public string Do(string line)
         {
