@@ -19,7 +19,7 @@ namespace RecorderStandIn
         public string mDetails = "", mAdvanceDetail = "";
     }
 
-    public sealed class Recorder : IDisposable
+    public sealed partial class Recorder : IDisposable
     {
         public const char SOM = '\x01', EOM = '\x04', SOT = '\x02', EOT = '\x03', SOI = '\x1C', EOI = '\x1D', FSP = '\x1E', FVS = '\x1F';
         public const int OK = 0, ERR_CREDENTIALS = 5, ERR_SESSION = 1, ERR_REQUEST_FAILED = 70, POLL_EVENTS = 49, MORE_EVENTS = 51, PUSH_DISABLED = 1027;
@@ -198,9 +198,8 @@ namespace RecorderStandIn
                     return reply("RPL_CMD", OK);
                 case "SEARCH_STR_EVT":
                     return searchEvents(f);
-                // Live view, PTZ, two-way audio and playback (SRT_LV_STRM, SETPANTILT, SND_AUDIO, GET_PLY_STRM_ID, PLY_RCD_STRM, ...) go here.
                 default:
-                    return reply("RPL_CMD", ERR_REQUEST_FAILED);
+                    return mediaCommand(f, sub) ?? reply("RPL_CMD", ERR_REQUEST_FAILED);
             }
         }
 
@@ -286,6 +285,7 @@ namespace RecorderStandIn
             List<byte> pending = new List<byte>();
             byte[] chunk = new byte[4096];
             int n;
+            sConnection = id;
             while (mRunning && (n = stream.Read(chunk, 0, chunk.Length)) > 0)
             {
                 pending.AddRange(chunk.Take(n));
@@ -301,6 +301,11 @@ namespace RecorderStandIn
                     Log($"#{id} -> {Readable(answer)}");
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);
                     stream.Write(bytes, 0, bytes.Length);
+                    if (takeHandover(out Action<NetworkStream, List<byte>> handover))
+                    {
+                        handover(stream, pending);
+                        return;
+                    }
                 }
             }
         }
