@@ -86,12 +86,11 @@ namespace RecorderStandIn
                     return ch < 0 ? reply("RPL_CMD", ERR_REQUEST_FAILED) : reply("RPL_CMD", OK, ch.ToString(), MobileNo(ch));
                 case "SETPANTILT":
                     if (ch < 0 || !int.TryParse(arg(f, 4), out int pan) || !int.TryParse(arg(f, 5), out int tilt)) return reply("RPL_CMD", ERR_REQUEST_FAILED);
-                    int step = int.TryParse(arg(f, 6), out int speed) && speed > 0 ? speed : 1;
                     PtzState p = ptz(ch);
-                    p.mPan += pan == 1 ? -step : pan == 2 ? step : 0;
-                    p.mTilt += tilt == 1 ? step : tilt == 2 ? -step : 0;
+                    p.mPan += pan == 1 ? -1 : pan == 2 ? 1 : 0;
+                    p.mTilt += tilt == 1 ? 1 : tilt == 2 ? -1 : 0;
                     p.mTourOn = false;
-                    Log($"PTZ ch{ch}: {p}");
+                    Log($"PTZ ch{ch}: {p} (speed {arg(f, 6)})");
                     return reply("RPL_CMD", OK);
                 case "SETZOOM":
                     if (ch < 0 || !int.TryParse(arg(f, 4), out int zoom)) return reply("RPL_CMD", ERR_REQUEST_FAILED);

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using MeldaLor;
+using RecorderStandIn;
+using Xunit;
+
+namespace DorriTor.Tests
+{
+    [Collection("MxApplication")]
+    public class LiveViewTests : IDisposable
+    {
+        sealed class Player : IMxVideoPlayer
+        {
+            public volatile MxVideoPlayerStatus_e mStatus;
+            public MxBaseChannelManager mManager;
+            public int mFrames, mWidth, mHeight;
+            public string mMobileNo;
+            public MxVideoPlayerStatus_e getPlayerStatus() => mStatus;
+            public void setPlayerStatus(MxVideoPlayerStatus_e status) => mStatus = status;
+            public void bindChannelManager(MxBaseChannelManager manager) => mManager = manager;
+            public void unBindChannelManager() => mManager = null;
+            public MxBaseChannelManager getChannelManager() => mManager;
+            public void updateAudioRecordBtn() { }
+            public void setChnlMobNo(string phoneNo, int errorCode) => mMobileNo = phoneNo;
+            public void unInitGL() { }
+            public bool isVideoPlayerSelected() => true;
+            public void displayFrame(byte[][] pixelsForWin, int[] lineSize, int width, int height, int frmTime, int status, MxDecoder decoder = null)
+            {
+                if (status != MxError.ERR_NONE || decoder == null) return;
+                Assert.Equal(MxError.ERR_NONE, decoder.getYUVBuffer(out byte[][] yuv, out int[] lines, (ushort)width, (ushort)height));
+                lock (this)
+                {
+                    mFrames++;
+                    mWidth = width;
+                    mHeight = height;
+                }
+            }
+        }
+
+        readonly Recorder mRecorder;
+        readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
+        readonly MxApplication mApp;
+        readonly MxDeviceDBModel mDevice;
+        readonly List<MxChannelDBModel> mChannels = new List<MxChannelDBModel>();
+
+        public LiveViewTests()
+        {
+            var dbg = new System.IO.StreamWriter("/tmp/h15-debug.log", true) { AutoFlush = true }; Console.SetOut(System.IO.TextWriter.Synchronized(dbg));
+            mRecorder = new Recorder { Port = 0, Channels = 4, Log = l => { mRecorderLog.Enqueue(l); Console.WriteLine("REC " + l); } };
+            mRecorder.Start();
+            string login = mRecorder.Handle(string.Join(Recorder.FSP, "\x01REQ_LOG", "28575", "admin", "admin", "token", "\x04"));
+            mApp = new MxApplication();
+            mApp.mPoolManager = new MxPoolManager(mApp);
+            mApp.mAudioPlayer = new MxAudio();
+            mDevice = new MxDeviceDBModel
+            {
+                mDeviceUUID = Guid.NewGuid().ToString(), mDeviceName = "recorder", mLocalIP = "127.0.0.1", mLocalPort = mRecorder.Port,
+                mUsrNm = "admin", mPswd = "admin", mDeviceType = "N", mModelDeviceTypeNo = 1, mSession = login.Split('\x1E')[2],
+            };
+            for (int i = 1; i <= 2; i++)
+                mChannels.Add(new MxChannelDBModel { mChannelID = i.ToString(), mChannelName = "Camera " + i, mDeviceUUID = mDevice.mDeviceUUID, mDeviceRefObj = mDevice });
+            mDevice.mChannelList = mChannels;
+            mApp.mDeviceList = new List<MxDeviceDBModel> { mDevice };
+            mApp.mSelectedChannelList = new List<MxChannelDBModel>(mChannels);
+        }
+
+        public void Dispose()
+        {
+            mApp.mPoolManager.mChannelPool.removeChannelList(mChannels);
+            mRecorder.Stop();
+        }
+
+        MxChannelManager assign(params Player[] players)
+        {
+            var models = new List<MxChannelVideoPlayerModel>();
+            for (int i = 0; i < players.Length; i++) models.Add(new MxChannelVideoPlayerModel(mChannels[i], players[i]));
+            mApp.mPoolManager.mChannelPool.getDeviceFromassignChannelList(models);
+            return (MxChannelManager)players[0].mManager;
+        }
+
+        void loginResult()
+        {
+            mApp.mPoolManager.onDeviceLoginResult(true, new MxDeviceManager(mApp.mPoolManager.mDevicePool, mDevice, null), MxError.ERR_NONE, null);
+        }
+
+        static void waitFor(Func<bool> condition, string what, int ms = 8000)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.ElapsedMilliseconds < ms, "timed out waiting for " + what);
+                Thread.Sleep(20);
+            }
+        }
+
+        static (int frames, int width, int height) seen(Player p)
+        {
+            lock (p) return (p.mFrames, p.mWidth, p.mHeight);
+        }
+
+        [Fact]
+        public void LiveViewOfTwoCamerasDecodesFramesThenStopsOne()
+        {
+            Player first = new Player(), second = new Player();
+            MxChannelManager manager = assign(first, second);
+            loginResult();
+            waitFor(() => seen(first).frames >= 5 && seen(second).frames >= 5, "decoded frames on both tiles");
+            Assert.Equal((320, 180), (seen(first).width, seen(first).height));
+            Assert.Equal((320, 180), (seen(second).width, seen(second).height));
+            Assert.Equal(2, mRecorder.LiveStreams);
+            waitFor(() => first.mMobileNo == Recorder.MobileNo(1), "the camera's mobile number");
+
+            mApp.mPoolManager.mChannelPool.removeChannelList(new List<MxChannelDBModel> { mChannels[0] });
+            waitFor(() => mRecorder.LiveStreams == 1, "the closed tile's stream to end");
+            int stopped = seen(first).frames, running = seen(second).frames;
+            Thread.Sleep(400);
+            Assert.Equal(stopped, seen(first).frames);
+            Assert.True(seen(second).frames > running);
+        }
+
+        [Fact]
+        public void StreamChangeToMainGivesTheMainResolution()
+        {
+            Player player = new Player();
+            MxChannelManager manager = assign(player);
+            loginResult();
+            waitFor(() => seen(player).frames >= 3, "sub stream frames");
+            Assert.Equal((320, 180), (seen(player).width, seen(player).height));
+
+            manager.changeStreamType(ChannelStream.MAIN_STREAM);
+            waitFor(() => seen(player).width == 640, "main stream frames");
+            Assert.Equal(360, seen(player).height);
+            Assert.Equal(ChannelStream.MAIN_STREAM, mChannels[0].mCurrentStream);
+        }
+
+        [Fact]
+        public void PtzPanTiltZoomAndTourReachTheRecorder()
+        {
+            Player player = new Player();
+            MxChannelManager manager = assign(player);
+            manager.ptzPanTilt(MxPTZSetPanTiltTask.PTZ_PAN_TYPE_e.PTZ_PAN_RIGHT, MxPTZSetPanTiltTask.PTZ_TILT_TYPE_e.PTZ_TILT_UP, 2);
+            waitFor(() => mRecorder.Ptz(1).mPan == 1 && mRecorder.Ptz(1).mTilt == 1, "pan/tilt");
+            manager.setPTZZoom(PTZ_ZOOM_TYPE_e.PTZ_ZOOM_IN);
+            waitFor(() => mRecorder.Ptz(1).mZoom == 1, "zoom");
+            manager.resumePTZTour();
+            waitFor(() => mRecorder.Ptz(1).mTourOn, "tour");
+            Assert.NotEqual(MxVideoPlayerStatus_e.SURFACE_STATUS_VIDEO_ERROR, player.mStatus);
+        }
+
+        [Fact]
+        public void TwoWayAudioFramesArriveAtTheRecorderUntilStopped()
+        {
+            mApp.mAudioRecorder = new MxAudioRecorder(null);
+            var talk = new MxTwoWayCommManager(mApp);
+            Assert.True(talk.startTwoWayComm(new MxTwoWayCommModel { mCommMode = MxTwoWayCommMode_e.TWO_WAY_CHANNEL_MODE, mDeviceModel = mDevice, mChannelModel = mChannels[0] }));
+            waitFor(() => mRecorder.TalkFrames >= 3, "two-way audio frames at the recorder");
+            Assert.Equal(1280L * mRecorder.TalkFrames, mRecorder.TalkBytes, 1280.0);
+
+            talk.stopTwoWayComm();
+            waitFor(() => mRecorderLog.ToArray() is var log && Array.Exists(log, l => l.Contains("two-way audio to channel 1 ended")), "the recorder to end the two-way audio");
+        }
+
+        [Fact]
+        public void FrameHeaderRoundTrip()
+        {
+            var header = new MxFrameHeader
+            {
+                mediaFrmLen = 1320, timeStampSec = 1700000000, timeStampMsec = 999, audSampleFrq = 8000, codecType = 1, streamType = 1,
+                frmType = 0, fps = 10, vidLoss = 0, playBackStatus = 7, vidResolution = 3, chNo = 16,
+            };
+            header.EncodeFrameHeader(out byte[] bytes);
+            Assert.Equal(MxConstants.FSH_LEN, bytes.Length);
+            var decoded = new MxFrameHeader();
+            Assert.True(decoded.DecodeFrameHeader(bytes));
+            Assert.Equivalent(header, decoded);
+        }
+
+        [Theory]
+        [InlineData(0, 0x00)]
+        [InlineData(4, 39)]
+        [InlineData(-1, 0)]
+        public void BadFrameHeaderIsRefused(int offset, byte value)
+        {
+            new MxFrameHeader { mediaFrmLen = 100 }.EncodeFrameHeader(out byte[] bytes);
+            if (offset < 0) bytes = bytes[..39];
+            else bytes[offset] = value;
+            Assert.False(new MxFrameHeader().DecodeFrameHeader(bytes));
+        }
+
+        static MxMediaFrame frame(int ms, int size) =>
+            new MxMediaFrame { frameHeader = { timeStampSec = (uint)(ms / 1000), timeStampMsec = (ushort)(ms % 1000) }, payload = new byte[size] };
+
+        [Theory]
+        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO, 2000, 10)]
+        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_AUDIO, 1000, 10)]
+        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO, 16, 1 << 20)]
+        public void MediaQueueRefusesFramesBeyondItsLimits(MxMediaQueue.MEDIA_QUEUE_TYPE_e type, int limit, int size)
+        {
+            var queue = new MxMediaQueue(type);
+            for (int i = 0; i < limit; i++) Assert.Equal(MxError.ERR_NONE, queue.enque(frame(i * 100, size), out _));
+            Assert.Equal(MxError.ERROR_ENQUE, queue.enque(frame(limit * 100, size), out long duration));
+            Assert.Equal((limit - 1) * 100L, duration);
+
+            Assert.Equal(MxError.ERR_NONE, queue.deque(out MxMediaFrame first, out long bytes, out _, out long sleep));
+            Assert.Equal(0L, first.getTimeInMs());
+            Assert.Equal((limit - 1L) * size, bytes);
+            Assert.Equal(100L, sleep);
+            Assert.Equal(MxError.ERR_NONE, queue.enque(frame(limit * 100, size), out _));
+
+            queue.mEnableEnqueF = false;
+            queue.resetQueue();
+            Assert.Equal(MxError.ERROR_ENQUE, queue.enque(frame(0, size), out _));
+            Assert.Equal(MxError.ERR_NO_FRAME, queue.deque(out _, out _, out _, out _));
+        }
+    }
+}
