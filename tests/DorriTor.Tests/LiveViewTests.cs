@@ -48,8 +48,7 @@ namespace DorriTor.Tests
 
         public LiveViewTests()
         {
-            var dbg = new System.IO.StreamWriter("/tmp/h15-debug.log", true) { AutoFlush = true }; Console.SetOut(System.IO.TextWriter.Synchronized(dbg));
-            mRecorder = new Recorder { Port = 0, Channels = 4, Log = l => { mRecorderLog.Enqueue(l); Console.WriteLine("REC " + l); } };
+            mRecorder = new Recorder { Port = 0, Channels = 4, Log = mRecorderLog.Enqueue };
             mRecorder.Start();
             string login = mRecorder.Handle(string.Join(Recorder.FSP, "\x01REQ_LOG", "28575", "admin", "admin", "token", "\x04"));
             mApp = new MxApplication();
@@ -134,6 +133,23 @@ namespace DorriTor.Tests
             waitFor(() => seen(player).width == 640, "main stream frames");
             Assert.Equal(360, seen(player).height);
             Assert.Equal(ChannelStream.MAIN_STREAM, mChannels[0].mCurrentStream);
+        }
+
+        [Fact]
+        public void LiveAudioPlaysPcmIntoTheAudioTrackUntilExcluded()
+        {
+            Player player = new Player();
+            MxChannelManager manager = assign(player);
+            loginResult();
+            waitFor(() => seen(player).frames >= 1, "video frames");
+            manager.includeAudio();
+            var track = typeof(MxAudio).GetField("mAudioTrack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            waitFor(() => track.GetValue(mApp.mAudioPlayer) is Android.Media.AudioTrack t && t.BytesWritten >= 2 * Recorder.AUDIO_RATE / 2, "half a second of PCM in the AudioTrack");
+            Assert.Equal(MxConstants.Audio_state_e.PLAY, manager.getAudioState());
+
+            manager.excludeAudio();
+            waitFor(() => track.GetValue(mApp.mAudioPlayer) == null, "the audio player to be released");
+            Assert.Equal(MxConstants.Audio_state_e.OFF, manager.getAudioState());
         }
 
         [Fact]
