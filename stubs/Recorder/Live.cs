@@ -150,6 +150,7 @@ namespace RecorderStandIn
                 }
             }
             catch (Exception ex) when (ex is System.IO.IOException || ex is ObjectDisposedException || ex is SocketException) { }
+            catch (InvalidOperationException ex) { Log(ex.Message); }
             finally
             {
                 lock (mLock) mLive.Remove(live);

@@ -54,7 +54,10 @@ namespace RecorderStandIn
             string file = Path.Combine(dir, name);
             if (File.Exists(file) && new FileInfo(file).Length > 0) return File.ReadAllBytes(file);
             string tmp = file + "." + Guid.NewGuid().ToString("N");
-            using (Process p = Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y {args} \"{tmp}\"") { RedirectStandardError = true }))
+            Process started;
+            try { started = Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y {args} \"{tmp}\"") { RedirectStandardError = true }); }
+            catch (System.ComponentModel.Win32Exception ex) { throw new InvalidOperationException("ffmpeg not found: " + ex.Message); }
+            using (Process p = started)
             {
                 string err = p.StandardError.ReadToEnd();
                 p.WaitForExit();
