@@ -96,5 +96,131 @@ namespace DorriTor.Tests
                 WebRequest.DefaultWebProxy = proxy;
             }
         }
+        [Fact]
+        public async Task ConfigChainFillsModelChannelsAndMacThenLogsOut()
+        {
+            MxConfigTask task = new MxConfigTask(device(), this);
+            task.startDeviceConfigTask();
+            (bool success, int error, MxDeviceDBModel model) = await result(task);
+            Assert.Equal((true, 0), (success, error));
+            Assert.Equal(mRecorder.ModelName, model.mModel);
+            Assert.Equal(Enumerable.Range(1, mRecorder.Channels).Select(i => "Camera " + i), model.mChannelList.Select(c => c.mChannelName));
+            Assert.Equal(mRecorder.Mac, model.mDeviceMAC);
+            Assert.Empty(mRecorder.Sessions);
+        }
+
+        [Fact]
+        public async Task LogoutEndsTheSession()
+        {
+            MxLoginTask login = new MxLoginTask(device(), this, true);
+            login.startLoginTask();
+            MxDeviceDBModel model = (await result(login)).Item3;
+            Assert.Single(mRecorder.Sessions);
+            TaskCompletionSource<bool> loggedOut = new TaskCompletionSource<bool>();
+            MxLogoutTask logout = new MxLogoutTask(model, new LogoutListener(loggedOut));
+            logout.startLogoutTask();
+            Assert.True(await Task.WhenAny(loggedOut.Task, Task.Delay(5000)) == loggedOut.Task);
+            GC.KeepAlive(logout);
+            Assert.Empty(mRecorder.Sessions);
+        }
+
+        [Fact]
+        public async Task LoginSwitchesFromAnUnreachablePublicToThePrivateAddress()
+        {
+            MxDeviceDBModel model = device();
+            model.mLocalPort = closedPort();
+            model.mPrivateIP = "127.0.0.1";
+            model.mPrivatePort = mRecorder.Port;
+            MxLoginTask task = new MxLoginTask(model, this, true);
+            task.startLoginTask();
+            (bool success, int error, _) = await result(task);
+            Assert.Equal((true, 0), (success, error));
+            Assert.Equal((MxPreferredNetworkMode.PRIVATE, mRecorder.Port), (model.mLastConnectedNetwork, model.mResolvedPort));
+        }
+
+        [Fact]
+        public async Task StoredDeviceConnectsPollsAndStoresTheWaitingEvents()
+        {
+            DeviceConnectionApp.start();
+            MxDeviceDBModel model = device();
+            MxSightDBHelper.sharedInstance.insertData(model);
+            MxApplication.mSharedInstance.initNonP2PDeviceConnection();
+            try
+            {
+                for (int i = 0; i < 100 && MxSightDBHelper.sharedInstance.searchData<MxEventsDBModel>().Count(e => e.mDeviceUUID == model.mDeviceUUID) < 3; i++)
+                {
+                    await Task.Delay(100);
+                }
+                Assert.Equal(3, MxSightDBHelper.sharedInstance.searchData<MxEventsDBModel>().Count(e => e.mDeviceUUID == model.mDeviceUUID));
+                MxDeviceManager manager = MxApplication.mSharedInstance.mPoolManager.mDevicePool.mDeviceMgrs[model.mDeviceUUID];
+                Assert.Equal(MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE, manager.mDeviceStatus);
+                Assert.Single(mRecorder.Sessions);
+            }
+            finally
+            {
+                MxSightDBHelper.sharedInstance.deleteDeviceConfiguaration(model);
+                MxApplication.mSharedInstance.updateSelectedListForDevice(model, true, true);
+            }
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task SilentRecorderTimesOutAndClosedPortFailsToConnect(bool listening)
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            int port = ((IPEndPoint)silent.LocalEndpoint).Port;
+            if (!listening)
+            {
+                silent.Stop();
+            }
+            try
+            {
+                TaskCompletionSource<int> done = new TaskCompletionSource<int>();
+                ProbeTask task = new ProbeTask(port, done);
+                task.run(300);
+                Assert.True(await Task.WhenAny(done.Task, Task.Delay(5000)) == done.Task);
+                GC.KeepAlive(task);
+                Assert.Equal(listening ? MxError.ERR_SOCK_TIME_OUT : MxError.ERR_SOCK_CONNECT, await done.Task);
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
+
+        private sealed class LogoutListener : IMxLogoutTaskListener
+        {
+            private readonly TaskCompletionSource<bool> mDone;
+            public LogoutListener(TaskCompletionSource<bool> done) { mDone = done; }
+            public void onLogoutSuccess(MxLogoutTask task, MxDeviceDBModel deviceDbModel) => mDone.TrySetResult(true);
+            public void onLogoutFail(MxLogoutTask task, int errorCode, string errorMsg) => mDone.TrySetResult(false);
+        }
+
+        private sealed class ProbeTask : MxBaseTask
+        {
+            private readonly TaskCompletionSource<int> mDone;
+            public ProbeTask(int port, TaskCompletionSource<int> done) : base("127.0.0.1", port) { mDone = done; }
+            public void run(int timeOut) => startTaskWithCommand("\x01REQ_POL\x1E1\x1E\x04", TCP_READ_TIMEOUT: timeOut);
+            protected override void taskResult(int error, MxBaseTask baseTask, byte[] recBytes) => mDone.TrySetResult(error);
+        }
+    }
+
+    internal static class DeviceConnectionApp
+    {
+        private static readonly object sLock = new object();
+
+        public static void start()
+        {
+            lock (sLock)
+            {
+                if (MxApplication.mSharedInstance == null)
+                {
+                    new MxApplication().init();
+                }
+            }
+        }
     }
 }
+

@@ -40,6 +40,7 @@ namespace MeldaLor
         private bool mIsLenReadPending;
         private byte mLenSubType;
         private int mPendingSendCount;
+        private int mAttempt;
         private Timer mReadTimer;
 
         public MxBaseTask(string ip, int port)
@@ -130,6 +131,7 @@ namespace MeldaLor
                     mIsResultPending = true;
                     mIsLenReadPending = false;
                     stopReadTimer();
+                    mAttempt++;
                 }
 
                 if (mCommandBytes.Length == 0)
@@ -142,7 +144,8 @@ namespace MeldaLor
                 }
                 else
                 {
-                    Task.Run(() => sendDirectCommand());
+                    int attempt = mAttempt;
+                    Task.Run(() => sendDirectCommand(attempt));
                 }
             }
             catch (Exception ex)
@@ -288,7 +291,7 @@ namespace MeldaLor
             return (ipv4 ?? addresses.First()).ToString();
         }
 
-        private void sendDirectCommand()
+        private void sendDirectCommand(int attempt)
         {
             try
             {
@@ -308,13 +311,13 @@ namespace MeldaLor
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "{0} - connecting to {1}:{2}", GetType().Name, ip, port);
                 if (!communicator.connect(ip, port, GetType().Name, CONNECT_TIME_OUT))
                 {
-                    completeWithError(MxError.ERR_SOCK_CONNECT);
+                    completeWithError(MxError.ERR_SOCK_CONNECT, attempt);
                 }
             }
             catch (Exception ex)
             {
                 MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, ex.Message));
-                completeWithError(MxError.ERR_SOCK_CONNECT);
+                completeWithError(MxError.ERR_SOCK_CONNECT, attempt);
             }
         }
 
@@ -327,12 +330,14 @@ namespace MeldaLor
             }
 
             byte[] command;
+            int attempt;
             lock (mLockObj)
             {
                 if (!mIsResultPending)
                 {
                     return;
                 }
+                attempt = mAttempt;
                 command = mCommandBytes;
                 mPendingSendCount = command.Length;
                 startReadTimer();
@@ -340,16 +345,18 @@ namespace MeldaLor
 
             if (!getCommunicator().send(command))
             {
-                completeWithError(MxError.ERR_SEND_TO_SOCK);
+                completeWithError(MxError.ERR_SEND_TO_SOCK, attempt);
             }
         }
 
         internal void onTransportSend(byte[] sendBytes, int errorCode)
         {
             bool isCommand;
+            int attempt;
             lock (mLockObj)
             {
                 isCommand = mIsResultPending;
+                attempt = mAttempt;
             }
 
             if (errorCode != MxError.ERR_NONE)
@@ -375,7 +382,7 @@ namespace MeldaLor
             {
                 if (!getCommunicator().receive(SOCKET_RECEIVE_TYPE_e.SOCKET_RECEIVE_EOM, -1, 0))
                 {
-                    completeWithError(MxError.ERR_RECV_SOCK_EOM);
+                    completeWithError(MxError.ERR_RECV_SOCK_EOM, attempt);
                 }
             }
             else
@@ -442,11 +449,11 @@ namespace MeldaLor
             taskResultForLEN(errorCode, this, recvBytes, receiveSubType);
         }
 
-        private bool takePendingResult()
+        private bool takePendingResult(int attempt = -1)
         {
             lock (mLockObj)
             {
-                if (!mIsResultPending)
+                if (!mIsResultPending || (attempt >= 0 && attempt != mAttempt))
                 {
                     return false;
                 }
@@ -456,9 +463,9 @@ namespace MeldaLor
             }
         }
 
-        private void completeWithError(int error)
+        private void completeWithError(int error, int attempt = -1)
         {
-            if (takePendingResult())
+            if (takePendingResult(attempt))
             {
                 if (!isP2PDevice())
                 {
