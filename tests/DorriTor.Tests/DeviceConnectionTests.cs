@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using MeldaLor;
 using RecorderStandIn;
@@ -10,7 +9,7 @@ using Xunit;
 
 namespace DorriTor.Tests
 {
-    public class DeviceConnectionTests : IMxLoginTaskListener, IMxConfigTaskListner, IMxLogoutTaskListener, IDisposable
+    public class DeviceConnectionTests : IMxLoginTaskListener, IMxConfigTaskListner, IDisposable
     {
         private readonly Recorder mRecorder = new Recorder { Port = 0, HttpPort = 0, Log = _ => { } };
         private readonly TaskCompletionSource<(bool, int, MxDeviceDBModel)> mResult = new TaskCompletionSource<(bool, int, MxDeviceDBModel)>();
@@ -26,8 +25,6 @@ namespace DorriTor.Tests
         void IMxLoginTaskListener.onLoginFail(MxLoginTask task, int errorCode, string errorMsg) => mResult.TrySetResult((false, errorCode, null));
         void IMxConfigTaskListner.onConfigSuccess(MxConfigTask task, MxDeviceDBModel deviceDbModel) => mResult.TrySetResult((true, 0, deviceDbModel));
         void IMxConfigTaskListner.onConfigFail(MxConfigTask task, int errorCode, string errorMsg) => mResult.TrySetResult((false, errorCode, null));
-        void IMxLogoutTaskListener.onLogoutSuccess(MxLogoutTask task, MxDeviceDBModel deviceDbModel) => mResult.TrySetResult((true, 0, deviceDbModel));
-        void IMxLogoutTaskListener.onLogoutFail(MxLogoutTask task, int errorCode, string errorMsg) => mResult.TrySetResult((false, errorCode, null));
 
         private MxDeviceDBModel device(string password = "admin")
         {
