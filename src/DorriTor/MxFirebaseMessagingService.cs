@@ -18,6 +18,9 @@ namespace DorriTor
                 if (p0.Data != null && p0.Data.Count > 0)
                 {
                     MxLogger.printLine(MxLogger.LOG_TAG.INFO, "Message: " + p0.Data?.ToString());
+                    string value(string key) => p0.Data.TryGetValue(key, out string v) ? v : null;
+                    SightApplication.mSystemNotification.showPushNotification(this, new MxPushNotificationDataModel { mNotificationTitle = value(MxConstants.FCM_KEY_FOR_TITLE), mNotificationBody = value(MxConstants.FCM_KEY_FOR_BODY),
+                        mDeviceMAC = value(MxConstants.FCM_KEY_DEVICE_MAC), mEventDate = value(MxConstants.FCM_KEY_DATE_TIME), mClickAction = value(MxConstants.FCM_KEY_CLICK_ACTION) });
                 }
             }
             catch (Exception e)

@@ -22,7 +22,7 @@ namespace RecorderStandIn
     public sealed class Recorder : IDisposable
     {
         public const char SOM = '\x01', EOM = '\x04', SOT = '\x02', EOT = '\x03', SOI = '\x1C', EOI = '\x1D', FSP = '\x1E', FVS = '\x1F';
-        public const int OK = 0, ERR_CREDENTIALS = 5, ERR_SESSION = 1, ERR_REQUEST_FAILED = 70, POLL_EVENTS = 49, MORE_EVENTS = 51, PUSH_DISABLED = 1027;
+        public const int OK = 0, ERR_CREDENTIALS = 5, ERR_SESSION = 1, ERR_REQUEST_FAILED = 70, POLL_EVENTS = 49, MORE_EVENTS = 51, NO_EVENTS = 42, PUSH_DISABLED = 1027;
         public const int EVENT_PAGE = 10;
         public static readonly string[] EVENT_TYPES = { "ALL", "CAMERA", "SENSOR", "ALARM", "SYSTEM", "STORAGE", "NETWORK", "OTHER", "USER", "COSEC" };
 
@@ -229,7 +229,7 @@ namespace RecorderStandIn
             List<RecorderEvent> found = mEvents.Where(e => e.mTime >= start && e.mTime.AddTicks(-(e.mTime.Ticks % TimeSpan.TicksPerMinute)) <= end
                 && (type == 0 || e.mType == type) && ((mask >> (e.mType - 1)) & 1) == 1).ToList();
             string[] items = found.Take(count).Select((e, i) => eventItem(e, (i + 1).ToString())).ToArray();
-            return reply("RPL_CMD", found.Count > count ? MORE_EVENTS : OK, items);
+            return reply("RPL_CMD", found.Count == 0 ? NO_EVENTS : found.Count > count ? MORE_EVENTS : OK, items);
         }
 
         private static string eventItem(RecorderEvent e, string index)

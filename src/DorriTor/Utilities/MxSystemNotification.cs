@@ -169,6 +169,8 @@ namespace DorriTor
                 extras.PutString(BundleKeyTitle, notificationModel.mNotificationTitle);
                 extras.PutString(BundleKeyBody, notificationModel.mNotificationBody);
                 extras.PutString(BundleKeyCategory, notificationModel.mClickAction);
+                extras.PutString(MeldaLor.MxConstants.FCM_KEY_DEVICE_MAC, notificationModel.mDeviceMAC);
+                extras.PutString(MeldaLor.MxConstants.FCM_KEY_DATE_TIME, notificationModel.mEventDate);
 
                 //Right now there is just one screen to show for all notifications.
                 Type tyActivity = typeof(MxEventLogListActivity);

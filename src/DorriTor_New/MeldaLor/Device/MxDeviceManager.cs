@@ -1218,7 +1218,7 @@ namespace MeldaLor
             try
             {
                 mEventReceiveIsOn = false;
-                if (errorCode == MxError.ERR_NONE)
+                if (errorCode == MxError.ERR_NONE || errorCode == MxConstants.ERROR_MORE_EVENT_AVAILABLE)
                 {
                     if (eventsList != null && eventsList.Count > 0)
                     {
