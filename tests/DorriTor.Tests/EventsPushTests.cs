@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -28,12 +27,11 @@ namespace DorriTor.Tests
 
         public EventsPushTests(AppDataFixture fixture)
         {
-            if (MxApplication.mSharedInstance.mPoolManager == null)
-            {
-                MxApplication.mSharedInstance.init();
-            }
-            SightApplication.mApplicationNew = MxApplication.mSharedInstance;
-            SightApplication.mSystemNotification ??= new MxSystemNotification(Application.Context);
+            Looper.UiDispatcher = action => action();
+            Activity.Finisher = null;
+            fixture.freshDatabase();
+            SightApplication.mApplicationNew = new MxApplication();
+            SightApplication.mSystemNotification = new MxSystemNotification(Application.Context);
             mRecorder.Start();
         }
 
@@ -132,7 +130,6 @@ namespace DorriTor.Tests
             {
                 mRecorder.RaiseEvent("CAMERA", 1 + i % 4);
             }
-            MxSightDBHelper.sharedInstance.deleteTable<MxEventsDBModel>();
             MxDeviceManager manager = new MxDeviceManager(null, dev, null);
             SightApplication.mApplicationNew.mCurrentAdapter = new MxHomeAdapter(this, SightApplication.mApplicationNew);
             List<int> codes = new List<int>();
@@ -166,6 +163,7 @@ namespace DorriTor.Tests
         [Fact]
         public async Task PushEnabledWithTheTokenReadsBackAndStoredDeviceIsDisabled()
         {
+            SightApplication.mApplicationNew.init();
             new MxFirebaseMessagingService().OnNewToken(TOKEN);
             Assert.Equal(TOKEN, MxSightDBHelper.sharedInstance.getFCMToken());
             MxDeviceDBModel dev = await loggedIn();
