@@ -9,6 +9,8 @@ namespace RecorderStandIn
         public static int Main(string[] args)
         {
             Recorder recorder = new Recorder { HttpPort = 80 };
+            P2PTunnel tunnel = new P2PTunnel(recorder);
+            Cloud cloud = new Cloud();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string value = args[i + 1];
@@ -22,12 +24,23 @@ namespace RecorderStandIn
                     case "--mac": recorder.Mac = value; break;
                     case "--host-name": recorder.HostName = value; break;
                     case "--http-port": recorder.HttpPort = int.Parse(value); break;
+                    case "--cloud-port": cloud.Port = int.Parse(value); break;
+                    case "--p2p-port": tunnel.Port = int.Parse(value); break;
+                    case "--relay-port": tunnel.RelayPort = int.Parse(value); break;
+                    case "--p2p-direct": tunnel.DirectReachable = value != "off"; break;
+                    case "--cloud-refuse": tunnel.RefuseReason = int.Parse(value); break;
                     default:
-                        Console.Error.WriteLine("usage: Recorder [--port 8000] [--user admin] [--password admin] [--channels 4] [--model N-M3-16] [--mac 00:1B:09:AA:BB:CC] [--host-name NAME] [--http-port 80 (-1 = off)]");
+                        Console.Error.WriteLine("usage: Recorder [--port 8000] [--user admin] [--password admin] [--channels 4] [--model N-M3-16] [--mac 00:1B:09:AA:BB:CC] [--host-name NAME] [--http-port 80 (-1 = off)] [--cloud-port 5555 (-1 = off)] [--p2p-port 0] [--relay-port 0] [--p2p-direct on|off] [--cloud-refuse REASON]");
                         return 2;
                 }
             }
             recorder.Start();
+            if (cloud.Port >= 0)
+            {
+                tunnel.Start();
+                cloud.Register(tunnel);
+                cloud.Start();
+            }
             Console.WriteLine("type: event TYPE CHANNEL [EVENT [STATE]]   (TYPE: " + string.Join(", ", Recorder.EVENT_TYPES.Skip(1)) + " or 1-9), events, quit");
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -51,6 +64,8 @@ namespace RecorderStandIn
                 }
             }
             if (line == null) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+            cloud.Stop();
+            tunnel.Stop();
             recorder.Stop();
             return 0;
         }
