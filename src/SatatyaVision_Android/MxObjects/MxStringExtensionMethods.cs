@@ -14,8 +14,8 @@ namespace MeldaLor
 
             while (!exit)
             {
-                indexStart = text.IndexOf(startString);
-                indexEnd = text.IndexOf(endString);
+                indexStart = text.IndexOf(startString, StringComparison.Ordinal);
+                indexEnd = text.IndexOf(endString, StringComparison.Ordinal);
 
                 if (startString.Equals(endString))
                 {

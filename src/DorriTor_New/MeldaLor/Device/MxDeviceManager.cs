@@ -332,6 +332,8 @@ namespace MeldaLor
                         break;
                     case DEVICE_STATUS.CONNECTING_DEVICE:
                     case DEVICE_STATUS.CONNECTING_RELAY:
+                    case DEVICE_STATUS.AUTHENTICATING_CLOUD:
+                    case DEVICE_STATUS.AUTHENTICATING_CLOUD_FOR_RELAY:
                         error = MxError.ERR_NONE;
                         if (p2pManager != null)
                         {
@@ -361,7 +363,7 @@ namespace MeldaLor
                         {
                             prepareDeviceModel(mDeviceDBModel, ref mTempDBModel);
                             mP2PLoginManager = new MxP2PLoginManager(this, mTempDBModel, mP2PManager);
-                            if (mDeviceDBModel.mP2PDeviceStatus == DEVICE_STATUS.CONNECTING_RELAY)
+                            if (mDeviceDBModel.mP2PDeviceStatus == DEVICE_STATUS.CONNECTING_RELAY || mDeviceDBModel.mP2PDeviceStatus == DEVICE_STATUS.AUTHENTICATING_CLOUD_FOR_RELAY)
                             {
                                 mP2PLoginManager.initP2PConnectionRequestToRelay();
                             }

@@ -1004,10 +1004,10 @@ namespace MeldaLor
 
                 if (mCurrentCommandDetails != null && mCurrentCommandDetails.mListener != null)
                 {
-                    mCurrentCommandDetails.mRawResponseData = data;
-                    mCurrentCommandDetails.mListener.onResponseReceived(mCurrentCommandDetails);
-
+                    MxP2PCommandDetails details = mCurrentCommandDetails;
+                    details.mRawResponseData = data;
                     performPostReceiveOperation(false);
+                    details.mListener.onResponseReceived(details);
                 }
                 else if (mListenerList != null && mListenerList.Count > 0)
                 {

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MeldaLor;
+using RecorderStandIn;
+using Xunit;
+
+namespace DorriTor.Tests
+{
+    public class P2PTests : IMxCloudConnectionManagerListener, IMxDeviceLoginListener, IDisposable
+    {
+        private static int sMacNo;
+        private readonly Recorder mRecorder;
+        private readonly P2PTunnel mTunnel;
+        private readonly Cloud mCloud;
+        private readonly TaskCompletionSource<(MxDeviceDBModel, string)> mCloudResult = new TaskCompletionSource<(MxDeviceDBModel, string)>();
+        private readonly TaskCompletionSource<(bool, MxDeviceManager, int)> mLoginResult = new TaskCompletionSource<(bool, MxDeviceManager, int)>();
+        private MxDeviceDBModel mDevice;
+
+        public P2PTests()
+        {
+            Action<string> quiet = line => { };
+            mRecorder = new Recorder { Port = 0, Log = quiet, Mac = string.Format("00:1B:09:AA:{0:X2}:{1:X2}", Environment.ProcessId % 256, Interlocked.Increment(ref sMacNo)) };
+            mRecorder.Start();
+            mTunnel = new P2PTunnel(mRecorder) { Log = quiet };
+            mTunnel.Start();
+            mCloud = new Cloud { Port = 0, Log = quiet };
+            mCloud.Register(mTunnel);
+            mCloud.Start();
+            MxConstants.changeIP("127.0.0.1", mCloud.Port);
+        }
+
+        public void Dispose()
+        {
+            if (mDevice != null)
+            {
+                MxApplication.mSharedInstance.stopP2PDeviceConnection(mDevice.mDeviceUUID, true);
+                MxSightDBHelper.sharedInstance.deleteData(mDevice);
+                MxApplication.mSharedInstance.updateDeviceList(null, false);
+            }
+            mCloud.Stop();
+            mTunnel.Stop();
+            mRecorder.Stop();
+        }
+
+        void IMxCloudConnectionManagerListener.connectionSuccess(MxDeviceDBModel deviceDBModel, MxP2PCommunicationManager manager) => mCloudResult.TrySetResult((deviceDBModel, null));
+        void IMxCloudConnectionManagerListener.connectionFailed(string errorMsg) => mCloudResult.TrySetResult((null, errorMsg));
+        void IMxCloudConnectionManagerListener.updateProcessStatus(LOGIN_PROCESS_STATUS loginStatus, bool isSuccess, bool isResponse, bool shouldClear) { }
+        void IMxDeviceLoginListener.onDeviceLoginResult(bool isLoginSuccess, MxDeviceManager deviceMgr, int errorCode, string errorMsg) => mLoginResult.TrySetResult((isLoginSuccess, deviceMgr, errorCode));
+        void IMxDeviceLoginListener.onDevicePollfail(MxDeviceManager deviceMgr, int errorCode) { }
+        void IMxDeviceLoginListener.onDeviceLogout(MxDeviceManager deviceMgr, int errorCode) { }
+
+        private static async Task<T> within<T>(Task<T> task, int ms, string what)
+        {
+            Assert.True(await Task.WhenAny(task, Task.Delay(ms)) == task, what + " within " + ms + " ms");
+            return await task;
+        }
+
+        private static async Task until(Func<bool> condition, int ms, string what)
+        {
+            for (int waited = 0; !condition(); waited += 50)
+            {
+                Assert.True(waited < ms, what + " within " + ms + " ms");
+                await Task.Delay(50);
+            }
+        }
+
+        private MxCloudConnectionManager startCloudConnection(string deviceId)
+        {
+            MxCloudConnectionModel model = new MxCloudConnectionModel
+            {
+                mRequestConnectionType = MxCloudConnectionRequestType.P2P_Connection,
+                mDeviceId = deviceId,
+                mClientType = MxP2PClientType.MOBILE,
+                mClientUniqueId = "p2p-test",
+                mMobileVersion = "1.0",
+                mClientModel = "test",
+                mClientConnMode = string.Empty,
+                mCloudServerIP = MxConstants.CLOUD_SERVER_ADDRESS,
+                mCloudServerPort = MxConstants.CLOUD_SERVER_PORT,
+                mP2PDeviceStatus = MxDeviceManager.DEVICE_STATUS.DISCONNECTED_DEVICE
+            };
+            MxCloudConnectionManager manager = new MxCloudConnectionManager(model, this);
+            manager.initCloudConnectionRequest();
+            return manager;
+        }
+
+        private async Task<MxDeviceManager> connectP2PDevice()
+        {
+            if (MxApplication.mSharedInstance == null)
+            {
+                new MxApplication().init();
+            }
+            mDevice = new MxDeviceDBModel
+            {
+                mDeviceName = "P2P recorder",
+                mConnectionMode = MxDeviceDBModel.MxDeviceConnectionMode_e.DEVICE_CONNECTION_MODE_P2P,
+                mDeviceIdentifier = mRecorder.Mac,
+                mUsrNm = mRecorder.User,
+                mPswd = mRecorder.Password
+            };
+            MxSightDBHelper.sharedInstance.insertData(mDevice);
+            MxApplication.mSharedInstance.updateDeviceList(null, false);
+            MxApplication.mSharedInstance.mPoolManager.startDeviceConnection(mDevice, this);
+            (bool ok, MxDeviceManager manager, int error) = await within(mLoginResult.Task, 10000, "P2P login result");
+            Assert.True(ok, "P2P login failed with " + error);
+            return manager;
+        }
+
+        [Fact]
+        public async Task CloudHandshakeGivesTheDeviceDetails()
+        {
+            MxCloudConnectionManager manager = startCloudConnection(mRecorder.Mac);
+            (MxDeviceDBModel device, string error) = await within(mCloudResult.Task, 5000, "cloud answer");
+            Assert.Null(error);
+            Assert.Equal(("127.0.0.1", mTunnel.Port, "127.0.0.1", mTunnel.Port), (device.mLocalIP, device.mLocalPort, device.mP2PPublicIP, device.mP2PPublicPort));
+            Assert.Equal(mRecorder.Mac, device.mDeviceIdentifier);
+            Assert.Matches("^[0-9]{15}$", device.mDeviceToken);
+            Assert.True(device.mDeviceFallbackEnable);
+            Assert.Equal(MxDeviceManager.DEVICE_STATUS.AUTHENTICATING_CLOUD, device.mP2PDeviceStatus);
+            manager.Dispose();
+        }
+
+        [Theory]
+        [InlineData(false, 0, "Invalid device ID")]
+        [InlineData(true, 102, "Device is offline")]
+        public async Task CloudRefusalShowsTheReason(bool knownDevice, int reason, string text)
+        {
+            mTunnel.RefuseReason = reason;
+            MxCloudConnectionManager manager = startCloudConnection(knownDevice ? mRecorder.Mac : "00:1B:09:00:00:01");
+            (MxDeviceDBModel device, string error) = await within(mCloudResult.Task, 5000, "cloud answer");
+            Assert.Null(device);
+            Assert.Equal(text, error);
+            manager.Dispose();
+        }
+
+        [Fact]
+        public async Task P2PDeviceConnectsThroughTheTunnelAndLogsIn()
+        {
+            await connectP2PDevice();
+            Assert.Single(mRecorder.Sessions);
+            MxDeviceDBModel saved = MxApplication.mSharedInstance.mDeviceList.Single(d => d.mDeviceUUID == mDevice.mDeviceUUID);
+            Assert.Equal(MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE, saved.mP2PDeviceStatus);
+            Assert.Equal(new[] { "Camera 1", "Camera 2", "Camera 3", "Camera 4" }, saved.mChannelList.Select(c => c.mChannelName));
+            Assert.Contains(mTunnel.SessionLog, l => l.Contains("<- HANDSHAKE_REQ"));
+            Assert.Contains(mTunnel.SessionLog, l => l.Contains("<- HANDSHAKE_ACK"));
+            await until(() => mTunnel.SessionLog.Any(l => l.Contains("-> HEARTBEAT_RESP")), 3000, "first heartbeat");
+        }
+    }
+}
