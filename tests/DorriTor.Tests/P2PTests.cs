@@ -148,5 +148,81 @@ namespace DorriTor.Tests
             Assert.Contains(mTunnel.SessionLog, l => l.Contains("<- HANDSHAKE_ACK"));
             await until(() => mTunnel.SessionLog.Any(l => l.Contains("-> HEARTBEAT_RESP")), 3000, "first heartbeat");
         }
+        [Fact]
+        public async Task BackgroundSendsHoldAndForegroundResumes()
+        {
+            MxDeviceManager manager = await connectP2PDevice();
+            MxApplication.mSharedInstance.sendHoldRequestToP2PDevices();
+            await until(() => mTunnel.SessionLog.Any(l => l.Contains("-> HOLD_RESP")), 3000, "hold");
+            Assert.Equal(MxDeviceManager.DEVICE_STATUS.HOLD, manager.mDeviceStatus);
+            MxApplication.mSharedInstance.sendResumeRequestToP2PDevice();
+            await until(() => mTunnel.SessionLog.Any(l => l.Contains("-> RESUME_RESP")) && manager.mDeviceStatus == MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE, 3000, "resume");
+        }
+
+        [Fact]
+        public async Task ThirdMissedHeartbeatDisconnectsTheDevice()
+        {
+            MxDeviceManager manager = await connectP2PDevice();
+            mTunnel.AnswerHeartbeats = false;
+            MxP2PLoginManager login = manager.mP2PLoginManager;
+            login.onCommunicationFailed(MxError.ERR_SOCK_TIME_OUT);
+            login.onCommunicationFailed(MxError.ERR_SOCK_TIME_OUT);
+            Assert.Equal(MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE, manager.mDeviceStatus);
+            login.onCommunicationFailed(MxError.ERR_SOCK_TIME_OUT);
+            Assert.Equal(MxDeviceManager.DEVICE_STATUS.DISCONNECTED_DEVICE, manager.mDeviceStatus);
+        }
+
+        private const string MAC = "00:1B:09:12:34:56", TOKEN = "482913375501827", STAMP = "20240102030405678";
+
+        [Fact]
+        public void SessionIdCipherRoundTripsAndFitsTheFixedField()
+        {
+            string text = MxP2PDataUtils.getP2PSessionIDTextToEncryptForDevice(TOKEN, MAC, MxP2PClientType.MOBILE);
+            string sent = MxP2PDataUtils.generateEncryptedP2PSessionIdForDevice(TOKEN, 40000, 41000, STAMP, MAC, MxP2PClientType.MOBILE);
+            Assert.Equal(44, sent.Length);
+            Assert.Equal(text, MxP2PDataUtils.getDecryptedP2PSessionIdFromDevice(sent, 40000, 41000, STAMP, MAC));
+            Assert.NotEqual(text, MxP2PDataUtils.getDecryptedP2PSessionIdFromDevice(sent, 40001, 41000, STAMP, MAC));
+            Assert.Equal("a longer text, 2 blocks and more", MxP2PCryptoParser.decryptData(MxP2PCryptoParser.encryptData("a longer text, 2 blocks and more", "pwd", "salt"), "pwd", "salt", true));
+        }
+
+        private sealed class RecordingManager : MxP2PCommunicationManager
+        {
+            public readonly List<MxP2PSessionMsgType> mSent = new List<MxP2PSessionMsgType>();
+
+            public RecordingManager() : base("test", MxCommunicationEP.Device, MxP2PConnectionMode.TCP, "test") { }
+
+            public override sbyte sendP2PSessionMsg(object model, IMxListener listener, int uniqueId, int retransmit, int klv, bool secondIp, string publicIp, int publicPort, bool keepListening)
+            {
+                mSent.Add(((MxP2PTCPSessionModel)model).mP2PSessionMsgType);
+                return MxError.ERR_NONE;
+            }
+        }
+
+        [Theory]
+        [InlineData("valid", true)]
+        [InlineData("flipped", false)]
+        [InlineData("client type", false)]
+        [InlineData("other timestamp", false)]
+        public void HandshakeAnswerIsAcceptedOnlyWithTheDevicesSessionId(string answer, bool accepted)
+        {
+            MxDeviceDBModel device = new MxDeviceDBModel
+            {
+                mConnectionMode = MxDeviceDBModel.MxDeviceConnectionMode_e.DEVICE_CONNECTION_MODE_P2P,
+                mDeviceIdentifier = MAC, mDeviceToken = TOKEN, mClientPublicPort = 40000, mP2PPublicPort = 41000,
+                mRequestFrom = MxDeviceDBModel.MxRequestFromPage.PUSH_DISABLE
+            };
+            RecordingManager manager = new RecordingManager();
+            MxP2PLoginManager login = new MxP2PLoginManager(null, device, manager);
+            login.initP2PConnectionRequestToDevice();
+            DateTime time = DateTime.ParseExact(STAMP, "yyyyMMddHHmmssfff", System.Globalization.CultureInfo.InvariantCulture);
+            string session = MxP2PDataUtils.generateEncryptedP2PSessionIdForDevice(TOKEN, 40000, 41000, answer == "other timestamp" ? "20240102030405679" : STAMP, MAC,
+                answer == "client type" ? MxP2PClientType.MOBILE : MxP2PClientType.NVR);
+            if (answer == "flipped") session = (session[0] == 'A' ? 'B' : 'A') + session.Substring(1);
+            login.onResponseReceived(new MxP2PCommandDetails
+            {
+                mResponseData = new MxP2PTCPSessionModel { mP2PSessionMsgType = MxP2PSessionMsgType.HANDSHAKE_RESP, mMsgUniqueId = 20000, mP2PDeviceId = MAC, mP2PSessionId = session, mTimeStemp = time }
+            });
+            Assert.Equal(accepted ? new[] { MxP2PSessionMsgType.HANDSHAKE_REQ, MxP2PSessionMsgType.HANDSHAKE_ACK } : new[] { MxP2PSessionMsgType.HANDSHAKE_REQ }, manager.mSent);
+        }
     }
 }
