@@ -328,6 +328,23 @@ namespace Android.App
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => mButtons[whichButton] = (text, handler);
         public string GetButtonText(int whichButton) => mButtons.TryGetValue(whichButton, out var b) ? b.Text : null;
 
+        public override void Show()
+        {
+            if (((ViewGroup)Window.DecorView).ChildCount == 0 && (View != null || mButtons.Count > 0))
+            {
+                var content = new Android.Widget.LinearLayout(Context) { Orientation = Android.Widget.Orientation.Vertical };
+                if (View != null) content.AddView(View);
+                foreach (int which in mButtons.Keys.OrderByDescending(k => k))
+                {
+                    var button = new Android.Widget.Button(Context) { Id = Android.Resource.Id.Button1 - 1 - which, Text = mButtons[which].Text };
+                    button.Click += (s, e) => Click(which);
+                    content.AddView(button);
+                }
+                Window.SetContentView(content);
+            }
+            base.Show();
+        }
+
         public void Click(int whichButton)
         {
             if (mButtons.TryGetValue(whichButton, out var b)) b.Handler?.Invoke(this, new DialogClickEventArgs(whichButton));
@@ -407,9 +424,10 @@ namespace Android.App
         public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth) : this(context, 0, listener, year, month, dayOfMonth) { }
         public DatePickerDialog(Context context, int themeResId, IOnDateSetListener listener, int year, int monthOfYear, int dayOfMonth) : base(context)
         {
-            DatePicker = new Android.Widget.DatePicker(context);
+            DatePicker = new Android.Widget.DatePicker(context) { Id = Com.Android.Internal.Resource.Id.datePicker };
             UpdateDate(year, monthOfYear, dayOfMonth);
-            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => listener?.OnDateSet(DatePicker, Year, Month, DayOfMonth));
+            SetView(DatePicker);
+            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => listener?.OnDateSet(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth));
             SetButton((int)DialogButtonType.Negative, "Cancel", null);
         }
 
@@ -417,7 +435,7 @@ namespace Android.App
         public int Year { get; private set; }
         public int Month { get; private set; }
         public int DayOfMonth { get; private set; }
-        public void UpdateDate(int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; }
+        public void UpdateDate(int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; DatePicker.UpdateDate(year, month, dayOfMonth); }
     }
 
     public partial class TimePickerDialog : AlertDialog
@@ -430,15 +448,17 @@ namespace Android.App
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : this(context, 0, listener, hourOfDay, minute, is24HourView) { }
         public TimePickerDialog(Context context, int themeResId, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
-            var picker = new Android.Widget.TimePicker(context);
+            mPicker = new Android.Widget.TimePicker(context) { Id = Com.Android.Internal.Resource.Id.timePicker };
             UpdateTime(hourOfDay, minute);
-            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => listener?.OnTimeSet(picker, HourOfDay, Minute));
+            SetView(mPicker);
+            SetButton((int)DialogButtonType.Positive, "OK", (s, e) => listener?.OnTimeSet(mPicker, mPicker.Hour, mPicker.Minute));
             SetButton((int)DialogButtonType.Negative, "Cancel", null);
         }
 
         public int HourOfDay { get; private set; }
         public int Minute { get; private set; }
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { HourOfDay = hourOfDay; Minute = minuteOfHour; }
+        readonly Android.Widget.TimePicker mPicker;
+        public void UpdateTime(int hourOfDay, int minuteOfHour) { HourOfDay = hourOfDay; Minute = minuteOfHour; mPicker.Hour = hourOfDay; mPicker.Minute = minuteOfHour; }
     }
 
     public partial class Fragment : Java.Lang.Object

@@ -31,12 +31,27 @@ namespace Android
 
         public sealed partial class Id : Java.Lang.Object
         {
+            public const int Button1 = 16908313;
+            public const int Button2 = 16908314;
+            public const int Button3 = 16908315;
             public const int Home = 16908332;
         }
 
         public sealed partial class Layout : Java.Lang.Object
         {
             public const int SimpleDropDownItem1Line = 17367050;
+        }
+    }
+}
+
+namespace Com.Android.Internal
+{
+    internal static class Resource
+    {
+        public static class Id
+        {
+            public const int datePicker = 16909117;
+            public const int timePicker = 16909464;
         }
     }
 }

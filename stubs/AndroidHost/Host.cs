@@ -99,7 +99,13 @@ namespace AndroidHost
                     case "check": Invoke(() => ((CompoundButton)Find(Arg(1))).PerformClick()); break;
                     case "type":
                         string text = line.Length > line.IndexOf(Arg(1)) + Arg(1).Length ? line.Substring(line.IndexOf(Arg(1)) + Arg(1).Length + 1) : "";
-                        Invoke(() => { var v = (TextView)Find(Arg(1)); v.RequestFocus(); v.Text = text; });
+                        Invoke(() =>
+                        {
+                            var found = Find(Arg(1));
+                            if (found is DatePicker dp) { var d = DateTime.ParseExact(text, "yyyy-MM-dd", null); dp.UpdateDate(d.Year, d.Month - 1, d.Day); return; }
+                            if (found is TimePicker tp) { var t = TimeSpan.ParseExact(text, "h\\:mm", null); tp.Hour = t.Hours; tp.Minute = t.Minutes; return; }
+                            var v = (TextView)found; v.RequestFocus(); v.Text = text;
+                        });
                         break;
                     case "item":
                     case "longitem":
@@ -288,9 +294,6 @@ namespace AndroidHost
                     if (d is AlertDialog a)
                     {
                         if (a.Message != null) sb.AppendLine("  \"" + a.Message + "\"");
-                        foreach (DialogButtonType b in Enum.GetValues(typeof(DialogButtonType)))
-                            if (a.GetButtonText((int)b) is string t) sb.AppendLine("  [" + b + ": " + t + "]");
-                        if (a.View != null) Tree(sb, a.View, 1, null);
                     }
                     Children(sb, d.Window.DecorView);
                 }
@@ -313,6 +316,8 @@ namespace AndroidHost
             sb.Append(v.GetType().Name);
             if (v.Id != -1) { try { sb.Append(' ').Append(Resources.System.GetResourceEntryName(v.Id)); } catch (Resources.NotFoundException) { } }
             if (v is CompoundButton cb) sb.Append(cb.Checked ? " [x]" : " [ ]");
+            if (v is DatePicker dp) sb.Append($" {dp.Year:D4}-{dp.Month + 1:D2}-{dp.DayOfMonth:D2}");
+            if (v is TimePicker tp) sb.Append($" {tp.Hour:D2}:{tp.Minute:D2}");
             if (v is TextView tv)
             {
                 if (tv.Text.Length > 0) sb.Append(" \"").Append(tv.Text.Replace("\n", "\\n")).Append('"');
