@@ -46,9 +46,8 @@ namespace MeldaLor
         {
             try
             {
-                List<MxEventsDBModel> events = MxSightDBHelper.sharedInstance.getLiveEventList() ?? new List<MxEventsDBModel>();
                 receiveEventsList.Clear();
-                receiveEventsList.AddRange(events.OrderByDescending(evt => evt.mStartDateTime));
+                receiveEventsList.AddRange(MxUtils.getProcessedEventList(MxSightDBHelper.sharedInstance.getLiveEventList()));
                 prepareFilterLists();
                 filterLiveEventList();
             }
@@ -79,10 +78,7 @@ namespace MeldaLor
         {
             try
             {
-                foreach (string uuid in receiveEventsList.Select(evt => evt.mDeviceUUID).Distinct().ToList())
-                {
-                    MxSightDBHelper.sharedInstance.deleteLiveEvent(uuid);
-                }
+                MxSightDBHelper.sharedInstance.deleteReadLiveEvent();
                 receiveEventsList.Clear();
                 filteredEventsList.Clear();
                 mDeviceFilterList.Clear();
@@ -231,15 +227,23 @@ namespace MeldaLor
 
         private void prepareFilterLists()
         {
+            if (!mDeviceFilterList.Exists(dev => dev.mDeviceUUID == "-1"))
+            {
+                mDeviceFilterList.Insert(0, new MxFilterDialogModel("-1", "ALL"));
+            }
+            if (!mEventFilterList.Exists(e => e.mEventType == 0 && e.mEvent == 0))
+            {
+                mEventFilterList.Insert(0, new MxFilterDialogModel(0, 0, "ALL"));
+            }
             foreach (MxEventsDBModel evt in receiveEventsList)
             {
                 if (!mDeviceFilterList.Exists(dev => dev.mDeviceUUID == evt.mDeviceUUID))
                 {
-                    mDeviceFilterList.Add(new MxFilterDialogModel(evt.mDeviceUUID, evt.mDeviceName));
+                    mDeviceFilterList.Add(new MxFilterDialogModel(evt.mDeviceUUID, evt.mNvrName));
                 }
                 if (!mEventFilterList.Exists(e => e.mEventType == (byte)evt.mEventType && e.mEvent == evt.mEvent))
                 {
-                    mEventFilterList.Add(new MxFilterDialogModel((int)(byte)evt.mEventType, evt.mEvent, evt.mEventName));
+                    mEventFilterList.Add(new MxFilterDialogModel((int)(byte)evt.mEventType, evt.mEvent, MxConstants.EventTypeEventNameDict[evt.mEventType].Find(ev => ev.mEventID == evt.mEvent).mEventName));
                 }
             }
         }
