@@ -21,12 +21,16 @@ namespace AndroidHost
     public sealed class Host
     {
         const string LeanbackLauncher = "android.intent.category.LEANBACK_LAUNCHER";
+        public const string FcmToken = "dorritor-host-fcm-token";
+        static readonly string[] NotificationKeys = { "title", "body", "click_action", "icon", "sound", "tag", "color" };
 
         readonly TextWriter mOut;
         readonly BlockingCollection<Action> mQueue = new BlockingCollection<Action>();
         readonly List<Activity> mStack = new List<Activity>();
         readonly Dictionary<Activity, (Activity Caller, int Code)> mResultTo = new Dictionary<Activity, (Activity, int)>();
         (Activity Caller, int Code)? mPendingPick;
+        Firebase.Messaging.FirebaseMessagingService mMessaging;
+        int mNotificationId;
         Thread mUiThread;
         long mRan;
 
@@ -58,17 +62,25 @@ namespace AndroidHost
                 Application = (Application)(ctor != null ? ctor.Invoke(new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }) : Activator.CreateInstance(type));
                 ((UiModeManager)Application.GetSystemService(Context.UiModeService)).CurrentModeType = Television ? UiMode.TypeTelevision : UiMode.TypeNormal;
                 Application.OnCreate();
+                var service = App.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && t.GetCustomAttribute<ServiceAttribute>() != null);
+                if (service == null) return;
+                mMessaging = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(service);
+                mMessaging.OnCreate();
+                string marker = Path.Combine(DataDir, "fcm-token");
+                if (!File.Exists(marker)) { File.WriteAllText(marker, FcmToken); mMessaging.OnNewToken(FcmToken); }
             });
-            var launch = activity != null ? IntentFor(activity, extras) : new Intent(Intent.ActionMain).AddCategory(Television ? LeanbackLauncher : Intent.CategoryLauncher);
-            if (launch.Component == null)
-            {
-                var launcher = App.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>()
-                    .Any(f => f.Actions.Contains(Intent.ActionMain) && f.Categories != null && f.Categories.Contains(launch.Categories.First())));
-                launch.SetComponent(new ComponentName(Application, launcher ?? throw new InvalidOperationException("no launcher activity")));
-            }
+            var launch = activity != null ? IntentFor(activity, extras) : LauncherIntent();
             Post(() => StartActivity(Application, launch, -1));
             Settle();
             mOut.Write(Screen());
+        }
+
+        Intent LauncherIntent()
+        {
+            var launch = new Intent(Intent.ActionMain).AddCategory(Television ? LeanbackLauncher : Intent.CategoryLauncher);
+            var launcher = App.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>()
+                .Any(f => f.Actions.Contains(Intent.ActionMain) && f.Categories != null && f.Categories.Contains(launch.Categories.First())));
+            return launch.SetComponent(new ComponentName(Application, launcher ?? throw new InvalidOperationException("no launcher activity")));
         }
 
         public void Run(TextReader input)
@@ -121,7 +133,10 @@ namespace AndroidHost
                     case "start": Invoke(() => StartActivity((Context)Top ?? Application, IntentFor(Arg(1), words.Skip(2).ToArray()), -1)); break;
                     case "pick": Invoke(() => Pick(Arg(1))); break;
                     case "push":
-                    case "notification": mOut.WriteLine("not yet: " + words[0]); break;
+                        var fields = System.Text.RegularExpressions.Regex.Matches(line.Substring(4), "([^\\s=]+)=(\"[^\"]*\"|\\S*)").ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value.Trim('"'));
+                        Invoke(() => Push(fields));
+                        break;
+                    case "notification": Invoke(() => TapNotification(int.Parse(Arg(1)))); break;
                     case "wait": Thread.Sleep(int.Parse(Arg(1))); break;
                     case "screen": break;
                     default: mOut.WriteLine("unknown command: " + words[0]); return "";
@@ -187,8 +202,43 @@ namespace AndroidHost
             return intent;
         }
 
+        void Push(Dictionary<string, string> fields)
+        {
+            if (mMessaging == null) throw new InvalidOperationException("the app has no FirebaseMessagingService");
+            var data = new Bundle();
+            foreach (var kv in fields.Where(kv => !NotificationKeys.Contains(kv.Key))) data.PutString(kv.Key, kv.Value);
+            bool notification = fields.ContainsKey("title") || fields.ContainsKey("body");
+            if (!notification || Top != null)
+            {
+                mMessaging.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data));
+                return;
+            }
+            var intent = fields.TryGetValue("click_action", out string action) ? new Intent(action) : LauncherIntent();
+            intent.PutExtras(data);
+            var posted = new Notification { ContentIntent = PendingIntent.GetActivity(Application, 0, intent, PendingIntentFlags.Immutable), Flags = NotificationFlags.AutoCancel };
+            posted.Extras.PutString(Notification.ExtraTitle, fields.GetValueOrDefault("title"));
+            posted.Extras.PutString(Notification.ExtraText, fields.GetValueOrDefault("body"));
+            Notifications().Notify(--mNotificationId, posted);
+        }
+
+        NotificationManager Notifications() => (NotificationManager)Application.GetSystemService(Context.NotificationService);
+
+        List<KeyValuePair<int, Notification>> Posted() => Notifications().Active.OrderBy(kv => kv.Value.When).ToList();
+
+        void TapNotification(int n)
+        {
+            var posted = Posted();
+            if (n < 1 || n > posted.Count) throw new ArgumentException("no notification " + n);
+            var (id, notification) = (posted[n - 1].Key, posted[n - 1].Value);
+            if (notification.Flags.HasFlag(NotificationFlags.AutoCancel)) Notifications().Cancel(id);
+            notification.ContentIntent?.Send();
+        }
+
         void StartActivity(Context from, Intent intent, int requestCode)
         {
+            if (intent.Component == null && intent.Action != null && App.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>()
+                .Any(f => f.Actions.Contains(intent.Action) && f.Categories != null && f.Categories.Contains(Intent.CategoryDefault))) is Type match)
+                intent.SetComponent(new ComponentName(Application, match));
             var type = intent.Component?.Type;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
@@ -300,6 +350,10 @@ namespace AndroidHost
                 lock (PopupWindow.Showing)
                     foreach (var p in PopupWindow.Showing) { sb.AppendLine("== popup"); if (p.ContentView != null) Tree(sb, p.ContentView, 1, null); }
             });
+            var posted = Application == null ? new List<KeyValuePair<int, Notification>>() : Posted();
+            if (posted.Count > 0) sb.AppendLine("== notifications");
+            for (int i = 0; i < posted.Count; i++)
+                sb.AppendLine($"  #{i + 1} \"{posted[i].Value.Extras.GetString(Notification.ExtraTitle)}\" \"{posted[i].Value.Extras.GetString(Notification.ExtraText)}\"");
             return sb.ToString();
         }
 
@@ -318,6 +372,7 @@ namespace AndroidHost
             if (v is CompoundButton cb) sb.Append(cb.Checked ? " [x]" : " [ ]");
             if (v is DatePicker dp) sb.Append($" {dp.Year:D4}-{dp.Month + 1:D2}-{dp.DayOfMonth:D2}");
             if (v is TimePicker tp) sb.Append($" {tp.Hour:D2}:{tp.Minute:D2}");
+            if (v is ImageView iv && iv.ImageResource != 0) { try { sb.Append(" <").Append(Resources.System.GetResourceEntryName(iv.ImageResource)).Append('>'); } catch (Resources.NotFoundException) { } }
             if (v is TextView tv)
             {
                 if (tv.Text.Length > 0) sb.Append(" \"").Append(tv.Text.Replace("\n", "\\n")).Append('"');
