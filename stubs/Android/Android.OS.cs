@@ -53,7 +53,8 @@ namespace Android.OS
         public Bundle GetBundle(string key) => get<Bundle>(key, null);
         public void PutParcelable(string key, IParcelable value) => mValues[key] = value;
         public Java.Lang.Object GetParcelable(string key) => get<Java.Lang.Object>(key, null);
-        public override string ToString() => "Bundle[{" + string.Join(", ", mValues.Select(kv => kv.Key + "=" + kv.Value)) + "}]";
+        public override string ToString() => "Bundle[{" + string.Join(", ", mValues.Select(kv => kv.Key + "=" + show(kv.Value))) + "}]";
+        static string show(object v) => v is System.Collections.IEnumerable e && !(v is string) ? "[" + string.Join(", ", e.Cast<object>()) + "]" : v?.ToString();
     }
 
     public enum BuildVersionCodes

@@ -63,6 +63,7 @@ namespace MeldaLor
                 tList.Add("Enable Detailed Logs");
                 tList.Add("Send Logs");
             }
+            tList.Add("Check NAT Type");
             return tList;
         }
 
