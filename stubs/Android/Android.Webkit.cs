@@ -1,5 +1,7 @@
-// Stand-in for Mono.Android's Android.Webkit namespace (a WebView that records the page it is told to load).
+// Stand-in for Mono.Android's Android.Webkit namespace (a WebView that records the page it is told to load and reads its title; android_asset is the app's copied Assets folder).
 using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -34,10 +36,17 @@ namespace Android.Webkit
         public string Url { get; private set; }
         public void SetWebViewClient(WebViewClient client) => mClient = client;
 
+        public string Title { get; private set; }
+
         public void LoadUrl(string url)
         {
             if (url != null && url.StartsWith("javascript:", StringComparison.Ordinal)) return;
             Url = url;
+            const string asset = "file:///android_asset/";
+            string file = url == null ? null : url.StartsWith(asset, StringComparison.Ordinal) ? Path.Combine(AppContext.BaseDirectory, "Assets", url.Substring(asset.Length))
+                : url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring(7) : null;
+            Match title = file != null && File.Exists(file) ? Regex.Match(File.ReadAllText(file), "<title>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline) : null;
+            Title = title == null ? null : title.Success ? title.Groups[1].Value.Trim() : url;
             mClient?.OnPageStarted(this, url, null);
             mClient?.OnPageFinished(this, url);
         }

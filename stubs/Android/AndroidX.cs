@@ -146,6 +146,7 @@ namespace AndroidX.Fragment.App
             OnCreateContent();
             OnActivityCreated(null);
             OnStart();
+            if (!IsAdded) return;
             OnShown();
             OnResume();
         }

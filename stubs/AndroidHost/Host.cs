@@ -318,6 +318,7 @@ namespace AndroidHost
                 if (tv.Text.Length > 0) sb.Append(" \"").Append(tv.Text.Replace("\n", "\\n")).Append('"');
                 else if (!string.IsNullOrEmpty(tv.Hint)) sb.Append(" (hint \"").Append(tv.Hint).Append("\")");
             }
+            if (v is Android.Webkit.WebView web && web.Url != null) sb.Append(" <").Append(web.Url).Append(web.Title == null ? "> (page not found)" : "> \"" + web.Title + "\"");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
             if (!v.Enabled) sb.Append(" [disabled]");
             sb.AppendLine();
