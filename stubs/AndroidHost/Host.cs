@@ -95,7 +95,7 @@ namespace AndroidHost
             {
                 switch (words[0])
                 {
-                    case "tap": Invoke(() => Find(Arg(1)).PerformClick()); break;
+                    case "tap": Invoke(() => Tap(Arg(1))); break;
                     case "check": Invoke(() => ((CompoundButton)Find(Arg(1))).PerformClick()); break;
                     case "type":
                         string text = line.Length > line.IndexOf(Arg(1)) + Arg(1).Length ? line.Substring(line.IndexOf(Arg(1)) + Arg(1).Length + 1) : "";
@@ -263,6 +263,13 @@ namespace AndroidHost
                 yield return top.Window.DecorView;
                 if (top.ActionBar.CustomView != null) yield return top.ActionBar.CustomView;
             }
+        }
+
+        void Tap(string idName)
+        {
+            int button = Array.IndexOf(new[] { "button1", "button2", "button3" }, idName);
+            if (button >= 0 && Dialogs().LastOrDefault(d => d is AlertDialog) is AlertDialog alert) alert.Click(-1 - button);
+            else Find(idName).PerformClick();
         }
 
         View Find(string idName)
