@@ -31,7 +31,7 @@ namespace DorriTor.Tests
         }
 
         [Fact]
-        public void LayoutAndSequenceIntervalHoldAfterRestartAndAreWhatTheLiveViewReads()
+        public void LayoutAndSequenceIntervalHoldAfterRestartAndTheAppStartsWithThem()
         {
             start("MxSettingsActivity");
             mHost.Do("item lv_setting 0");
@@ -48,7 +48,7 @@ namespace DorriTor.Tests
             mHost.Do("back");
             Assert.Contains("tvValue \"30 In seconds\"", mHost.Do("item lv_setting 1"));
             MxApplication app = SightApplication.mApplicationNew;
-            Assert.Equal(MxConstants.LayoutMode_e.LayoutMode_4X4, app.getLayoutModeFromDb());
+            Assert.Equal(MxConstants.LayoutMode_e.LayoutMode_4X4, app.mCurrLayoutMode);
             Assert.Equal(30, app.mSequenceOptions[app.mSettingManager.mSettingInfoModal.mPreferredSequenceTimeIntervalIndex]);
         }
 
