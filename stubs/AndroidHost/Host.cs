@@ -107,7 +107,7 @@ namespace AndroidHost
             {
                 switch (words[0])
                 {
-                    case "tap": Invoke(() => Find(Arg(1)).PerformClick()); break;
+                    case "tap": Invoke(() => Tap(Arg(1))); break;
                     case "check": Invoke(() => ((CompoundButton)Find(Arg(1))).PerformClick()); break;
                     case "type":
                         string text = line.Length > line.IndexOf(Arg(1)) + Arg(1).Length ? line.Substring(line.IndexOf(Arg(1)) + Arg(1).Length + 1) : "";
@@ -321,6 +321,8 @@ namespace AndroidHost
             }
         }
 
+        void Tap(string idName) => Find(idName).PerformClick();
+
         View Find(string idName)
         {
             int id = Resources.System.GetIdentifier(idName, "id", null);
@@ -378,6 +380,7 @@ namespace AndroidHost
                 if (tv.Text.Length > 0) sb.Append(" \"").Append(tv.Text.Replace("\n", "\\n")).Append('"');
                 else if (!string.IsNullOrEmpty(tv.Hint)) sb.Append(" (hint \"").Append(tv.Hint).Append("\")");
             }
+            if (v is Android.Webkit.WebView web && web.Url != null) sb.Append(" <").Append(web.Url).Append(web.Title == null ? "> (page not found)" : "> \"" + web.Title + "\"");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
             if (!v.Enabled) sb.Append(" [disabled]");
             sb.AppendLine();
