@@ -60,6 +60,7 @@ namespace AndroidHost
                 var type = App.GetTypes().Single(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
                 var ctor = type.GetConstructor(new[] { typeof(IntPtr), typeof(JniHandleOwnership) });
                 Application = (Application)(ctor != null ? ctor.Invoke(new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }) : Activator.CreateInstance(type));
+                Notifications().CancelAll();
                 ((UiModeManager)Application.GetSystemService(Context.UiModeService)).CurrentModeType = Television ? UiMode.TypeTelevision : UiMode.TypeNormal;
                 Application.OnCreate();
                 var service = App.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && t.GetCustomAttribute<ServiceAttribute>() != null);
@@ -97,7 +98,14 @@ namespace AndroidHost
             Stop();
         }
 
-        public void Stop() => mQueue.CompleteAdding();
+        public void Stop()
+        {
+            mQueue.CompleteAdding();
+            Looper.UiDispatcher = a => a();
+            View.PostHook = null;
+            Context.ActivityStarter = null;
+            Activity.Finisher = null;
+        }
 
         public string Do(string line)
         {

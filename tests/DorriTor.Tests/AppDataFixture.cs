@@ -35,4 +35,17 @@ namespace DorriTor.Tests
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }
+
+    internal static class TestApp
+    {
+        // The app's logic as SightApplication.OnCreate starts it, on a new data folder: a fresh DB, then MxApplication.init().
+        public static MxApplication start()
+        {
+            Android.App.Application.DataRoot = Path.Combine(Path.GetTempPath(), "dorritor-tests-" + Guid.NewGuid().ToString("N"));
+            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            MxApplication app = new MxApplication();
+            app.init();
+            return app;
+        }
+    }
 }

@@ -138,7 +138,7 @@ namespace DorriTor.Tests
         [Fact]
         public async Task StoredDeviceConnectsPollsAndStoresTheWaitingEvents()
         {
-            DeviceConnectionApp.start();
+            TestApp.start();
             MxDeviceDBModel model = device();
             MxSightDBHelper.sharedInstance.insertData(model);
             MxApplication.mSharedInstance.initNonP2PDeviceConnection();
@@ -203,21 +203,4 @@ namespace DorriTor.Tests
             protected override void taskResult(int error, MxBaseTask baseTask, byte[] recBytes) => mDone.TrySetResult(error);
         }
     }
-
-    internal static class DeviceConnectionApp
-    {
-        private static readonly object sLock = new object();
-
-        public static void start()
-        {
-            lock (sLock)
-            {
-                if (MxApplication.mSharedInstance == null)
-                {
-                    new MxApplication().init();
-                }
-            }
-        }
-    }
 }
-

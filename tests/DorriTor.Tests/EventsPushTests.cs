@@ -27,8 +27,6 @@ namespace DorriTor.Tests
 
         public EventsPushTests(AppDataFixture fixture)
         {
-            Looper.UiDispatcher = action => action();
-            Activity.Finisher = null;
             fixture.freshDatabase();
             SightApplication.mApplicationNew = new MxApplication();
             SightApplication.mSystemNotification = new MxSystemNotification(Application.Context);

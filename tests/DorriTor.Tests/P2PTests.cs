@@ -89,10 +89,7 @@ namespace DorriTor.Tests
 
         private async Task<MxDeviceManager> connectP2PDevice()
         {
-            if (MxApplication.mSharedInstance == null)
-            {
-                new MxApplication().init();
-            }
+            TestApp.start();
             mDevice = new MxDeviceDBModel
             {
                 mDeviceName = "P2P recorder",
