@@ -54,7 +54,8 @@ namespace DorriTor.Tests
             mHost.Do("tap toolbarActionButton");
             mHost.Do("wait 500");
             Assert.IsType<MxDeviceListActivity>(mHost.Top);
-            Assert.Equal("Shop", Assert.Single(MxSightDBHelper.sharedInstance.getDeviceConfigList()).mDeviceName);
+            MxDeviceDBModel device = Assert.Single(MxSightDBHelper.sharedInstance.getDeviceConfigList());
+            Assert.Equal(("Shop", recorder.ModelName, recorder.Mac), (device.mDeviceName, device.mModel, device.mDeviceMAC));
         }
     }
 }
