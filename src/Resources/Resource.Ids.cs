@@ -952,6 +952,21 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b0127
 			public const int upDown = 2131427623;
 			
+			// aapt resource value: 0x7f0b0300
+			public const int gridLive = 2131428096;
+			
+			// aapt resource value: 0x7f0b0301
+			public const int ivLayoutMode = 2131428097;
+			
+			// aapt resource value: 0x7f0b0302
+			public const int liveToolbar = 2131428098;
+			
+			// aapt resource value: 0x7f0b0303
+			public const int ptzToolbar = 2131428099;
+			
+			// aapt resource value: 0x7f0b0304
+			public const int searchView = 2131428100;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1195,6 +1210,9 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f0e004d
 			public const int settings = 2131624013;
+			
+			// aapt resource value: 0x7f0e0300
+			public const int activity_home = 2131624704;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -38,8 +38,47 @@ namespace Android.Opengl
             void OnSurfaceCreated(IGL10 gl, EGLConfig config);
         }
 
-        public Rendermode RenderMode { get; set; } = Rendermode.Continuously;
+        [ThreadStatic] static GLSurfaceView sDrawing;
+        Rendermode mRenderMode = Rendermode.Continuously;
+        bool mLooping, mUploaded;
+        int mDrawWidth, mDrawHeight;
+
+        public Rendermode RenderMode
+        {
+            get => mRenderMode;
+            set
+            {
+                mRenderMode = value;
+                lock (this)
+                {
+                    if (value != Rendermode.Continuously || mRenderer == null || mLooping) return;
+                    mLooping = true;
+                }
+                new Thread(RenderLoop) { IsBackground = true, Name = "GLThread" }.Start();
+            }
+        }
+
         public int FramesDrawn { get; private set; }
+        public int PictureWidth { get; private set; }
+        public int PictureHeight { get; private set; }
+
+        void RenderLoop()
+        {
+            while (true)
+            {
+                Thread.Sleep(40);
+                lock (this) if (mRenderMode != Rendermode.Continuously) { mLooping = false; return; }
+                RequestRender();
+            }
+        }
+
+        internal static void Uploaded(int width, int height)
+        {
+            var v = sDrawing;
+            if (v == null) return;
+            v.mUploaded = true;
+            if (width * height > v.mDrawWidth * v.mDrawHeight) { v.mDrawWidth = width; v.mDrawHeight = height; }
+        }
 
         public void SetEGLContextClientVersion(int version) { }
 
@@ -58,8 +97,12 @@ namespace Android.Opengl
                 return;
             lock (this)
             {
-                mRenderer.OnDrawFrame(null);
-                FramesDrawn++;
+                sDrawing = this;
+                mUploaded = false;
+                mDrawWidth = mDrawHeight = 0;
+                try { mRenderer.OnDrawFrame(null); }
+                finally { sDrawing = null; }
+                if (mUploaded) { FramesDrawn++; PictureWidth = mDrawWidth; PictureHeight = mDrawHeight; }
             }
         }
 
@@ -126,7 +169,7 @@ namespace Android.Opengl
         public static void GlLinkProgram(int program) { }
         public static void GlPixelStorei(int pname, int param) { }
         public static void GlShaderSource(int shader, string @string) { }
-        public static void GlTexImage2D(int target, int level, int internalformat, int width, int height, int border, int format, int type, Java.Nio.Buffer pixels) { }
+        public static void GlTexImage2D(int target, int level, int internalformat, int width, int height, int border, int format, int type, Java.Nio.Buffer pixels) => GLSurfaceView.Uploaded(width, height);
         public static void GlTexParameteri(int target, int pname, int param) { }
         public static void GlUniform1i(int location, int x) { }
         public static void GlUniformMatrix4fv(int location, int count, bool transpose, float[] value, int offset) { }

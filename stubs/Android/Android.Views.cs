@@ -509,7 +509,7 @@ namespace Android.Views
         public virtual bool DispatchTouchEvent(MotionEvent e)
         {
             if (Enabled && OnTouchListener != null && OnTouchListener.OnTouch(this, e)) return true;
-            if (Touch != null) { var a = new TouchEventArgs(true, e); Touch(this, a); if (a.Handled) return true; }
+            if (Enabled && Touch != null) { var a = new TouchEventArgs(true, e); Touch(this, a); if (a.Handled) return true; }
             return OnTouchEvent(e);
         }
 

@@ -115,7 +115,8 @@ namespace AndroidHost
             {
                 switch (words[0])
                 {
-                    case "tap": Invoke(() => Tap(Arg(1))); break;
+                    case "tap": Invoke(() => Tap(Find(Arg(1), words.Length > 2 ? int.Parse(Arg(2)) : 0))); break;
+                    case "swipe": Invoke(() => Swipe(Find(Arg(1), words.Length > 3 ? int.Parse(Arg(3)) : 0), Arg(2))); break;
                     case "check": Invoke(() => ((CompoundButton)Find(Arg(1))).PerformClick()); break;
                     case "type":
                         string text = line.Length > line.IndexOf(Arg(1)) + Arg(1).Length ? line.Substring(line.IndexOf(Arg(1)) + Arg(1).Length + 1) : "";
@@ -329,13 +330,36 @@ namespace AndroidHost
             }
         }
 
-        void Tap(string idName) => Find(idName).PerformClick();
+        static void Tap(View v)
+        {
+            if (v.PerformClick()) return;
+            v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 100, 100));
+            v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 100, 100));
+        }
 
-        View Find(string idName)
+        static void Swipe(View v, string direction)
+        {
+            var (dx, dy) = direction switch { "left" => (-300, 0), "right" => (300, 0), "up" => (0, -300), "down" => (0, 300), _ => throw new ArgumentException("swipe left|right|up|down") };
+            v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 400, 400));
+            v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Move, 400 + dx / 2, 400 + dy / 2));
+            v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 400 + dx, 400 + dy));
+        }
+
+        View Find(string idName) => Find(idName, 0);
+
+        View Find(string idName, int n)
         {
             int id = Resources.System.GetIdentifier(idName, "id", null);
             if (id == 0) throw new ArgumentException("no view id " + idName);
-            return Roots().Select(r => r.FindViewById(id)).FirstOrDefault(v => v != null) ?? throw new ArgumentException("no view " + idName + " on the screen");
+            return Roots().SelectMany(r => WithId(r, id)).Skip(n).FirstOrDefault() ?? throw new ArgumentException("no view " + idName + (n > 0 ? " #" + n : "") + " on the screen");
+        }
+
+        static IEnumerable<View> WithId(View v, int id)
+        {
+            if (v.Id == id) yield return v;
+            if (v is ViewGroup g)
+                for (int i = 0; i < g.ChildCount; i++)
+                    foreach (var c in WithId(g.GetChildAt(i), id)) yield return c;
         }
 
         public string Screen()
@@ -388,6 +412,7 @@ namespace AndroidHost
                 if (tv.Text.Length > 0) sb.Append(" \"").Append(tv.Text.Replace("\n", "\\n")).Append('"');
                 else if (!string.IsNullOrEmpty(tv.Hint)) sb.Append(" (hint \"").Append(tv.Hint).Append("\")");
             }
+            if (v is Android.Opengl.GLSurfaceView gl && gl.FramesDrawn > 0) sb.Append($" [frames {gl.FramesDrawn} {gl.PictureWidth}x{gl.PictureHeight}]");
             if (v is Android.Webkit.WebView web && web.Url != null) sb.Append(" <").Append(web.Url).Append(web.Title == null ? "> (page not found)" : "> \"" + web.Title + "\"");
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
             if (!v.Enabled) sb.Append(" [disabled]");
