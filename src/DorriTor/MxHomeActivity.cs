@@ -249,6 +249,7 @@ namespace DorriTor
 
         public void onRemoveCamera(MxLivePlayer livePlayer)
         {
+            mHomeAdapter.setSelectedChannel(SightApplication.mApplicationNew.mListLivePlayer.IndexOf(livePlayer));
             mHomeAdapter.onCloseCamera(livePlayer);
         }
 
