@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using AndroidHost;
+using MeldaLor;
+using RecorderStandIn;
+using Xunit;
+
+namespace DorriTor.Tests
+{
+    [Collection("host")]
+    public class LiveScreenTests : IDisposable
+    {
+        readonly string mData = Path.Combine(Path.GetTempPath(), "dorritor-test-" + Guid.NewGuid().ToString("N"));
+        readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
+        readonly Recorder mRecorder;
+        readonly Host mHost;
+
+        public LiveScreenTests()
+        {
+            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
+            mRecorder.Start();
+            mHost = new Host(TextWriter.Null) { DataDir = mData };
+            mHost.Launch("MxHomeActivity", MxConstants.KEY_HOME_ACTION + "=" + (int)HomePageAction.DEVICE_LIST);
+            foreach (string step in new[] { "tap ivAddBtn", "type ed_name Shop", "type ed_host 127.0.0.1", "type ed_port " + mRecorder.Port,
+                "type ed_username admin", "type ed_password admin", "tap toolbarActionButton", "wait 1500" })
+                mHost.Do(step);
+        }
+
+        public void Dispose()
+        {
+            mHost.Stop();
+            mRecorder.Stop();
+            try { Directory.Delete(mData, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void CamerasPickedInTheDeviceListPlayInTheGrid_PTZToolbarZoomsTheSelectedCamera()
+        {
+            mHost.Do("tap img_chkbox");
+            mHost.Do("tap ivStartLiveStreaming");
+            string screen = mHost.Do("wait 2500");
+            Assert.IsType<MxHomeActivity>(mHost.Top);
+            Assert.True(Regex.Matches(screen, @"textureView \[frames [1-9]\d* 320x180\]").Count >= 2, screen);
+            Assert.Contains("txtCaption \"Camera 1\"", screen);
+
+            mHost.Do("tap imageViewPtz");
+            Assert.DoesNotContain("ptzToolbar [gone]", mHost.Screen());
+            mHost.Do("tap layout_ptztoolbar_zoom_in");
+            mHost.Do("wait 300");
+            Assert.Contains(mRecorderLog, l => l.StartsWith("PTZ ch1:") && l.Contains("zoom 1"));
+        }
+    }
+}
