@@ -23,13 +23,12 @@ namespace RecorderStandIn
             public int mChannel, mConn;
             public volatile int mStreamType;
             public volatile bool mStop;
-            public NetworkStream mStream;
         }
 
         private sealed class TalkSession
         {
             public string mSession;
-            public NetworkStream mStream;
+            public MediaSink mSink;
         }
 
         private readonly List<LiveStream> mLive = new List<LiveStream>();
@@ -65,7 +64,7 @@ namespace RecorderStandIn
                     if (ch < 0 || !int.TryParse(arg(f, 4), out int type) || type < 0 || type > 1) return reply("RPL_CMD", ERR_REQUEST_FAILED);
                     foreach (LiveStream old in mLive.Where(s => s.mSession == session && s.mChannel == ch)) old.mStop = true;
                     LiveStream live = new LiveStream { mSession = session, mChannel = ch, mStreamType = type, mConn = sConnection };
-                    handOver((stream, pending) => streamLive(live, stream));
+                    handOver(sink => streamLive(live, sink));
                     return reply("RPL_CMD", OK);
                 case "STP_LV_STRM":
                     if (ch < 0) return reply("RPL_CMD", ERR_REQUEST_FAILED);
@@ -107,18 +106,17 @@ namespace RecorderStandIn
                 case "SND_AUDIO":
                     if (arg(f, 3) == "1" && channelArg(f, 4) < 0) return reply("RPL_CMD", ERR_REQUEST_FAILED);
                     TalkSession talk = new TalkSession { mSession = session };
-                    handOver((stream, pending) => receiveTalk(talk, stream, pending, arg(f, 3) == "1" ? "channel " + arg(f, 4) : "device"));
+                    handOver(sink => receiveTalk(talk, sink, arg(f, 3) == "1" ? "channel " + arg(f, 4) : "device"));
                     return reply("RPL_CMD", OK);
                 case "STP_AUDIO":
-                    foreach (TalkSession t in mTalks.Where(t => t.mSession == session)) t.mStream.Close();
+                    foreach (TalkSession t in mTalks.Where(t => t.mSession == session)) t.mSink.Close();
                     return reply("RPL_CMD", OK);
             }
             return null;
         }
 
-        private void streamLive(LiveStream live, NetworkStream stream)
+        private void streamLive(LiveStream live, MediaSink sink)
         {
-            live.mStream = stream;
             lock (mLock) mLive.Add(live);
             int video = 0, audio = 0, index = 0, type = -1;
             try
@@ -137,14 +135,14 @@ namespace RecorderStandIn
                     MediaUnit unit = units[index++ % units.Count];
                     DateTime now = DateTime.Now;
                     byte[] bytes = frame(CODEC_H264, STREAM_VIDEO, unit.mIsKey, now, unit.mData, live.mChannel, type == 0 ? RES_MAIN : RES_SUB);
-                    stream.Write(bytes, 0, bytes.Length);
+                    sink.Write(bytes);
                     video++;
                     bool withAudio;
                     lock (mLock) withAudio = mLiveAudio.Contains(live.mSession + "/" + live.mChannel);
                     if (withAudio)
                     {
                         bytes = frame(CODEC_G711_ULAW, STREAM_AUDIO, true, now, audioChunk(audio++), live.mChannel);
-                        stream.Write(bytes, 0, bytes.Length);
+                        sink.Write(bytes);
                     }
                     pace(ref next, FRAME_MS);
                 }
@@ -158,29 +156,27 @@ namespace RecorderStandIn
             }
         }
 
-        private void receiveTalk(TalkSession talk, NetworkStream stream, List<byte> pending, string target)
+        private void receiveTalk(TalkSession talk, MediaSink sink, string target)
         {
-            talk.mStream = stream;
+            talk.mSink = sink;
             lock (mLock) mTalks.Add(talk);
             int frames = 0, bytes = 0;
             Log($"two-way audio to {target} started");
             try
             {
-                byte[] head = new byte[MxConstants.FSH_LEN];
-                while (mRunning && readExactly(stream, pending, head))
+                byte[] frame;
+                while (mRunning && (frame = sink.Read()) != null)
                 {
                     MxFrameHeader header = new MxFrameHeader();
-                    if (!header.DecodeFrameHeader(head) || header.mediaFrmLen > 1 << 20)
+                    if (frame.Length < MxConstants.FSH_LEN || !header.DecodeFrameHeader(frame[..MxConstants.FSH_LEN]) || header.mediaFrmLen != frame.Length)
                     {
                         Log("two-way audio: bad frame header, closing");
                         break;
                     }
-                    byte[] payload = new byte[header.mediaFrmLen - MxConstants.FSH_LEN];
-                    if (!readExactly(stream, pending, payload)) break;
                     frames++;
-                    bytes += payload.Length;
+                    bytes += frame.Length - MxConstants.FSH_LEN;
                     Interlocked.Increment(ref mTalkFrames);
-                    Interlocked.Add(ref mTalkBytes, payload.Length);
+                    Interlocked.Add(ref mTalkBytes, frame.Length - MxConstants.FSH_LEN);
                 }
             }
             catch (Exception ex) when (ex is System.IO.IOException || ex is ObjectDisposedException || ex is SocketException) { }

@@ -20,6 +20,57 @@ namespace RecorderStandIn
         public byte[] mAudio;
     }
 
+    // Where a stream command's media goes after its OK reply (the command's socket, or Data messages on the P2P tunnel) and where two-way audio comes from.
+    public abstract class MediaSink
+    {
+        public abstract void Write(byte[] frame);
+        public abstract byte[] Read();
+        public abstract void Close();
+    }
+
+    sealed class SocketSink : MediaSink
+    {
+        private readonly NetworkStream mStream;
+        private readonly List<byte> mPending;
+
+        public SocketSink(NetworkStream stream, List<byte> pending)
+        {
+            mStream = stream;
+            mPending = pending;
+        }
+
+        public override void Write(byte[] frame) => mStream.Write(frame, 0, frame.Length);
+        public override void Close() => mStream.Close();
+
+        public override byte[] Read()
+        {
+            byte[] head = new byte[MxConstants.FSH_LEN];
+            if (!readExactly(head)) return null;
+            MxFrameHeader header = new MxFrameHeader();
+            if (!header.DecodeFrameHeader(head) || header.mediaFrmLen < MxConstants.FSH_LEN || header.mediaFrmLen > 1 << 20) return head;
+            byte[] frame = new byte[header.mediaFrmLen];
+            head.CopyTo(frame, 0);
+            byte[] payload = new byte[frame.Length - head.Length];
+            if (!readExactly(payload)) return null;
+            payload.CopyTo(frame, head.Length);
+            return frame;
+        }
+
+        private bool readExactly(byte[] buffer)
+        {
+            int have = Math.Min(mPending.Count, buffer.Length);
+            mPending.CopyTo(0, buffer, 0, have);
+            mPending.RemoveRange(0, have);
+            while (have < buffer.Length)
+            {
+                int n = mStream.Read(buffer, have, buffer.Length - have);
+                if (n <= 0) return false;
+                have += n;
+            }
+            return true;
+        }
+    }
+
     public sealed partial class Recorder
     {
         public const int FPS = 10, FRAME_MS = 1000 / FPS, AUDIO_RATE = 8000, AUDIO_CHUNK = AUDIO_RATE / FPS;
@@ -29,7 +80,7 @@ namespace RecorderStandIn
         private static readonly object sMediaLock = new object();
         private static MediaSet sMedia;
         [ThreadStatic] private static int sConnection;
-        [ThreadStatic] private static Action<NetworkStream, List<byte>> sHandover;
+        [ThreadStatic] private static Action<MediaSink> sHandover;
 
         public static MediaSet Media
         {
@@ -123,30 +174,23 @@ namespace RecorderStandIn
             return chunk;
         }
 
-        private static void handOver(Action<NetworkStream, List<byte>> handover)
+        private static void handOver(Action<MediaSink> handover)
         {
             if (sConnection != 0) sHandover = handover;
         }
 
-        private static bool takeHandover(out Action<NetworkStream, List<byte>> handover)
+        private static bool takeHandover(out Action<MediaSink> handover)
         {
             handover = sHandover;
             sHandover = null;
             return handover != null;
         }
 
-        private static bool readExactly(NetworkStream stream, List<byte> pending, byte[] buffer)
+        internal string handleMedia(int connection, string request, out Action<MediaSink> handover)
         {
-            int have = Math.Min(pending.Count, buffer.Length);
-            pending.CopyTo(0, buffer, 0, have);
-            pending.RemoveRange(0, have);
-            while (have < buffer.Length)
-            {
-                int n = stream.Read(buffer, have, buffer.Length - have);
-                if (n <= 0) return false;
-                have += n;
-            }
-            return true;
+            sConnection = connection;
+            try { return Handle(request); }
+            finally { takeHandover(out handover); }
         }
 
         private static void pace(ref DateTime next, double intervalMs)

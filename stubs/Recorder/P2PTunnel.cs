@@ -1,5 +1,6 @@
 // Stand-in for the recorder's P2P tunnel endpoint and its relay (JOBS.md §3.3), on 127.0.0.1, using the app's own framing and cipher.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,7 +21,42 @@ namespace RecorderStandIn
             internal string mToken;
             internal int mClientPort, mDevicePort;
             internal bool mRelay, mShook, mHeld;
+            internal readonly Dictionary<int, TunnelSink> mSinks = new Dictionary<int, TunnelSink>();
             public bool IsHeld => mHeld;
+        }
+
+        // A stream command's media as Data messages with the command's unique id; incoming Data with that id is its two-way audio.
+        internal sealed class TunnelSink : MediaSink
+        {
+            private readonly Link mLink;
+            private readonly int mId;
+            internal readonly BlockingCollection<byte[]> mIncoming = new BlockingCollection<byte[]>();
+
+            public TunnelSink(Link link, int id)
+            {
+                mLink = link;
+                mId = id;
+            }
+
+            public override void Write(byte[] frame)
+            {
+                if (mIncoming.IsAddingCompleted) throw new IOException("tunnel stream closed");
+                write(mLink, new MxP2PTCPDataModel { mExistingMsgData = frame }, MxP2PMessageType.Data, mId);
+            }
+
+            public override byte[] Read()
+            {
+                try { return mIncoming.Take(); }
+                catch (InvalidOperationException) { return null; }
+            }
+
+            public override void Close() => mIncoming.CompleteAdding();
+
+            internal void received(byte[] frame)
+            {
+                try { mIncoming.Add(frame); }
+                catch (InvalidOperationException) { }
+            }
         }
 
         private sealed class Admission
@@ -37,9 +73,6 @@ namespace RecorderStandIn
         public int RefuseReason { get; set; }
         public bool AnswerHeartbeats { get; set; } = true;
         public Action<string> Log { get; set; } = Console.WriteLine;
-        // Media seam: called after each control answer (request text, link, unique id); live/playback media go back with sendData.
-        public Action<string, Link, int> ControlAnswered { get; set; }
-        public Action<Link, int, byte[]> DataReceived { get; set; }
 
         public string DeviceId => mRecorder.Mac;
         public int AdvertisedPort => DirectReachable ? Port : mClosedPort;
@@ -150,11 +183,14 @@ namespace RecorderStandIn
                         onControl(link, model.mMsgUniqueId, payload, who);
                         break;
                     case MxP2PMessageType.Data:
-                        Log($"{who} <- data #{model.mMsgUniqueId} {payload.Length} bytes");
-                        DataReceived?.Invoke(link, model.mMsgUniqueId, payload);
+                        TunnelSink sink;
+                        lock (link.mSinks) link.mSinks.TryGetValue(model.mMsgUniqueId, out sink);
+                        if (sink != null) sink.received(payload);
+                        else Log($"{who} <- data #{model.mMsgUniqueId} {payload.Length} bytes for no stream");
                         break;
                 }
             }
+            lock (link.mSinks) foreach (TunnelSink sink in link.mSinks.Values) sink.Close();
         }
 
         private bool onSession(Link link, MxP2PTCPBaseModel model, byte[] payload, string who)
@@ -223,19 +259,26 @@ namespace RecorderStandIn
                 return;
             }
             string answer;
-            try { answer = mRecorder.Handle(request); }
+            Action<MediaSink> handover = null;
+            try { answer = mRecorder.handleMedia(link.mClientPort, request, out handover); }
             catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is OverflowException)
             {
                 answer = $"{Recorder.SOM}RPL_CMD{Recorder.FSP}{Recorder.ERR_REQUEST_FAILED}{Recorder.FSP}{Recorder.EOM}";
             }
             Log($"{who} -> control #{uniqueId} {Recorder.Readable(answer)}");
             write(link, new MxP2PTCPControlModel { mExistingMsgData = Encoding.UTF8.GetBytes(answer) }, MxP2PMessageType.Control, uniqueId);
-            ControlAnswered?.Invoke(request, link, uniqueId);
-        }
-
-        public void sendData(Link link, int uniqueId, byte[] media)
-        {
-            write(link, new MxP2PTCPDataModel { mExistingMsgData = media }, MxP2PMessageType.Data, uniqueId);
+            if (handover == null) return;
+            TunnelSink sink = new TunnelSink(link, uniqueId);
+            lock (link.mSinks) link.mSinks[uniqueId] = sink;
+            Log($"{who} media of #{uniqueId} goes out as data #{uniqueId}");
+            new Thread(() =>
+            {
+                try { handover(sink); }
+                finally
+                {
+                    lock (link.mSinks) if (link.mSinks.TryGetValue(uniqueId, out TunnelSink current) && current == sink) link.mSinks.Remove(uniqueId);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         private void sendSession(Link link, MxP2PSessionMsgType type, int uniqueId, string who)

@@ -80,7 +80,7 @@ namespace RecorderStandIn
                     int speed = int.TryParse(arg(f, 7), out int s) ? Math.Clamp(s, 0, 4) : 0;
                     foreach (PlayStream old in mPlays.Where(p => p.mId == playId)) old.mStop = true;
                     PlayStream play = new PlayStream { mSession = session, mId = playId, mConn = sConnection };
-                    handOver((stream, pending) => streamRecording(play, playRec, stream, dir == 1, playTime, audio, speed));
+                    handOver(sink => streamRecording(play, playRec, sink, dir == 1, playTime, audio, speed));
                     return reply("RPL_CMD", OK);
                 case "PAUSE_RCD_STRM":
                 case "RSM_PLY_RCD_STRM":
@@ -111,7 +111,7 @@ namespace RecorderStandIn
             return reply("RPL_CMD", found.Count > count ? MORE_DATA : OK, items);
         }
 
-        private void streamRecording(PlayStream play, Recording rec, NetworkStream stream, bool reverse, DateTime from, bool audio, int speed)
+        private void streamRecording(PlayStream play, Recording rec, MediaSink sink, bool reverse, DateTime from, bool audio, int speed)
         {
             lock (mLock) mPlays.Add(play);
             int video = 0, audioFrames = 0;
@@ -134,12 +134,12 @@ namespace RecorderStandIn
                     MediaUnit unit = reverse ? keys[index % keys.Count] : media.mMain[index % media.mMain.Count];
                     index++;
                     byte[] bytes = frame(CODEC_H264, STREAM_VIDEO, unit.mIsKey, time, unit.mData, rec.mChannel, RES_MAIN);
-                    stream.Write(bytes, 0, bytes.Length);
+                    sink.Write(bytes);
                     video++;
                     if (audio && speed == 0 && !reverse)
                     {
                         bytes = frame(CODEC_G711_ULAW, STREAM_AUDIO, true, time, audioChunk(audioFrames++), rec.mChannel);
-                        stream.Write(bytes, 0, bytes.Length);
+                        sink.Write(bytes);
                     }
                     int stepMs = reverse ? 1000 : FRAME_MS;
                     time = time.AddMilliseconds(reverse ? -stepMs : stepMs);
@@ -148,7 +148,7 @@ namespace RecorderStandIn
                 if (!play.mStop && mRunning)
                 {
                     byte[] eof = frame(CODEC_H264, STREAM_VIDEO, true, time, null, rec.mChannel, RES_MAIN, EOF_STATUS);
-                    stream.Write(eof, 0, eof.Length);
+                    sink.Write(eof);
                 }
             }
             catch (Exception ex) when (ex is System.IO.IOException || ex is ObjectDisposedException || ex is SocketException) { }

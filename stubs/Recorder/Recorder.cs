@@ -302,9 +302,9 @@ namespace RecorderStandIn
                     if (answer == null) return;
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);
                     stream.Write(bytes, 0, bytes.Length);
-                    if (takeHandover(out Action<NetworkStream, List<byte>> handover))
+                    if (takeHandover(out Action<MediaSink> handover))
                     {
-                        handover(stream, pending);
+                        handover(new SocketSink(stream, pending));
                         return;
                     }
                 }

@@ -12,7 +12,7 @@ namespace DorriTor.Tests
     [Collection("MxApplication")]
     public class LiveViewTests : IDisposable
     {
-        sealed class Player : IMxVideoPlayer
+        internal sealed class Player : IMxVideoPlayer
         {
             public volatile MxVideoPlayerStatus_e mStatus;
             public MxBaseChannelManager mManager;

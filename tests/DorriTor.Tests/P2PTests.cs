@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DorriTor.Tests
 {
-    public class P2PTests : IMxCloudConnectionManagerListener, IMxDeviceLoginListener, IDisposable
+    public class P2PTests : IMxCloudConnectionManagerListener, IMxDeviceLoginListener, IMxRPBSearchTaskListner, IDisposable
     {
         private static int sMacNo;
         private readonly Recorder mRecorder;
@@ -17,6 +17,7 @@ namespace DorriTor.Tests
         private readonly Cloud mCloud;
         private readonly TaskCompletionSource<(MxDeviceDBModel, string)> mCloudResult = new TaskCompletionSource<(MxDeviceDBModel, string)>();
         private readonly TaskCompletionSource<(bool, MxDeviceManager, int)> mLoginResult = new TaskCompletionSource<(bool, MxDeviceManager, int)>();
+        private readonly TaskCompletionSource<List<MxPlayBackInfoModel>> mSearchResult = new TaskCompletionSource<List<MxPlayBackInfoModel>>();
         private MxDeviceDBModel mDevice;
 
         public P2PTests()
@@ -51,6 +52,10 @@ namespace DorriTor.Tests
         void IMxDeviceLoginListener.onDeviceLoginResult(bool isLoginSuccess, MxDeviceManager deviceMgr, int errorCode, string errorMsg) => mLoginResult.TrySetResult((isLoginSuccess, deviceMgr, errorCode));
         void IMxDeviceLoginListener.onDevicePollfail(MxDeviceManager deviceMgr, int errorCode) { }
         void IMxDeviceLoginListener.onDeviceLogout(MxDeviceManager deviceMgr, int errorCode) { }
+
+        void IMxRPBSearchTaskListner.onRPBSearchSuccess(MxRPBSearchTask task, MxDeviceDBModel deviceDbModel, List<MxPlayBackInfoModel> rpbInfoModel) => mSearchResult.TrySetResult(rpbInfoModel);
+        void IMxRPBSearchTaskListner.onRPBSearchFail(MxRPBSearchTask task, int errorCode, MxDeviceDBModel deviceDbModel, string errorMsg) => mSearchResult.TrySetException(new Exception("search failed " + errorCode));
+        void IMxRPBSearchTaskListner.onRPBSearchLoginFail(MxRPBSearchTask task, int errorCode, MxDeviceDBModel deviceDbModel, string errorMsg) => mSearchResult.TrySetException(new Exception("search login failed " + errorCode));
 
         private static async Task<T> within<T>(Task<T> task, int ms, string what)
         {
@@ -145,6 +150,32 @@ namespace DorriTor.Tests
             Assert.Contains(mTunnel.SessionLog, l => l.Contains("<- HANDSHAKE_ACK"));
             await until(() => mTunnel.SessionLog.Any(l => l.Contains("-> HEARTBEAT_RESP")), 3000, "first heartbeat");
         }
+        [Fact]
+        public async Task LiveViewFramesComeThroughTheTunnelUntilStopped()
+        {
+            await connectP2PDevice();
+            LiveViewTests.Player player = new LiveViewTests.Player();
+            MxChannelDBModel channel = MxApplication.mSharedInstance.mDeviceList.Single(d => d.mDeviceUUID == mDevice.mDeviceUUID).mChannelList[0];
+            MxApplication.mSharedInstance.mPoolManager.startChannels(new List<MxChannelVideoPlayerModel> { new MxChannelVideoPlayerModel(channel, player) });
+            await until(() => { lock (player) return player.mFrames >= 5; }, 8000, "decoded frames over the tunnel");
+            Assert.Equal((320, 180), (player.mWidth, player.mHeight));
+            Assert.Equal(1, mRecorder.LiveStreams);
+            MxApplication.mSharedInstance.mPoolManager.mChannelPool.removeChannelList(new List<MxChannelDBModel> { channel });
+            await until(() => mRecorder.LiveStreams == 0, 3000, "the stream to stop");
+        }
+
+        [Fact]
+        public async Task PlaybackSearchGoesThroughTheTunnel()
+        {
+            await connectP2PDevice();
+            DateTime day = DateTime.Now.Date.AddDays(-1);
+            MxRPBSearchTaskDataModel search = new MxRPBSearchTaskDataModel { mCamNo = "2", mType = "0", mStartTime = day.ToString("ddMMyyyyHHmm"), mEndTime = day.AddHours(5).ToString("ddMMyyyyHHmm"), mNoOfRecords = "20" };
+            MxRPBSearchTask task = new MxRPBSearchTask(MxApplication.mSharedInstance.mDeviceList.Single(d => d.mDeviceUUID == mDevice.mDeviceUUID), this, search, MxApplication.mSharedInstance);
+            task.startRPBSearchTask();
+            List<MxPlayBackInfoModel> found = await within(mSearchResult.Task, 5000, "search result");
+            Assert.Equal(mRecorder.Recordings(2).Count(r => r.mStart <= day.AddHours(5) && r.mEnd > day), found.Count);
+        }
+
         [Fact]
         public async Task BackgroundSendsHoldAndForegroundResumes()
         {

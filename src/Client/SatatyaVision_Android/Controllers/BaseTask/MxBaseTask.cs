@@ -522,7 +522,8 @@ namespace MeldaLor
 
                 getCommunicator().mOwner = this;
                 int klvTime = mKLVTimeInSec > 0 || mKeepListening ? mKLVTimeInSec : mReadTimeOut / 1000;
-                sbyte error = manager.sendP2PControlMsg(mCommandBytes, (byte)mTaskType, this, mUniqueId, mReTransmissionTimeInSec, klvTime, mKeepListening, customIDs);
+                // A command that keeps its socket (live, playback, two-way audio) is followed by Data messages with its unique id: keep listening for them.
+                sbyte error = manager.sendP2PControlMsg(mCommandBytes, (byte)mTaskType, this, mUniqueId, mReTransmissionTimeInSec, klvTime, mKeepListening || mShouldRetainSocket, customIDs);
                 if (error != MxError.ERR_NONE)
                 {
                     completeWithError(error);
