@@ -165,6 +165,20 @@ namespace DorriTor.Tests
         }
 
         [Fact]
+        public async Task TwoWayAudioGoesOutAsDataMessages()
+        {
+            await connectP2PDevice();
+            MxApplication.mSharedInstance.mAudioRecorder = new MxAudioRecorder(null);
+            MxApplication.mSharedInstance.mAudioPlayer ??= new MxAudio();
+            MxApplication.mSharedInstance.mSelectedChannelList ??= new List<MxChannelDBModel>();
+            MxTwoWayCommManager talk = new MxTwoWayCommManager(MxApplication.mSharedInstance);
+            MxDeviceDBModel device = MxApplication.mSharedInstance.mDeviceList.Single(d => d.mDeviceUUID == mDevice.mDeviceUUID);
+            Assert.True(talk.startTwoWayComm(new MxTwoWayCommModel { mCommMode = MxTwoWayCommMode_e.TWO_WAY_DEVICE_MODE, mDeviceModel = device }));
+            await until(() => mRecorder.TalkFrames >= 3, 5000, "two-way audio frames at the recorder");
+            talk.stopTwoWayComm();
+        }
+
+        [Fact]
         public async Task PlaybackSearchGoesThroughTheTunnel()
         {
             await connectP2PDevice();
