@@ -231,7 +231,7 @@ namespace DorriTor
                 {
                     mApplicationNew.mIsBackground = true;
 
-                    var channel = mApplicationNew.mPoolManager.mChannelPool.mChannelManagerList.Find(mng => (mng.mChannelModel.mIsEnableRecording));
+                    var channel = mApplicationNew.mPoolManager.mChannelPool.mChannelManagerList.Find(mng => (mng.mChannelModel != null && mng.mChannelModel.mIsEnableRecording));
                     if (channel != null)
                     {
                         ((MxChannelManager)channel).mChannelModel.mIsEnableRecording = false;
