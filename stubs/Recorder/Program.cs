@@ -8,7 +8,7 @@ namespace RecorderStandIn
     {
         public static int Main(string[] args)
         {
-            Recorder recorder = new Recorder { HttpPort = 80 };
+            Recorder recorder = new Recorder { HttpPort = 80, LoginV2 = true };
             P2PTunnel tunnel = new P2PTunnel(recorder);
             Cloud cloud = new Cloud();
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -22,6 +22,7 @@ namespace RecorderStandIn
                     case "--channels": recorder.Channels = int.Parse(value); break;
                     case "--model": recorder.Model = value; break;
                     case "--mac": recorder.Mac = value; break;
+                    case "--login": recorder.LoginV2 = value != "v1"; break;
                     case "--host-name": recorder.HostName = value; break;
                     case "--http-port": recorder.HttpPort = int.Parse(value); break;
                     case "--cloud-port": cloud.Port = int.Parse(value); break;
@@ -30,7 +31,7 @@ namespace RecorderStandIn
                     case "--p2p-direct": tunnel.DirectReachable = value != "off"; break;
                     case "--cloud-refuse": tunnel.RefuseReason = int.Parse(value); break;
                     default:
-                        Console.Error.WriteLine("usage: Recorder [--port 8000] [--user admin] [--password admin] [--channels 4] [--model N-M3-16] [--mac 00:1B:09:AA:BB:CC] [--host-name NAME] [--http-port 80 (-1 = off)] [--cloud-port 5555 (-1 = off)] [--p2p-port 0] [--relay-port 0] [--p2p-direct on|off] [--cloud-refuse REASON]");
+                        Console.Error.WriteLine("usage: Recorder [--port 8000] [--user admin] [--password admin] [--channels 4] [--model N-M3-16] [--mac 00:1B:09:AA:BB:CC] [--login v2|v1] [--host-name NAME] [--http-port 80 (-1 = off)] [--cloud-port 5555 (-1 = off)] [--p2p-port 0] [--relay-port 0] [--p2p-direct on|off] [--cloud-refuse REASON]");
                         return 2;
                 }
             }

@@ -34,8 +34,9 @@ namespace RecorderStandIn
         public string Model { get; set; }
         public string Mac { get; set; } = "00:1B:09:AA:BB:CC";
         public string HostName { get; set; } = "recorder.dnsserv.example";
-        public string SwVersion { get; set; } = "V1R0";
-        public string CommVersion { get; set; } = "V04R16";
+        public string SwVersion { get; set; } = "V6R1";
+        public string CommVersion { get; set; } = "V4R4";
+        public bool LoginV2 { get; set; }
         public Action<string> Log { get; set; } = Console.WriteLine;
 
         private readonly object mLock = new object();
@@ -152,7 +153,16 @@ namespace RecorderStandIn
             string session;
             do session = mRandom.Next(100000, 1000000).ToString(); while (mSessions.ContainsKey(session));
             mSessions[session] = user;
-            return reply("ACK_LOG", OK, session, ModelName, SwVersion, CommVersion, "30", "30");
+            if (!LoginV2) return reply("ACK_LOG", OK, session, ModelName, SwVersion, CommVersion, "30", "30");
+            string type = ModelName.Substring(0, 1), ch = Channels.ToString("00");
+            string v2 = "000" + session + twoDigits(SwVersion) + twoDigits(CommVersion) + "3030" + ch + (type == "N" ? "00" : ch) + (type == "D" ? "00" : ch) + "00" + ch;
+            return SOM + "ACK_LOG" + FSP + v2.PadRight(66, '0') + "00".PadRight(14, '0') + FSP + EOM;
+        }
+
+        private static string twoDigits(string version)
+        {
+            string[] vr = version.ToUpperInvariant().TrimStart('V').Split('R');
+            return int.Parse(vr[0]).ToString("00") + int.Parse(vr[1]).ToString("00");
         }
 
         private string config(string body)

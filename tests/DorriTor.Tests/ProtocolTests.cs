@@ -103,6 +103,20 @@ namespace DorriTor.Tests
             Assert.Equal(("N", "D-L4-16", 16, true, "07"), (dev.mDeviceType, dev.mModel, dev.mModelChCnt, dev.mbIsDVRTiModel, dev.mProductVeriant));
         }
 
+        [Theory]
+        [InlineData("06010404", true)]
+        [InlineData("06000404", false)]
+        [InlineData("06010403", false)]
+        [InlineData(null, false)]
+        public void TwoWayAudioNeedsAV2LoginWithSoftware61AndComm44(string versions, bool supported)
+        {
+            var dev = new MxDeviceDBModel();
+            string reply = versions == null ? msg("ACK_LOG", "0", "123456", "N-M3-4", "V6R1", "V4R4", "30", "30")
+                : msg("ACK_LOG", ("000123456" + versions + "3030" + "04" + "00" + "04" + "00" + "04").PadRight(80, '0'));
+            Assert.Equal(0, MxResponseParser.parseLoginResponse(Encoding.UTF8.GetBytes(reply), dev));
+            Assert.Equal(supported, MxApplication.isTwoWayCommSupported(new MxChannelDBModel { mChannelID = "1", mDeviceRefObj = dev }));
+        }
+
         [Fact]
         public void BadStatusStopsLoginAndConfig()
         {
