@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using MeldaLor;
 using RecorderStandIn;
@@ -163,6 +164,29 @@ namespace DorriTor.Tests
             manager.resumePTZTour();
             waitFor(() => mRecorder.Ptz(1).mTourOn, "tour");
             Assert.NotEqual(MxVideoPlayerStatus_e.SURFACE_STATUS_VIDEO_ERROR, player.mStatus);
+        }
+
+        [Fact]
+        public void LocalRecordingWritesTheLiveStreamToAnMp4ThroughFFmpegKit()
+        {
+            Player player = new Player();
+            MxChannelManager manager = assign(player);
+            loginResult();
+            waitFor(() => seen(player).frames >= 1, "video frames");
+            manager.startVideoClipDownload(true);
+            mChannels[0].mIsEnableRecording = true;
+            Thread.Sleep(1500);
+            manager.startVideoClipDownload(false);
+            Assert.False(mChannels[0].mIsEnableRecording);
+
+            string clips = System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "ClipsDownload");
+            string mp4 = null;
+            waitFor(() => (mp4 = System.IO.Directory.GetFiles(clips, "1_*.mp4").FirstOrDefault()) != null && new System.IO.FileInfo(mp4).Length > 0, "the mp4 clip", 15000);
+            var probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -select_streams v:0 -count_packets -show_entries stream=codec_name,width,height,nb_read_packets -of csv=p=0 \"" + mp4 + "\"") { RedirectStandardOutput = true });
+            string[] info = probe.StandardOutput.ReadToEnd().Trim().Split(',');
+            probe.WaitForExit();
+            Assert.Equal(("h264", "320", "180"), (info[0], info[1], info[2]));
+            Assert.True(int.Parse(info[3]) >= 5, string.Join(",", info));
         }
 
         [Fact]
