@@ -132,8 +132,9 @@ namespace AndroidHost
                     case "longitem":
                         Invoke(() =>
                         {
-                            var list = (AdapterView)Find(Arg(1));
                             int n = int.Parse(Arg(2));
+                            if (Find(Arg(1)) is AutoCompleteTextView ac) { if (ac.IsPopupShowing && n < ac.Adapter.Count) ac.OnItemClickListener?.OnItemClick(null, null, n, n); return; }
+                            var list = (AdapterView)Find(Arg(1));
                             if (words[0] == "item") list.PerformItemClick(list.GetChildAt(n), n, list.GetItemIdAtPosition(n));
                             else list.PerformItemLongClick(list.GetChildAt(n), n, list.GetItemIdAtPosition(n));
                         });
@@ -417,6 +418,8 @@ namespace AndroidHost
             if (v.Visibility != ViewStates.Visible) sb.Append(" [").Append(v.Visibility.ToString().ToLowerInvariant()).Append(']');
             if (!v.Enabled) sb.Append(" [disabled]");
             sb.AppendLine();
+            if (v is AutoCompleteTextView drop && drop.IsPopupShowing && drop.Adapter != null)
+                for (int i = 0; i < drop.Adapter.Count; i++) Tree(sb, drop.Adapter.GetView(i, null, null), depth + 1, i);
             if (v.Visibility == ViewStates.Gone || v is not ViewGroup g) return;
             bool rows = v is AdapterView;
             for (int i = 0; i < g.ChildCount; i++) Tree(sb, g.GetChildAt(i), depth + 1, rows ? i : null);
