@@ -319,6 +319,12 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b0054
 			public const int group_root_rl = 2131427412;
 			
+			// aapt resource value: 0x7f0b0300
+			public const int gvCalendar = 2131428096;
+			
+			// aapt resource value: 0x7f0b0301
+			public const int gvRPB = 2131428097;
+			
 			// aapt resource value: 0x7f0b0055
 			public const int helpLbl = 2131427413;
 			
@@ -709,6 +715,15 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b00d6
 			public const int rl_push_noti = 2131427542;
 			
+			// aapt resource value: 0x7f0b0302
+			public const int rpbSeekbarSingle = 2131428098;
+			
+			// aapt resource value: 0x7f0b0303
+			public const int rpbSeekbarView = 2131428099;
+			
+			// aapt resource value: 0x7f0b0304
+			public const int rpbToolbar = 2131428100;
+			
 			// aapt resource value: 0x7f0b00d7
 			public const int rpb_gl_surface = 2131427543;
 			
@@ -1039,6 +1054,9 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f0e0019
 			public const int activity_notification_configuration = 2131623961;
+			
+			// aapt resource value: 0x7f0e0100
+			public const int activity_playback_main = 2131624192;
 			
 			// aapt resource value: 0x7f0e001a
 			public const int custom_actionBar_additional_layout = 2131623962;

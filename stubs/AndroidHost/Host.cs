@@ -123,6 +123,7 @@ namespace AndroidHost
                         {
                             var found = Find(Arg(1));
                             if (found is DatePicker dp) { var d = DateTime.ParseExact(text, "yyyy-MM-dd", null); dp.UpdateDate(d.Year, d.Month - 1, d.Day); return; }
+                            if (found is SeekBar bar) { bar.DragTo(int.Parse(text)); return; }
                             if (found is TimePicker tp) { var t = TimeSpan.ParseExact(text, "h\\:mm", null); tp.Hour = t.Hours; tp.Minute = t.Minutes; return; }
                             var v = (TextView)found; v.RequestFocus(); v.Text = text;
                         });
@@ -335,7 +336,17 @@ namespace AndroidHost
         {
             int id = Resources.System.GetIdentifier(idName, "id", null);
             if (id == 0) throw new ArgumentException("no view id " + idName);
-            return Roots().Select(r => r.FindViewById(id)).FirstOrDefault(v => v != null) ?? throw new ArgumentException("no view " + idName + " on the screen");
+            var all = Roots().SelectMany(r => All(r, id, true)).ToList();
+            return all.FirstOrDefault(f => f.shown).view ?? all.FirstOrDefault().view ?? throw new ArgumentException("no view " + idName + " on the screen");
+        }
+
+        // Every view with the id, in tree order, and whether it is shown (it and its parents visible): a tap reaches a shown one first.
+        static IEnumerable<(View view, bool shown)> All(View v, int id, bool shown)
+        {
+            shown &= v.Visibility == ViewStates.Visible;
+            if (v.Id == id) yield return (v, shown);
+            if (v is ViewGroup g)
+                for (int i = 0; i < g.ChildCount; i++) foreach (var c in All(g.GetChildAt(i), id, shown)) yield return c;
         }
 
         public string Screen()
@@ -382,6 +393,7 @@ namespace AndroidHost
             if (v is CompoundButton cb) sb.Append(cb.Checked ? " [x]" : " [ ]");
             if (v is DatePicker dp) sb.Append($" {dp.Year:D4}-{dp.Month + 1:D2}-{dp.DayOfMonth:D2}");
             if (v is TimePicker tp) sb.Append($" {tp.Hour:D2}:{tp.Minute:D2}");
+            if (v is ProgressBar pb && pb.Max > 0) sb.Append($" {pb.Progress}/{pb.Max}");
             if (v is ImageView iv && iv.ImageResource != 0) { try { sb.Append(" <").Append(Resources.System.GetResourceEntryName(iv.ImageResource)).Append('>'); } catch (Resources.NotFoundException) { } }
             if (v is TextView tv)
             {
