@@ -330,7 +330,15 @@ namespace AndroidHost
             }
         }
 
-        void Tap(string idName) => Find(idName).PerformClick();
+        // As a finger does: a view that listens to touches gets down and up (when enabled), else it is clicked.
+        static void Tap(View v)
+        {
+            if (typeof(View).GetField("Touch", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(v) == null && v.OnTouchListener == null) { v.PerformClick(); return; }
+            if (!v.Enabled) return;
+            foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up }) v.DispatchTouchEvent(new MotionEvent(action, 0, 0));
+        }
+
+        void Tap(string idName) => Tap(Find(idName));
 
         View Find(string idName)
         {
