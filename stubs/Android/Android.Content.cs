@@ -225,6 +225,8 @@ namespace Android.Content
         {
             string dir = values?.GetAsString(Android.Provider.MediaStore.MediaColumns.RelativePath) ?? url?.LastPathSegment ?? "media";
             string name = values?.GetAsString(Android.Provider.MediaStore.MediaColumns.DisplayName) ?? Guid.NewGuid().ToString("N");
+            string mime = values?.GetAsString(Android.Provider.MediaStore.MediaColumns.MimeType);
+            if (mime != null && !Path.HasExtension(name)) name += "." + (mime == "image/jpeg" ? "jpg" : mime.Substring(mime.IndexOf('/') + 1));
             string folder = Android.App.Application.DataFolder(Path.Combine("external", dir)).AbsolutePath;
             string path = Path.Combine(folder, name);
             File.WriteAllBytes(path, Array.Empty<byte>());

@@ -69,8 +69,9 @@ namespace RecorderStandIn
                         rec = Recordings(channelArg(f, 5)).FirstOrDefault(r => r.mStart <= start && r.mEnd >= start && end > start);
                     if (rec == null) return reply("RPL_CMD", ERR_REQUEST_FAILED);
                     int id = mNextStreamId++;
-                    mStreamIds[id] = new Recording { mChannel = rec.mChannel, mType = rec.mType, mStart = rec.mStart, mEnd = rec.mEnd };
-                    Log($"play stream id {id}: ch{rec.mChannel} {rec.mStart:dd-MM-yyyy HH:mm:ss} - {rec.mEnd:HH:mm:ss}");
+                    DateTime until = parseTime(arg(f, 4), out DateTime asked) && asked > rec.mStart && asked < rec.mEnd ? asked : rec.mEnd;
+                    mStreamIds[id] = new Recording { mChannel = rec.mChannel, mType = rec.mType, mStart = rec.mStart, mEnd = until };
+                    Log($"play stream id {id}: ch{rec.mChannel} {rec.mStart:dd-MM-yyyy HH:mm:ss} - {until:HH:mm:ss}");
                     return reply("RPL_CMD", OK, rec.mChannel.ToString(), id.ToString());
                 case "PLY_RCD_STRM":
                     if (!int.TryParse(arg(f, 3), out int playId) || !mStreamIds.TryGetValue(playId, out Recording playRec)
