@@ -15,7 +15,7 @@ namespace RecorderStandIn
 
     public sealed partial class Recorder
     {
-        public const int MORE_DATA = 50, EOF_STATUS = 7, TYPE_MANUAL = 1, TYPE_ALARM = 2, TYPE_SCHEDULE = 4;
+        public const int MORE_DATA = 50, NO_RECORDS = 20, EOF_STATUS = 7, TYPE_MANUAL = 1, TYPE_ALARM = 2, TYPE_SCHEDULE = 4;
         private const string SEARCH_FMT = "ddMMyyyyHHmm", RECORD_FMT = "ddMMyyyyHHmmss";
 
         private sealed class PlayStream
@@ -106,6 +106,7 @@ namespace RecorderStandIn
                 return reply("RPL_CMD", ERR_REQUEST_FAILED);
             if (!int.TryParse(arg(f, 7), out int count) || count <= 0) count = int.MaxValue;
             List<Recording> found = Recordings(cam).Where(r => r.mEnd > start && r.mStart <= end && (type == 0 || (type & r.mType) != 0)).ToList();
+            if (found.Count == 0) return reply("RPL_CMD", NO_RECORDS);
             List<Recording> page = found.Take(count).ToList();
             mLastSearch[session] = page;
             string[] items = page.Select((r, i) => SOI + string.Join(FSP, i + 1, r.mStart.ToString(RECORD_FMT), r.mEnd.ToString(RECORD_FMT), r.mChannel, r.mType, 0, 1) + FSP + EOI).ToArray();
