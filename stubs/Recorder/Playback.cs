@@ -1,4 +1,4 @@
-// Stand-in recorder (NVR/DVR) for DorriTor: recordings index, search, play stream ids and recorded streams.
+// Stand-in recorder (NVR/DVR) for DorriTor: recordings index (schedule, alarm, and alarm recordings around camera events), search, play stream ids and recorded streams.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +45,13 @@ namespace RecorderStandIn
                     if (h % 3 == 1) list.Add(new Recording { mChannel = channel, mType = TYPE_ALARM, mStart = day.AddHours(h).AddMinutes(30), mEnd = day.AddHours(h).AddMinutes(32) });
                 }
             }
+            lock (mLock)
+                foreach (RecorderEvent e in mEvents.Where(e => e.mType == 1 && e.mDetails == channel.ToString()))
+                {
+                    DateTime at = e.mTime.AddTicks(-(e.mTime.Ticks % TimeSpan.TicksPerSecond));
+                    list.Add(new Recording { mChannel = channel, mType = TYPE_ALARM, mStart = at.AddMinutes(-1), mEnd = at.AddMinutes(2) });
+                }
+            list.Sort((a, b) => a.mStart.CompareTo(b.mStart));
             foreach (Recording r in list) if (r.mEnd > now) r.mEnd = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond);
             return list.Where(r => r.mEnd - r.mStart >= TimeSpan.FromSeconds(10)).ToList();
         }
