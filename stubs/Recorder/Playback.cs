@@ -108,11 +108,11 @@ namespace RecorderStandIn
 
         private string searchRecordings(string session, string[] f)
         {
-            int cam = channelArg(f, 3);
+            int cam = arg(f, 3) == "00" ? 0 : channelArg(f, 3);
             if (cam < 0 || !int.TryParse(arg(f, 4), out int type) || !parseTime(arg(f, 5), out DateTime start) || !parseTime(arg(f, 6), out DateTime end))
                 return reply("RPL_CMD", ERR_REQUEST_FAILED);
             if (!int.TryParse(arg(f, 7), out int count) || count <= 0) count = int.MaxValue;
-            List<Recording> found = Recordings(cam).Where(r => r.mEnd > start && r.mStart <= end && (type == 0 || (type & r.mType) != 0)).ToList();
+            List<Recording> found = (cam == 0 ? Enumerable.Range(1, Channels).SelectMany(Recordings).OrderBy(r => r.mStart).ToList() : Recordings(cam)).Where(r => r.mEnd > start && r.mStart <= end && (type == 0 || (type & r.mType) != 0)).ToList();
             if (found.Count == 0) return reply("RPL_CMD", NO_RECORDS);
             List<Recording> page = found.Take(count).ToList();
             mLastSearch[session] = page;
