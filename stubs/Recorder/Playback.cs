@@ -1,4 +1,4 @@
-// Stand-in recorder (NVR/DVR) for DorriTor: recordings index, search, play stream ids and recorded streams.
+// Stand-in recorder (NVR/DVR) for DorriTor: recordings index (schedule, alarm, and alarm recordings around camera events), search, play stream ids and recorded streams.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,7 +15,7 @@ namespace RecorderStandIn
 
     public sealed partial class Recorder
     {
-        public const int MORE_DATA = 50, EOF_STATUS = 7, TYPE_MANUAL = 1, TYPE_ALARM = 2, TYPE_SCHEDULE = 4;
+        public const int MORE_DATA = 50, NO_RECORDS = 20, EOF_STATUS = 7, TYPE_MANUAL = 1, TYPE_ALARM = 2, TYPE_SCHEDULE = 4;
         private const string SEARCH_FMT = "ddMMyyyyHHmm", RECORD_FMT = "ddMMyyyyHHmmss";
 
         private sealed class PlayStream
@@ -45,6 +45,13 @@ namespace RecorderStandIn
                     if (h % 3 == 1) list.Add(new Recording { mChannel = channel, mType = TYPE_ALARM, mStart = day.AddHours(h).AddMinutes(30), mEnd = day.AddHours(h).AddMinutes(32) });
                 }
             }
+            lock (mLock)
+                foreach (RecorderEvent e in mEvents.Where(e => e.mType == 1 && e.mDetails == channel.ToString()))
+                {
+                    DateTime at = e.mTime.AddTicks(-(e.mTime.Ticks % TimeSpan.TicksPerSecond));
+                    list.Add(new Recording { mChannel = channel, mType = TYPE_ALARM, mStart = at.AddMinutes(-1), mEnd = at.AddMinutes(2) });
+                }
+            list.Sort((a, b) => a.mStart.CompareTo(b.mStart));
             foreach (Recording r in list) if (r.mEnd > now) r.mEnd = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond);
             return list.Where(r => r.mEnd - r.mStart >= TimeSpan.FromSeconds(10)).ToList();
         }
@@ -69,8 +76,9 @@ namespace RecorderStandIn
                         rec = Recordings(channelArg(f, 5)).FirstOrDefault(r => r.mStart <= start && r.mEnd >= start && end > start);
                     if (rec == null) return reply("RPL_CMD", ERR_REQUEST_FAILED);
                     int id = mNextStreamId++;
-                    mStreamIds[id] = new Recording { mChannel = rec.mChannel, mType = rec.mType, mStart = rec.mStart, mEnd = rec.mEnd };
-                    Log($"play stream id {id}: ch{rec.mChannel} {rec.mStart:dd-MM-yyyy HH:mm:ss} - {rec.mEnd:HH:mm:ss}");
+                    DateTime until = parseTime(arg(f, 4), out DateTime asked) && asked > rec.mStart && asked < rec.mEnd ? asked : rec.mEnd;
+                    mStreamIds[id] = new Recording { mChannel = rec.mChannel, mType = rec.mType, mStart = rec.mStart, mEnd = until };
+                    Log($"play stream id {id}: ch{rec.mChannel} {rec.mStart:dd-MM-yyyy HH:mm:ss} - {until:HH:mm:ss}");
                     return reply("RPL_CMD", OK, rec.mChannel.ToString(), id.ToString());
                 case "PLY_RCD_STRM":
                     if (!int.TryParse(arg(f, 3), out int playId) || !mStreamIds.TryGetValue(playId, out Recording playRec)
@@ -100,11 +108,12 @@ namespace RecorderStandIn
 
         private string searchRecordings(string session, string[] f)
         {
-            int cam = channelArg(f, 3);
+            int cam = arg(f, 3) == "00" ? 0 : channelArg(f, 3);
             if (cam < 0 || !int.TryParse(arg(f, 4), out int type) || !parseTime(arg(f, 5), out DateTime start) || !parseTime(arg(f, 6), out DateTime end))
                 return reply("RPL_CMD", ERR_REQUEST_FAILED);
             if (!int.TryParse(arg(f, 7), out int count) || count <= 0) count = int.MaxValue;
-            List<Recording> found = Recordings(cam).Where(r => r.mEnd > start && r.mStart <= end && (type == 0 || (type & r.mType) != 0)).ToList();
+            List<Recording> found = (cam == 0 ? Enumerable.Range(1, Channels).SelectMany(Recordings).OrderBy(r => r.mStart).ToList() : Recordings(cam)).Where(r => r.mEnd > start && r.mStart <= end && (type == 0 || (type & r.mType) != 0)).ToList();
+            if (found.Count == 0) return reply("RPL_CMD", NO_RECORDS);
             List<Recording> page = found.Take(count).ToList();
             mLastSearch[session] = page;
             string[] items = page.Select((r, i) => SOI + string.Join(FSP, i + 1, r.mStart.ToString(RECORD_FMT), r.mEnd.ToString(RECORD_FMT), r.mChannel, r.mType, 0, 1) + FSP + EOI).ToArray();
