@@ -319,11 +319,11 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b0054
 			public const int group_root_rl = 2131427412;
 			
-			// aapt resource value: 0x7f0b0300
-			public const int gvCalendar = 2131428096;
+			// aapt resource value: 0x7f0b012d
+			public const int gvCalendar = 2131427629;
 			
-			// aapt resource value: 0x7f0b0301
-			public const int gvRPB = 2131428097;
+			// aapt resource value: 0x7f0b012e
+			public const int gvRPB = 2131427630;
 			
 			// aapt resource value: 0x7f0b0055
 			public const int helpLbl = 2131427413;
@@ -715,14 +715,14 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b00d6
 			public const int rl_push_noti = 2131427542;
 			
-			// aapt resource value: 0x7f0b0302
-			public const int rpbSeekbarSingle = 2131428098;
+			// aapt resource value: 0x7f0b012f
+			public const int rpbSeekbarSingle = 2131427631;
 			
-			// aapt resource value: 0x7f0b0303
-			public const int rpbSeekbarView = 2131428099;
+			// aapt resource value: 0x7f0b0130
+			public const int rpbSeekbarView = 2131427632;
 			
-			// aapt resource value: 0x7f0b0304
-			public const int rpbToolbar = 2131428100;
+			// aapt resource value: 0x7f0b0131
+			public const int rpbToolbar = 2131427633;
 			
 			// aapt resource value: 0x7f0b00d7
 			public const int rpb_gl_surface = 2131427543;
@@ -967,20 +967,20 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b0127
 			public const int upDown = 2131427623;
 			
-			// aapt resource value: 0x7f0b0300
-			public const int gridLive = 2131428096;
+			// aapt resource value: 0x7f0b0128
+			public const int gridLive = 2131427624;
 			
-			// aapt resource value: 0x7f0b0301
-			public const int ivLayoutMode = 2131428097;
+			// aapt resource value: 0x7f0b0129
+			public const int ivLayoutMode = 2131427625;
 			
-			// aapt resource value: 0x7f0b0302
-			public const int liveToolbar = 2131428098;
+			// aapt resource value: 0x7f0b012a
+			public const int liveToolbar = 2131427626;
 			
-			// aapt resource value: 0x7f0b0303
-			public const int ptzToolbar = 2131428099;
+			// aapt resource value: 0x7f0b012b
+			public const int ptzToolbar = 2131427627;
 			
-			// aapt resource value: 0x7f0b0304
-			public const int searchView = 2131428100;
+			// aapt resource value: 0x7f0b012c
+			public const int searchView = 2131427628;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1070,8 +1070,8 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0e0019
 			public const int activity_notification_configuration = 2131623961;
 			
-			// aapt resource value: 0x7f0e0100
-			public const int activity_playback_main = 2131624192;
+			// aapt resource value: 0x7f0e004f
+			public const int activity_playback_main = 2131624015;
 			
 			// aapt resource value: 0x7f0e001a
 			public const int custom_actionBar_additional_layout = 2131623962;
@@ -1229,8 +1229,8 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0e004d
 			public const int settings = 2131624013;
 			
-			// aapt resource value: 0x7f0e0300
-			public const int activity_home = 2131624704;
+			// aapt resource value: 0x7f0e004e
+			public const int activity_home = 2131624014;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
