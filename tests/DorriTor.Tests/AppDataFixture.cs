@@ -26,7 +26,7 @@ namespace DorriTor.Tests
         {
             Android.App.Application.DataRoot = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             seedDbStorage?.Invoke(Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "DBStorage"));
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             return MxSightDBHelper.sharedInstance;
         }
 
@@ -38,11 +38,18 @@ namespace DorriTor.Tests
 
     internal static class TestApp
     {
+        // As a new process: the previous test's app ends its device connections, and the DB helper is built again from the data folder.
+        public static void freshProcess()
+        {
+            MxApplication.mSharedInstance?.mPoolManager?.dispose();
+            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
         // The app's logic as SightApplication.OnCreate starts it, on a new data folder: a fresh DB, then MxApplication.init().
         public static MxApplication start()
         {
             Android.App.Application.DataRoot = Path.Combine(Path.GetTempPath(), "dorritor-tests-" + Guid.NewGuid().ToString("N"));
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            freshProcess();
             MxApplication app = new MxApplication();
             app.init();
             return app;

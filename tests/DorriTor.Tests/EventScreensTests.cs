@@ -17,7 +17,7 @@ namespace DorriTor.Tests
 
         public EventScreensTests()
         {
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             mRecorder.Start();
             mHost = new Host(TextWriter.Null) { DataDir = mData };
             mHost.Launch("MxDeviceListActivity");

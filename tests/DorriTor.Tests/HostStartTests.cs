@@ -18,7 +18,7 @@ namespace DorriTor.Tests
 
         public HostStartTests()
         {
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             mHost = new Host(TextWriter.Null) { DataDir = mData };
         }
 

@@ -21,7 +21,7 @@ namespace DorriTor.Tests
 
         public LiveScreenTests()
         {
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
             mRecorder.Start();
             mHost = new Host(TextWriter.Null) { DataDir = mData };

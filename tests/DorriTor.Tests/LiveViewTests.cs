@@ -48,6 +48,7 @@ namespace DorriTor.Tests
 
         public LiveViewTests()
         {
+            TestApp.freshProcess();
             mRecorder = new Recorder { Port = 0, Channels = 4, Log = mRecorderLog.Enqueue };
             mRecorder.Start();
             string login = mRecorder.Handle(string.Join(Recorder.FSP, "\x01REQ_LOG", "28575", "admin", "admin", "token", "\x04"));

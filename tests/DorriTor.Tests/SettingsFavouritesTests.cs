@@ -24,7 +24,7 @@ namespace DorriTor.Tests
         Host start(string activity)
         {
             mHost?.Stop();
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             mHost = new Host(TextWriter.Null) { DataDir = mData };
             mHost.Launch(activity);
             return mHost;
@@ -56,7 +56,7 @@ namespace DorriTor.Tests
         public void FavouriteWithTwoCamerasIsCreatedRenamedOpenedMadeTheStartViewAndDeleted()
         {
             Android.App.Application.DataRoot = mData;
-            typeof(MxSightDBHelper).GetField("sharedinstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TestApp.freshProcess();
             var device = new MxDeviceDBModel { mDeviceUUID = Guid.NewGuid().ToString(), mDeviceName = "Shop", mLocalIP = "127.0.0.1", mLocalPort = 1, mModelChCnt = 2 };
             device.mChannelList = new List<MxChannelDBModel>
             {
