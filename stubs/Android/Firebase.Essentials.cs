@@ -45,41 +45,13 @@ namespace Xamarin.Essentials
     }
 }
 
-namespace Google.Android.Material.BottomSheet
-{
-    public partial class BottomSheetDialog : global::Android.App.Dialog
-    {
-        public BottomSheetDialog(Context context) : base(context) { }
-        public BottomSheetDialog(Context context, int theme) : base(context, theme) { }
-    }
-}
+namespace Google.Android.Material.BottomSheet { internal static class NamespaceAnchor { } }
 
-namespace Google.Android.Material.FloatingActionButton
-{
-    public partial class FloatingActionButton : global::Android.Widget.ImageButton
-    {
-        public FloatingActionButton(Context context) : base(context) { }
-        public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-}
+namespace Google.Android.Material.FloatingActionButton { internal static class NamespaceAnchor { } }
 
-namespace Google.Android.Material.TextField
-{
-    public partial class TextInputEditText : global::Android.Widget.EditText
-    {
-        public TextInputEditText(Context context) : base(context) { }
-        public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-}
+namespace Google.Android.Material.TextField { internal static class NamespaceAnchor { } }
 
-namespace Google.Android.Material.Tabs
-{
-    public partial class TabLayout : global::Android.Widget.HorizontalScrollView
-    {
-        public TabLayout(Context context) : base(context) { }
-        public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-}
+namespace Google.Android.Material.Tabs { internal static class NamespaceAnchor { } }
 
 namespace Google.Android.Material.ProgressIndicator
 {
