@@ -581,7 +581,7 @@ namespace DorriTor
         private Button mBtnCancel;
         private EditText mEditViewName;
         private string mStrViewName;
-        private Context mContext;
+        private System.Runtime.Remoting.Contexts.Context mContext;
         public INewAddViewDialog mListner;
         private Dialog mDialog;
 
