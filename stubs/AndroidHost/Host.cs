@@ -353,13 +353,12 @@ namespace AndroidHost
         {
             int id = Resources.System.GetIdentifier(idName, "id", null);
             if (id == 0) throw new ArgumentException("no view id " + idName);
-            var all = Roots().SelectMany(r => All(r, id, true)).ToList();
-            // A tap reaches a shown view first; the N-th (N > 0) counts every view with the id in tree order.
-            return (n == 0 ? all.FirstOrDefault(f => f.shown).view ?? all.FirstOrDefault().view : all.Skip(n).FirstOrDefault().view)
-                ?? throw new ArgumentException("no view " + idName + (n > 0 ? " #" + n : "") + " on the screen");
+            // As a finger can: only a shown view (it and its parents visible), the N-th such in tree order.
+            return Roots().SelectMany(r => All(r, id, true)).Where(f => f.shown).Skip(n).FirstOrDefault().view
+                ?? throw new ArgumentException("no view " + idName + (n > 0 ? " #" + n : "") + " shown on the screen");
         }
 
-        // Every view with the id, in tree order, and whether it is shown (it and its parents visible).
+        // Every view with the id, in tree order, and whether it is shown.
         static IEnumerable<(View view, bool shown)> All(View v, int id, bool shown)
         {
             shown &= v.Visibility == ViewStates.Visible;
