@@ -55,4 +55,15 @@ namespace DorriTor.Tests
             return app;
         }
     }
+
+    internal static class HostSteps
+    {
+        // Adds the recorder on 127.0.0.1:port through the device form, as a user does from the device list.
+        public static void addDevice(AndroidHost.Host host, int port)
+        {
+            foreach (string step in new[] { "tap ivAddBtn", "type ed_name Shop", "type ed_host 127.0.0.1", "type ed_port " + port,
+                "type ed_username admin", "type ed_password admin", "tap toolbarActionButton", "wait 1500" })
+                host.Do(step);
+        }
+    }
 }

@@ -26,9 +26,7 @@ namespace DorriTor.Tests
             mRecorder.Start();
             mHost = new Host(TextWriter.Null) { DataDir = mData };
             mHost.Launch("MxHomeActivity", MxConstants.KEY_HOME_ACTION + "=" + (int)HomePageAction.DEVICE_LIST);
-            foreach (string step in new[] { "tap ivAddBtn", "type ed_name Shop", "type ed_host 127.0.0.1", "type ed_port " + mRecorder.Port,
-                "type ed_username admin", "type ed_password admin", "tap toolbarActionButton", "wait 1500" })
-                mHost.Do(step);
+            HostSteps.addDevice(mHost, mRecorder.Port);
         }
 
         public void Dispose()

@@ -19,6 +19,7 @@ namespace DorriTor.Tests
             public MxBaseChannelManager mManager;
             public int mFrames, mWidth, mHeight;
             public string mMobileNo;
+            readonly List<int> mFrameTimes = new List<int>();
             public MxVideoPlayerStatus_e getPlayerStatus() => mStatus;
             public void setPlayerStatus(MxVideoPlayerStatus_e status) => mStatus = status;
             public void bindChannelManager(MxBaseChannelManager manager) => mManager = manager;
@@ -36,8 +37,10 @@ namespace DorriTor.Tests
                     mFrames++;
                     mWidth = width;
                     mHeight = height;
+                    mFrameTimes.Add(frmTime);
                 }
             }
+            public List<int> frames() { lock (this) return mFrameTimes.ToList(); }
         }
 
         readonly Recorder mRecorder;

@@ -13,27 +13,6 @@ namespace DorriTor.Tests
     [Collection("MxApplication")]
     public class PlaybackTests : IDisposable
     {
-        sealed class Player : IMxVideoPlayer
-        {
-            public volatile MxVideoPlayerStatus_e mStatus;
-            public MxBaseChannelManager mManager;
-            public readonly List<int> mFrameTimes = new List<int>();
-            public MxVideoPlayerStatus_e getPlayerStatus() => mStatus;
-            public void setPlayerStatus(MxVideoPlayerStatus_e status) => mStatus = status;
-            public void bindChannelManager(MxBaseChannelManager manager) => mManager = manager;
-            public void unBindChannelManager() => mManager = null;
-            public MxBaseChannelManager getChannelManager() => mManager;
-            public void updateAudioRecordBtn() { }
-            public void setChnlMobNo(string phoneNo, int errorCode) { }
-            public void unInitGL() { }
-            public bool isVideoPlayerSelected() => true;
-            public void displayFrame(byte[][] pixelsForWin, int[] lineSize, int width, int height, int frmTime, int status, MxDecoder decoder = null)
-            {
-                if (status == MxError.ERR_NONE) lock (mFrameTimes) mFrameTimes.Add(frmTime);
-            }
-            public List<int> frames() { lock (mFrameTimes) return mFrameTimes.ToList(); }
-        }
-
         sealed class Screen : IMxPlayBackMainAdapter, IMxRPBSearchTaskListner
         {
             public volatile int mClipError = -1;
@@ -55,7 +34,7 @@ namespace DorriTor.Tests
         MxDeviceDBModel mDevice;
         readonly MxChannelDBModel mChannel;
         readonly Screen mScreen = new Screen();
-        readonly Player mPlayer = new Player();
+        readonly LiveViewTests.Player mPlayer = new LiveViewTests.Player();
         readonly DateTime mDay = DateTime.Today.AddDays(-1);
         MxPlayBackMainAdapter mAdapter;
 
