@@ -149,6 +149,15 @@ namespace DorriTor
             {
                 ((TelephonyManager)GetSystemService(TelephonyService)).Listen(mPhoneStateListener, PhoneStateListenerFlags.None);
                 mHomeAdapter?.stopLiveSequence();
+                mGridView.Adapter = null;
+                foreach (MxLivePlayer player in SightApplication.mApplicationNew.mListLivePlayer)
+                {
+                    player.mDelegate = null;
+                }
+                if (SightApplication.mApplicationNew.mCurrentAdapter == mHomeAdapter)
+                {
+                    SightApplication.mApplicationNew.mCurrentAdapter = null;
+                }
                 mHomeAdapter?.dispose();
                 mHomeAdapter = null;
             }

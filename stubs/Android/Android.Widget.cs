@@ -299,7 +299,7 @@ namespace Android.Widget
                 var convert = mAdapter.GetItemViewType(i) == 0 && i < old.Count ? old[i] : null;
                 if (convert != null && convert.Parent != null) convert = null;
                 var v = mAdapter.GetView(i, convert, this);
-                if (v != null && v.Parent == null) AddView(v);
+                if (v != null) AddView(v);
             }
             UpdateEmptyStatus();
         }

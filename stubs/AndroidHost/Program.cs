@@ -25,6 +25,8 @@ namespace AndroidHost
             }
             host.Launch(i < args.Length ? args[i] : null, args[Math.Min(i + 1, args.Length)..]);
             host.Run(input);
+            // the app's own threads (P2P) are foreground threads: the process ends here, as Android ends the app's
+            Environment.Exit(0);
             return 0;
         }
     }

@@ -52,5 +52,45 @@ namespace DorriTor.Tests
             mHost.Do("wait 300");
             Assert.Contains(mRecorderLog, l => l.StartsWith("PTZ ch1:") && l.Contains("zoom 1"));
         }
+
+        [Fact]
+        public void RelaunchInTheSameProcessShowsThePlayingCamerasInTheNewGrid()
+        {
+            mHost.Do("tap img_chkbox");
+            mHost.Do("tap ivStartLiveStreaming");
+            mHost.Do("wait 1500");
+            mHost.Do("back");
+            mHost.Do("start MxSplashActivity");
+            string screen = mHost.Do("wait 4000");
+            Assert.IsType<MxHomeActivity>(mHost.Top);
+            Assert.True(Regex.Matches(screen, @"textureView \[frames [1-9]\d* 320x180\]").Count >= 2, screen);
+        }
+
+        [Fact]
+        public void SnapshotSavesTheRecordersPicture()
+        {
+            mHost.Do("tap img_chkbox");
+            mHost.Do("tap ivStartLiveStreaming");
+            mHost.Do("wait 2000");
+            mHost.Do("tap imageViewSnapshot");
+            mHost.Do("wait 1500");
+            string file = Assert.Single(Directory.GetFiles(Path.Combine(mData, "external", "Pictures"), "*.jpeg", SearchOption.AllDirectories));
+            byte[] shot = rgb24("-i \"" + file + "\"");
+            // the recorder's 4 s of testsrc, frame by frame: the snapshot is near one of them (a garbled one is off by over 100)
+            byte[] source = rgb24("-f lavfi -i testsrc=size=320x180:rate=10 -t 4");
+            Assert.Equal(320 * 180 * 3, shot.Length);
+            double nearest = source.Chunk(shot.Length).Min(frame => frame.Zip(shot, (a, b) => Math.Abs(a - b)).Average());
+            Assert.InRange(nearest, 0, 12);
+        }
+
+        static byte[] rgb24(string input)
+        {
+            var psi = new System.Diagnostics.ProcessStartInfo("ffmpeg", "-v error " + input + " -f rawvideo -pix_fmt rgb24 -") { RedirectStandardOutput = true };
+            using var p = System.Diagnostics.Process.Start(psi);
+            var bytes = new MemoryStream();
+            p.StandardOutput.BaseStream.CopyTo(bytes);
+            p.WaitForExit();
+            return bytes.ToArray();
+        }
     }
 }

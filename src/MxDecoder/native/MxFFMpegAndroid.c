@@ -174,7 +174,7 @@ MX_API int16_t DecodeOneFrame(int64_t decoder, uint8_t *frmBuf, int64_t frmBufLe
     return ERR_DECODE_SUCCESS;
 }
 
-/* picBuf: nWidth * nHeight * 4 bytes, RGBA as an Android ARGB_8888 bitmap holds them */
+/* picBuf: nWidth * nHeight * 2 bytes used, RGB565 as the caller's Bitmap.Config.Rgb565 bitmap holds them */
 MX_API int16_t yuvToRGB(int64_t decoder, uint8_t *picBuf, uint32_t nWidth, uint32_t nHeight)
 {
     MxVid *v = VID(decoder);
@@ -182,11 +182,11 @@ MX_API int16_t yuvToRGB(int64_t decoder, uint8_t *picBuf, uint32_t nWidth, uint3
     if (!f || !picBuf || nWidth == 0 || nHeight == 0)
         return ERR_FAILED;
     v->toRgb = sws_getCachedContext(v->toRgb, f->width, f->height, f->format, (int)nWidth, (int)nHeight,
-                                    AV_PIX_FMT_RGBA, SWS_BILINEAR, NULL, NULL, NULL);
+                                    AV_PIX_FMT_RGB565, SWS_BILINEAR, NULL, NULL, NULL);
     if (!v->toRgb)
         return ERR_FAILED;
     uint8_t *dst[4] = { picBuf };
-    int dstStride[4] = { (int)nWidth * 4 };
+    int dstStride[4] = { (int)nWidth * 2 };
     sws_scale(v->toRgb, (const uint8_t *const *)f->data, f->linesize, 0, f->height, dst, dstStride);
     return ERR_NONE;
 }
