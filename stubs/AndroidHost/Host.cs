@@ -22,7 +22,6 @@ namespace AndroidHost
     {
         const string LeanbackLauncher = "android.intent.category.LEANBACK_LAUNCHER";
         public const string FcmToken = "dorritor-host-fcm-token";
-        static readonly string[] NotificationKeys = { "title", "body", "click_action", "icon", "sound", "tag", "color" };
 
         readonly TextWriter mOut;
         readonly BlockingCollection<Action> mQueue = new BlockingCollection<Action>();
@@ -217,7 +216,7 @@ namespace AndroidHost
         {
             if (mMessaging == null) throw new InvalidOperationException("the app has no FirebaseMessagingService");
             var data = new Bundle();
-            foreach (var kv in fields.Where(kv => !NotificationKeys.Contains(kv.Key))) data.PutString(kv.Key, kv.Value);
+            foreach (var kv in fields) data.PutString(kv.Key, kv.Value);
             bool notification = fields.ContainsKey("title") || fields.ContainsKey("body");
             if (!notification || Top != null)
             {

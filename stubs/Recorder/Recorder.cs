@@ -35,7 +35,7 @@ namespace RecorderStandIn
         public string Mac { get; set; } = "00:1B:09:AA:BB:CC";
         public string HostName { get; set; } = "recorder.dnsserv.example";
         public string SwVersion { get; set; } = "V6R1";
-        public string CommVersion { get; set; } = "V4R4";
+        public string CommVersion { get; set; } = "V04R16";
         public bool LoginV2 { get; set; }
         public Action<string> Log { get; set; } = Console.WriteLine;
 

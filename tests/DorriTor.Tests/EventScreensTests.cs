@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AndroidHost;
 using MeldaLor;
@@ -12,12 +14,14 @@ namespace DorriTor.Tests
     public class EventScreensTests : IDisposable
     {
         readonly string mData = Path.Combine(Path.GetTempPath(), "dorritor-test-" + Guid.NewGuid().ToString("N"));
-        readonly Recorder mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = _ => { } };
+        readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
+        readonly Recorder mRecorder;
         readonly Host mHost;
 
         public EventScreensTests()
         {
             TestApp.freshProcess();
+            mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
             mRecorder.Start();
             mHost = new Host(TextWriter.Null) { DataDir = mData };
             mHost.Launch("MxDeviceListActivity");
@@ -58,6 +62,48 @@ namespace DorriTor.Tests
             Assert.IsType<MxEventLogListActivity>(mHost.Top);
             Assert.Contains("title \"Power ON - Alert\"", screen);
             Assert.DoesNotContain("== notifications", screen);
+        }
+
+        [Fact]
+        public void PushTappedAfterTheBackgroundLogout_SearchesOnceLoggedInAgain()
+        {
+            mHost.Do("back");
+            mHost.Do("wait 32000");
+            Assert.Contains(mRecorderLog, l => l.Contains("|LOGOUT|"));
+            mHost.Do($"push title=\"Motion Detection\" body=\"Camera 1\" nvr_mac={mRecorder.Mac} date_time=\"{DateTime.Now:dd-MM-yyyy HH:mm:ss}\" category=event click_action=notification_search");
+            mHost.Do("notification 1");
+            string screen = mHost.Do("wait 1500");
+            Assert.IsType<MxEventLogListActivity>(mHost.Top);
+            Assert.Contains("title \"Power ON - Alert\"", screen);
+        }
+
+        [Fact]
+        public void PushSettingOfTheDeviceFormIsEnabledReadBackAndDisabledOnTheRecorder()
+        {
+            mHost.Do("tap img_conf_info");
+            mHost.Do("wait 500");
+            mHost.Do("tap rl_push_noti");
+            Assert.IsType<MxNotificationConfigActivity>(mHost.Top);
+            mHost.Do("wait 500");
+            mHost.Do("tap rlPushNotification");
+            mHost.Do("tap tvActionRight");
+            mHost.Do("wait 500");
+            mHost.Do("tap rl_push_noti");
+            Assert.Contains("imgNotifyCheckBox <checkbox_on>", mHost.Do("wait 500"));
+            mHost.Do("tap rlPushNotification");
+            mHost.Do("tap tvActionRight");
+            mHost.Do("wait 500");
+            Assert.Equal(new[] { "1", "0" }, mRecorderLog.Where(l => l.Contains("|ENABLE_PUSH|")).Select(l => l.Split("|ENABLE_PUSH|")[1].Substring(0, 1)));
+        }
+
+        [Fact]
+        public void OpenReceivedEventsListShowsTheEventsOfTheNextPoll()
+        {
+            mHost.Do("start MxEventNotificationListActivity");
+            RecorderEvent raised = mRecorder.RaiseEvent("CAMERA", 1);
+            string screen = mHost.Do("wait 11000");
+            Assert.Contains("tvEventStartTime \"" + raised.mTime.ToString("dd-MM-yyyy HH:mm:ss") + "\"", screen);
+            Assert.Contains("tvEmpty \"You have no notification yet\" [gone]", screen);
         }
     }
 }

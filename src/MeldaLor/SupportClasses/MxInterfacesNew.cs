@@ -49,6 +49,7 @@ namespace MeldaLor
     {
         void searchPlaybackResult(bool success, string errorMsg, string playStartTime = "");
         void startLiveViewResult(bool success, string errorMsg);
+        void onNotificationEventReceived();
     }
 
     public interface IMxPlayBackMainAdapter : IMxBaseAdapterListener

@@ -450,6 +450,8 @@ namespace MeldaLor
                     mLogoutTask = new MxLogoutTask(mDeviceDBModel, this);
                     mLogoutTask.startLogoutTask();
                 }
+                mDeviceDBModel.mP2PDeviceStatus = DEVICE_STATUS.DISCONNECTED_DEVICE;
+                MxApplication.mSharedInstance.updateP2PDeviceStatus(mDeviceDBModel);
             }
             catch (Exception e)
             {

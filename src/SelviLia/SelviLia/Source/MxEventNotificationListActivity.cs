@@ -351,6 +351,19 @@ namespace DorriTor
             }
         }
 
+        public void onNotificationEventReceived()
+        {
+            try
+            {
+                mLiveEventsListAdapter.NotifyDataSetChanged();
+                showHideEmptyView();
+                showHideDeleteBtn();
+            }
+            catch (Exception exc)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, exc.Message));
+            }
+        }
 
         // IMxReceiveEventsListAdapterListener
         public void onLiveViewClick(int position)

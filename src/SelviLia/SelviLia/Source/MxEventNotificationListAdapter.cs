@@ -57,6 +57,26 @@ namespace MeldaLor
             }
         }
 
+        public override void notificationEventReceived()
+        {
+            try
+            {
+                MxUtils.runOnMainUIThread(
+                delegate ()
+                {
+                    getLiveEventsList();
+                    if (mNotificationListener != null)
+                    {
+                        mNotificationListener.onNotificationEventReceived();
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+
         public void filterLiveEventList()
         {
             try
