@@ -83,6 +83,31 @@ namespace DorriTor.Tests
             Assert.InRange(nearest, 0, 12);
         }
 
+        [Fact]
+        public void AfterAClipDownloadThePlayersPauseResumeSeekAndLeaveKeepItsStreamId()
+        {
+            foreach (string step in new[] { "start MxPlayBackNewActivity", "tap btnPlaybackSearch", "wait 1500", "item playback_listview 0", "wait 2000",
+                "tap toolbar_rpb_clipDownload", "wait 3000", "tap toolbar_rpb_clipDownload", "type clipNameEdit shop_clip", "tap saveBtn", "wait 8000" })
+                mHost.Do(step);
+            Assert.Contains("txtClipMsg \"Clip downloaded\"", mHost.Screen());
+            string id = Regex.Match(string.Join("\n", mRecorderLog), @"\|PLY_RCD_STRM\|(\d+)\|").Groups[1].Value;
+            foreach (string step in new[] { "back", "tap toolbar_rpb_play", "wait 500", "tap toolbar_rpb_play", "wait 500", "type seek_bar 300" })
+                mHost.Do(step);
+            int seeked = playerFrames(mHost.Screen());
+            Assert.True(playerFrames(mHost.Do("wait 1000")) > seeked + 5, "the player's frames after the seek");
+            mHost.Do("back");
+            mHost.Do("wait 500");
+            string log = string.Join("\n", mRecorderLog);
+            foreach (string command in new[] { "PAUSE_RCD_STRM", "RSM_PLY_RCD_STRM", "STP_RCD_STRM", "CLR_PLY_STRM_ID" })
+                Assert.Contains("|" + command + "|" + id + "|", log);
+            Assert.Matches(@"\|PLY_RCD_STRM\|" + id + @"\|0\|\d{8}000500\|", log);
+        }
+
+        static int playerFrames(string screen)
+        {
+            return int.Parse(Regex.Match(screen, @"rpb_gl_surface \[frames (\d+)").Groups[1].Value);
+        }
+
         static byte[] rgb24(string input)
         {
             var psi = new System.Diagnostics.ProcessStartInfo("ffmpeg", "-v error " + input + " -f rawvideo -pix_fmt rgb24 -") { RedirectStandardOutput = true };

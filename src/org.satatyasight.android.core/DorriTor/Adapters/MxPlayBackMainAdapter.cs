@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json;
 using DorriTor;
 using static DorriTor.MxRPBPlayer;
 
@@ -542,7 +543,7 @@ namespace MeldaLor
                 string endTimeStr = endValue.ToString("ddMMyyyyHHmmss");
                 string startValueStr = startValue.ToString("ddMMyyyyHHmmss");
 
-                mClipDownloadManager = new MxClipDownloadManager(mRPBChnlManager.getRequestObj());
+                mClipDownloadManager = new MxClipDownloadManager(JsonConvert.DeserializeObject<MxRPBRequestModel>(JsonConvert.SerializeObject(mRPBChnlManager.getRequestObj())));
                 mClipDownloadManager.mChannelModel = mRPBChnlManager.mChannelModel;
                 mClipDownloadManager.mChannelModel.mDeviceRefObj = mRPBChnlManager.mChannelModel.mDeviceRefObj;
                 mClipDownloadManager.startClipDownload(startTimeStr, endTimeStr, startValueStr, clipName);
