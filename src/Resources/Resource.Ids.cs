@@ -134,7 +134,6 @@ namespace DorriTor {
 			public const int btnLiveView = 2131427350;
 			
 			// aapt resource value: 0x7f0b0017
-			public const int btnNegativeAlert = 2131427351;
 			
 			// aapt resource value: 0x7f0b0018
 			public const int btnPlayback = 2131427352;
@@ -146,7 +145,6 @@ namespace DorriTor {
 			public const int btnSearch = 2131427354;
 			
 			// aapt resource value: 0x7f0b001b
-			public const int btnSingleAlert = 2131427355;
 			
 			// aapt resource value: 0x7f0b001c
 			public const int btnVedioErrorImg = 2131427356;
@@ -167,10 +165,8 @@ namespace DorriTor {
 			public const int btn_EventFilter_Done = 2131427361;
 			
 			// aapt resource value: 0x7f0b0022
-			public const int btn_alert_left = 2131427362;
 			
 			// aapt resource value: 0x7f0b0023
-			public const int btn_alert_right = 2131427363;
 			
 			// aapt resource value: 0x7f0b0024
 			public const int btn_cancel = 2131427364;
@@ -197,7 +193,6 @@ namespace DorriTor {
 			public const int cb_p2p_relay = 2131427371;
 			
 			// aapt resource value: 0x7f0b002c
-			public const int cb_pref = 2131427372;
 			
 			// aapt resource value: 0x7f0b002d
 			public const int cb_use_udp = 2131427373;

@@ -314,21 +314,18 @@ namespace Android.Content.PM
 
     public partial class PackageManager : Java.Lang.Object
     {
-        public static string VersionName = "1.0";
-        public static int VersionCode = 1;
+        static readonly System.Xml.Linq.XNamespace sAndroid = "http://schemas.android.com/apk/res/android";
+        static readonly Lazy<System.Xml.Linq.XElement> sManifest = new Lazy<System.Xml.Linq.XElement>(() =>
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+            return File.Exists(path) ? System.Xml.Linq.XDocument.Load(path).Root : new System.Xml.Linq.XElement("manifest");
+        });
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
-            new PackageInfo { PackageName = packageName, VersionName = VersionName, VersionCode = VersionCode };
-        static HashSet<string> sDeclared;
+            new PackageInfo { PackageName = packageName, VersionName = (string)sManifest.Value.Attribute(sAndroid + "versionName"), VersionCode = (int?)sManifest.Value.Attribute(sAndroid + "versionCode") ?? 0 };
         public Permission CheckPermission(string permName, string packageName)
         {
-            if (sDeclared == null)
-            {
-                string path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
-                var android = System.Xml.Linq.XNamespace.Get("http://schemas.android.com/apk/res/android");
-                sDeclared = File.Exists(path) ? System.Xml.Linq.XDocument.Load(path).Root.Elements("uses-permission")
-                    .Select(e => (string)e.Attribute(android + "name")).ToHashSet() : new HashSet<string>();
-            }
-            return sDeclared.Contains(permName) ? Permission.Granted : Permission.Denied;
+            bool declared = sManifest.Value.Elements("uses-permission").Any(e => (string)e.Attribute(sAndroid + "name") == permName);
+            return declared ? Permission.Granted : Permission.Denied;
         }
     }
 }

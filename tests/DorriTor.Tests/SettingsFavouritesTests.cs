@@ -53,6 +53,15 @@ namespace DorriTor.Tests
         }
 
         [Fact]
+        public void CaptionRowTapTogglesTheCaptionSettingAsItsCheckBoxDoes()
+        {
+            start("MxDisplaySettingsActivity");
+            Assert.Contains("checkbox_setting [x]", mHost.Do("item lvDisplaySettings 2"));
+            start("MxDisplaySettingsActivity");
+            Assert.Contains("checkbox_setting [x]", mHost.Screen());
+        }
+
+        [Fact]
         public void FavouriteWithTwoCamerasIsCreatedRenamedOpenedMadeTheStartViewAndDeleted()
         {
             Android.App.Application.DataRoot = mData;

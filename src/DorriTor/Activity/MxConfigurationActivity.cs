@@ -252,7 +252,7 @@ namespace DorriTor
                     View focus = CurrentFocus;
                     if (e.Action == KeyEventActions.Up)
                     {
-                        if (focus.Id != Resource.Id.btn_alert_left && focus.Id != Resource.Id.btn_alert_right)
+                        if (focus.Id != Resource.Id.BtnOk && focus.Id != Resource.Id.BtnCancel)
                         {
                             if (mDevConfigModel.mIsFallbackToRelayEnable == false)
                             {
@@ -541,7 +541,7 @@ namespace DorriTor
                 }
                 alertPopup.Tag = 1;
                 alertPopup.showPopControl("", 3500);
-                alertPopup.FindViewById<Button>(Resource.Id.btn_alert_left).RequestFocus();
+                alertPopup.FindViewById<Button>(Resource.Id.BtnOk).RequestFocus();
             }
             catch (Exception exc)
             {
@@ -739,7 +739,7 @@ namespace DorriTor
                         }
                         alertPopup.Tag = 2;
                         alertPopup.showPopControl("", 3500);
-                        alertPopup.FindViewById<Button>(Resource.Id.btn_alert_left).RequestFocus();
+                        alertPopup.FindViewById<Button>(Resource.Id.BtnOk).RequestFocus();
                     }
                     else
                     {

@@ -277,20 +277,20 @@ namespace DorriTor
                         if (alertPopup == null)
                             alertPopup = MxPopupControlView.sharedPopUp.initAlertWithMessage(clearAllMessage, this, "Yes", "No");
                         alertPopup.showPopControl("", 3500);
-                        alertPopup.FindViewById<Button>(Resource.Id.btnSingleAlert).RequestFocus();
-                        alertPopup.FindViewById<Button>(Resource.Id.btnSingleAlert).FocusChange += (sender, e) => {
+                        alertPopup.FindViewById<Button>(Resource.Id.BtnOk).RequestFocus();
+                        alertPopup.FindViewById<Button>(Resource.Id.BtnOk).FocusChange += (sender, e) => {
                             if (alertPopup != null)
                             {
-                                if (!e.HasFocus && !alertPopup.FindViewById<Button>(Resource.Id.btnNegativeAlert).HasFocus)
+                                if (!e.HasFocus && !alertPopup.FindViewById<Button>(Resource.Id.BtnCancel).HasFocus)
                                 {
                                     alertPopup.hidePopUpControl();
                                 }
                             }
                         };
-                        alertPopup.FindViewById<Button>(Resource.Id.btnNegativeAlert).FocusChange += (sender, e) => {
+                        alertPopup.FindViewById<Button>(Resource.Id.BtnCancel).FocusChange += (sender, e) => {
                             if (alertPopup != null)
                             {
-                                if (!e.HasFocus && !alertPopup.FindViewById<Button>(Resource.Id.btnSingleAlert).HasFocus)
+                                if (!e.HasFocus && !alertPopup.FindViewById<Button>(Resource.Id.BtnOk).HasFocus)
                                 {
                                     alertPopup.hidePopUpControl();
                                 }

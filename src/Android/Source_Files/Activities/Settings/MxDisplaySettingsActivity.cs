@@ -142,7 +142,7 @@ namespace DorriTor
                 {
                     try
                     {
-                        view.FindViewById<CheckBox>(Resource.Id.cb_pref).PerformClick();
+                        view.FindViewById<CheckBox>(Resource.Id.checkbox_setting).PerformClick();
                     }
                     catch (Exception ec)
                     { MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, String.Format("{0} - {1}, {2}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, System.Reflection.MethodBase.GetCurrentMethod().Name, ec.Message)); }
