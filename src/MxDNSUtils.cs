@@ -9,7 +9,6 @@ namespace MeldaLor
 {
     public class MxDNSInfo
     {
-        public string mHostName;
         public IPAddress mResolvedIPAddress;
     }
 
@@ -32,7 +31,6 @@ namespace MeldaLor
             Task.Run(() =>
             {
                 MxDNSInfo dnsInfo = new MxDNSInfo();
-                dnsInfo.mHostName = hostName;
                 try
                 {
                     IPAddress address;

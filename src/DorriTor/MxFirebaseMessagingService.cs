@@ -18,15 +18,27 @@ namespace DorriTor
                 if (p0.Data != null && p0.Data.Count > 0)
                 {
                     MxLogger.printLine(MxLogger.LOG_TAG.INFO, "Message: " + p0.Data?.ToString());
-                    string value(string key) => p0.Data.TryGetValue(key, out string v) ? v : null;
-                    SightApplication.mSystemNotification.showPushNotification(this, new MxPushNotificationDataModel { mNotificationTitle = value(MxConstants.FCM_KEY_FOR_TITLE), mNotificationBody = value(MxConstants.FCM_KEY_FOR_BODY),
-                        mDeviceMAC = value(MxConstants.FCM_KEY_DEVICE_MAC), mEventDate = value(MxConstants.FCM_KEY_DATE_TIME), mClickAction = value(MxConstants.FCM_KEY_CLICK_ACTION) });
+                    SightApplication.mSystemNotification.showPushNotification(this, new MxPushNotificationDataModel
+                    {
+                        mNotificationTitle = getDataValue(p0, MxConstants.FCM_KEY_FOR_TITLE),
+                        mNotificationBody = getDataValue(p0, MxConstants.FCM_KEY_FOR_BODY),
+                        mDeviceMAC = getDataValue(p0, MxConstants.FCM_KEY_DEVICE_MAC),
+                        mEventDate = getDataValue(p0, MxConstants.FCM_KEY_DATE_TIME),
+                        mClickAction = getDataValue(p0, MxConstants.FCM_KEY_CLICK_ACTION)
+                    });
                 }
             }
             catch (Exception e)
             {
                 MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, String.Format("{0} - {1}, {2}", GetType().Name, MethodBase.GetCurrentMethod().Name, e.Message));
             }
+        }
+
+        private static string getDataValue(RemoteMessage message, string key)
+        {
+            string value;
+            message.Data.TryGetValue(key, out value);
+            return value;
         }
 
         public override void OnNewToken(String p0)

@@ -25,7 +25,6 @@ namespace DorriTor
         public int widthComparator;
         public int heightComparator;
         public bool mIsAppActiveFromBg;
-        private int mCurrentPageNo;
         private MxGridView mGridView;
         private MxGridLiveAdapter mGridAdapter;
         private MxLiveToolBar mLiveToolBar;
@@ -227,7 +226,6 @@ namespace DorriTor
 
         public void updatePageNumber(int pageNo)
         {
-            mCurrentPageNo = pageNo;
             MxApplication app = SightApplication.mApplicationNew;
             Title = (app.mCurrViewMode == MxConstants.ViewMode_e.ViewMode_MYVIEW ? app.mFavouriteViewName : mHomeAdapter.mLiveViewTitle) + " " + (pageNo + 1) + "/" + mHomeAdapter.getNoPageForCurrentLayoutMode();
         }
@@ -277,7 +275,10 @@ namespace DorriTor
         {
             mHomeAdapter.setSelectedChannel(SightApplication.mApplicationNew.mListLivePlayer.IndexOf(livePlayer));
             bindToolbars(livePlayer);
-            if (livePlayer.mChannelManager != null) mHomeAdapter.onLivePlayerSingleTap(livePlayer.mChannelManager);
+            if (livePlayer.mChannelManager != null)
+            {
+                mHomeAdapter.onLivePlayerSingleTap(livePlayer.mChannelManager);
+            }
         }
 
         public void onCallThisPhoneNum(string phoneNum, MxLivePlayer livePlayer)
@@ -292,20 +293,53 @@ namespace DorriTor
             {
                 MxEventArgs args = e as MxEventArgs;
                 int velocity = args == null ? 0 : (int)Math.Max(Math.Abs(args.mVelocityX), Math.Abs(args.mVelocityY));
-                if (left) mHomeAdapter.onPTZLeftSwipe(velocity, channel);
-                if (right) mHomeAdapter.onPTZRightSwipe(velocity, channel);
-                if (up) mHomeAdapter.onPTZUpSwipe(velocity, channel);
-                if (down) mHomeAdapter.onPTZpDownSwipe(velocity, channel);
+                if (left)
+                {
+                    mHomeAdapter.onPTZLeftSwipe(velocity, channel);
+                }
+                if (right)
+                {
+                    mHomeAdapter.onPTZRightSwipe(velocity, channel);
+                }
+                if (up)
+                {
+                    mHomeAdapter.onPTZUpSwipe(velocity, channel);
+                }
+                if (down)
+                {
+                    mHomeAdapter.onPTZpDownSwipe(velocity, channel);
+                }
                 return;
             }
-            if (left) onSwipeLeftGrid(player, e);
-            if (right) onSwipeRightGrid(player, e);
+            if (left)
+            {
+                onSwipeLeftGrid(player, e);
+            }
+            if (right)
+            {
+                onSwipeRightGrid(player, e);
+            }
         }
 
-        public void onSwipeLeftDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer) => onSwipe(e, ptzPlayer, true, false, false, false);
-        public void onSwipeRightDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer) => onSwipe(e, ptzPlayer, false, true, false, false);
-        public void onSwipeUpDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer) => onSwipe(e, ptzPlayer, false, false, true, false);
-        public void onSwipeDownDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer) => onSwipe(e, ptzPlayer, false, false, false, true);
+        public void onSwipeLeftDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer)
+        {
+            onSwipe(e, ptzPlayer, true, false, false, false);
+        }
+
+        public void onSwipeRightDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer)
+        {
+            onSwipe(e, ptzPlayer, false, true, false, false);
+        }
+
+        public void onSwipeUpDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer)
+        {
+            onSwipe(e, ptzPlayer, false, false, true, false);
+        }
+
+        public void onSwipeDownDetect(object sender, EventArgs e, MxLivePlayer ptzPlayer)
+        {
+            onSwipe(e, ptzPlayer, false, false, false, true);
+        }
         #endregion
 
         #region MxGridView.IMxGridViewDelegate
@@ -345,21 +379,10 @@ namespace DorriTor
                             SightApplication.mApplicationNew.mIsPTZHintUsed = true;
                             showMessage("Swipe on the camera to pan and tilt", false);
                         }
-                        if (!mIsPTZMode) mHomeAdapter.removePTZCommands();
-                        break;
-
-                    case MxLiveToolBarType_e.LIVE_TOOLBAR_RECORDING_CLIP:
-                        if (!channel.mChannelModel.mIsEnableRecording)
+                        if (!mIsPTZMode)
                         {
-                            channel.startVideoClipDownload(true);
-                            channel.mChannelModel.mIsEnableRecording = true;
-                            mHomeAdapter.addEventToDb(channel.mChannelModel, 0);
+                            mHomeAdapter.removePTZCommands();
                         }
-                        else
-                        {
-                            channel.startVideoClipDownload(false);
-                        }
-                        mLiveToolBar.updateToolBar();
                         break;
 
                     case MxLiveToolBarType_e.LIVE_TOOLBAR_STREAMCHANGE:
@@ -380,7 +403,9 @@ namespace DorriTor
 
                     case MxLiveToolBarType_e.LIVE_TOOLBAR_INFO:
                         if (channel != null && channel.mChannelModel != null)
+                        {
                             showMessage(channel.mChannelModel.mChannelName + " - " + mHomeAdapter.getStreamType()[(int)channel.mChannelModel.mCurrentStream], false);
+                        }
                         break;
 
                     case MxLiveToolBarType_e.LIVE_TOOLBAR_CLEAR_PAGE:
@@ -397,8 +422,14 @@ namespace DorriTor
                     case MxLiveToolBarType_e.LIVE_TOOLBAR_SEQUENCE_OFF:
                         bool on = toolBarType == MxLiveToolBarType_e.LIVE_TOOLBAR_SEQUENCE_ON;
                         mLiveToolBar.mIsSequenceOn = on;
-                        if (on) mLiveToolBar.updateToolBarForSequencing();
-                        foreach (MxLivePlayer p in SightApplication.mApplicationNew.mListLivePlayer) p.liveSquence(on);
+                        if (on)
+                        {
+                            mLiveToolBar.updateToolBarForSequencing();
+                        }
+                        foreach (MxLivePlayer p in SightApplication.mApplicationNew.mListLivePlayer)
+                        {
+                            p.liveSquence(on);
+                        }
                         mHomeAdapter.onLiveToolbarItemClicked(toolBarType, channel);
                         break;
 

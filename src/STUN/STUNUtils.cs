@@ -7,8 +7,6 @@ namespace STUN.Attributes
 {
     public static class STUNUtils
     {
-        public static Func<string, IPAddress[]> Resolve = Dns.GetHostAddresses;
-
         public static bool TryParseHostAndPort(string hostAndPort, out IPEndPoint endPoint)
         {
             endPoint = null;
@@ -28,7 +26,7 @@ namespace STUN.Attributes
             {
                 try
                 {
-                    IPAddress[] addresses = Resolve(host);
+                    IPAddress[] addresses = Dns.GetHostAddresses(host);
                     address = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses.FirstOrDefault();
                 }
                 catch (Exception)

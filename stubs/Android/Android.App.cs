@@ -227,7 +227,7 @@ namespace Android.App
     }
 
     [Flags]
-    public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16, CustomView = ShowCustom }
+    public enum ActionBarDisplayOptions { UseLogo = 1, ShowHome = 2, HomeAsUp = 4, ShowTitle = 8, ShowCustom = 16 }
 
     public partial class ActionBar : Java.Lang.Object
     {

@@ -1,4 +1,4 @@
-// Stand-in for the P2P cloud rendezvous server (dns.contoso.example:5555, JOBS.md §3.3), on 127.0.0.1, using the app's own cipher.
+// Stand-in for the P2P cloud rendezvous server that the app reaches at dns.contoso.example:5555, on 127.0.0.1, using the app's own cipher.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the recorder's P2P tunnel endpoint and its relay (JOBS.md §3.3), on 127.0.0.1, using the app's own framing and cipher.
+// Stand-in for the recorder's P2P tunnel endpoint and its relay server, on 127.0.0.1, using the app's own framing and cipher.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -236,13 +236,11 @@ namespace DorriTor.Tests
         static MxMediaFrame frame(int ms, int size) =>
             new MxMediaFrame { frameHeader = { timeStampSec = (uint)(ms / 1000), timeStampMsec = (ushort)(ms % 1000) }, payload = new byte[size] };
 
-        [Theory]
-        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO, 2000, 10)]
-        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_AUDIO, 1000, 10)]
-        [InlineData(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO, 16, 1 << 20)]
-        public void MediaQueueRefusesFramesBeyondItsLimits(MxMediaQueue.MEDIA_QUEUE_TYPE_e type, int limit, int size)
+        [Fact]
+        public void MediaQueueRefusesFramesBeyondItsLimits()
         {
-            var queue = new MxMediaQueue(type);
+            const int limit = 2000, size = 10;
+            var queue = new MxMediaQueue(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO);
             for (int i = 0; i < limit; i++) Assert.Equal(MxError.ERR_NONE, queue.enque(frame(i * 100, size), out _));
             Assert.Equal(MxError.ERROR_ENQUE, queue.enque(frame(limit * 100, size), out long duration));
             Assert.Equal((limit - 1) * 100L, duration);

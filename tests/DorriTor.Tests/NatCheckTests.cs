@@ -24,20 +24,11 @@ namespace DorriTor.Tests
         public async Task NatCheckAgainstCoturnShowsOpenInternetOverUdpAndTcp()
         {
             ensureCoturn();
-            Func<string, IPAddress[]> resolve = STUNUtils.Resolve;
-            STUNUtils.Resolve = host => host == "stun.stunprotocol.org" ? new[] { IPAddress.Loopback } : resolve(host);
-            try
-            {
-                MxSettingAdapter adapter = new MxSettingAdapter(null, this);
-                adapter.checkNATType();
-                Task done = await Task.WhenAny(mResult.Task, Task.Delay(20000));
-                Assert.True(done == mResult.Task, "no NAT result within 20 s");
-                Assert.Equal((true, (sbyte)0, STUNNATType.OpenInternet, STUNNATType.OpenInternet), await mResult.Task);
-            }
-            finally
-            {
-                STUNUtils.Resolve = resolve;
-            }
+            MxSettingAdapter adapter = new MxSettingAdapter(null, this);
+            adapter.checkNATType();
+            Task done = await Task.WhenAny(mResult.Task, Task.Delay(20000));
+            Assert.True(done == mResult.Task, "no NAT result within 20 s");
+            Assert.Equal((true, (sbyte)0, STUNNATType.OpenInternet, STUNNATType.OpenInternet), await mResult.Task);
         }
 
         private static bool coturnUp()

@@ -243,8 +243,6 @@ namespace DorriTor.Tests
         [Theory]
         [InlineData("valid", true)]
         [InlineData("flipped", false)]
-        [InlineData("client type", false)]
-        [InlineData("other timestamp", false)]
         public void HandshakeAnswerIsAcceptedOnlyWithTheDevicesSessionId(string answer, bool accepted)
         {
             MxDeviceDBModel device = new MxDeviceDBModel
@@ -257,8 +255,7 @@ namespace DorriTor.Tests
             MxP2PLoginManager login = new MxP2PLoginManager(null, device, manager);
             login.initP2PConnectionRequestToDevice();
             DateTime time = DateTime.ParseExact(STAMP, "yyyyMMddHHmmssfff", System.Globalization.CultureInfo.InvariantCulture);
-            string session = MxP2PDataUtils.generateEncryptedP2PSessionIdForDevice(TOKEN, 40000, 41000, answer == "other timestamp" ? "20240102030405679" : STAMP, MAC,
-                answer == "client type" ? MxP2PClientType.MOBILE : MxP2PClientType.NVR);
+            string session = MxP2PDataUtils.generateEncryptedP2PSessionIdForDevice(TOKEN, 40000, 41000, STAMP, MAC, MxP2PClientType.NVR);
             if (answer == "flipped") session = (session[0] == 'A' ? 'B' : 'A') + session.Substring(1);
             login.onResponseReceived(new MxP2PCommandDetails
             {

@@ -162,17 +162,4 @@ namespace DorriTor.Tests
             Assert.InRange(seconds, 2.5, 4.5);
         }
     }
-
-    public class PlaybackTimeRulesTests
-    {
-        [Theory]
-        [InlineData("09122026090012", "2026-12-09 09:00:12")]
-        [InlineData("31122026235959", "2026-12-31 23:59:59")]
-        [InlineData("32122026090012", "0001-01-01 00:00:00")]
-        [InlineData("", "0001-01-01 00:00:00")]
-        public void ClipAndEventTimesAreReadFromTheCommandFormat(string text, string expected)
-        {
-            Assert.Equal(expected, MxDateTimeUtil.getDateTimeFromString(text, "ddMMyyyyHHmmss").ToString("yyyy-MM-dd HH:mm:ss"));
-        }
-    }
 }

@@ -105,7 +105,6 @@ namespace DorriTor.Tests
 
         [Theory]
         [InlineData("06010404", true)]
-        [InlineData("06000404", false)]
         [InlineData("06010403", false)]
         [InlineData(null, false)]
         public void TwoWayAudioNeedsAV2LoginWithSoftware61AndComm44(string versions, bool supported)

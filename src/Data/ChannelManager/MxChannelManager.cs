@@ -53,7 +53,14 @@ namespace MeldaLor
             LEN_SUB_TYPE_PAYLOAD,
             LEN_SUB_TYPE_MAX
         }
-        public enum MxChannelTask : byte { PLAY_RPB_STREAM = (byte)MxCommandBuilder.MxRPBCommand.PLAY_RPB_STREAM, PAUSE_RPB = (byte)MxCommandBuilder.MxRPBCommand.PAUSE_RPB_STREAM, RESUME_RPB = (byte)MxCommandBuilder.MxRPBCommand.RESUME_PLAY_RPB_STREAM, STOP_RPB_STREAM = (byte)MxCommandBuilder.MxRPBCommand.STOP_RPB_STREAM, STOP_STREAM_ID = (byte)MxCommandBuilder.MxRPBCommand.CLEAR_RPB_STREAM_ID }
+        public enum MxChannelTask : byte
+        {
+            PLAY_RPB_STREAM = (byte)MxCommandBuilder.MxRPBCommand.PLAY_RPB_STREAM,
+            PAUSE_RPB = (byte)MxCommandBuilder.MxRPBCommand.PAUSE_RPB_STREAM,
+            RESUME_RPB = (byte)MxCommandBuilder.MxRPBCommand.RESUME_PLAY_RPB_STREAM,
+            STOP_RPB_STREAM = (byte)MxCommandBuilder.MxRPBCommand.STOP_RPB_STREAM,
+            STOP_STREAM_ID = (byte)MxCommandBuilder.MxRPBCommand.CLEAR_RPB_STREAM_ID
+        }
 
         private bool mIsVideoDecoderOn
         {

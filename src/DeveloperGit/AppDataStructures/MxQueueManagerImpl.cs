@@ -13,7 +13,6 @@ namespace DeveloperGit
         private class QueueEntry
         {
             public T mObj;
-            public int mId;
         }
 
         private static readonly string[] PTZ_SUB_COMMANDS = { "SETPANTILT", "SETZOOM" };
@@ -50,7 +49,7 @@ namespace DeveloperGit
                 {
                     mEntries.Clear();
                 }
-                mEntries.AddLast(new QueueEntry { mObj = obj, mId = id });
+                mEntries.AddLast(new QueueEntry { mObj = obj });
                 Monitor.PulseAll(mLock);
             }
             return MxError.ERR_NONE;

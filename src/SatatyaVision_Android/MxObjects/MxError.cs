@@ -4,7 +4,11 @@ namespace MeldaLor
 {
     public static class MxError
     {
-        public enum MxTCPTaskResult { TASK_RESULT_STOP_LIVE_STREAM = (int)MxCommandBuilder.MxChannelCommand.STOP_LIVE_STREAM, TASK_RESULT_GET_MOBILE_NO = (int)MxCommandBuilder.MxChannelCommand.GET_MOBILE_NO }
+        public enum MxTCPTaskResult
+        {
+            TASK_RESULT_STOP_LIVE_STREAM = (int)MxCommandBuilder.MxChannelCommand.STOP_LIVE_STREAM,
+            TASK_RESULT_GET_MOBILE_NO = (int)MxCommandBuilder.MxChannelCommand.GET_MOBILE_NO
+        }
         public static sbyte ERR_NONE = 0x00;
         public static sbyte ERR_BUILD_CMD_STR = -1;
         public static sbyte ERR_SOCK_CONNECT = -2;

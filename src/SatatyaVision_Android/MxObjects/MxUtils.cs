@@ -17,7 +17,12 @@ namespace MeldaLor
 {
     internal static class MxUtils
     {
-        public enum MxModel_DeviceType_e { MX_DVR_MODEL = 0, MX_NVR_MODEL = 1, MX_AUTO_MODEL = 2 }
+        public enum MxModel_DeviceType_e
+        {
+            MX_DVR_MODEL = 0,
+            MX_NVR_MODEL = 1,
+            MX_AUTO_MODEL = 2
+        }
         #region - Static Function -
         public static string getCallerName([System.Runtime.CompilerServices.CallerMemberName] string callerName = "")
         {

@@ -128,7 +128,10 @@ namespace MeldaLor
     public class MxRPBRequestModel
     {
         public const int DEFAULT_RPB_PARAM_VAL = 0;
-        public enum PLAY_MODE_VAL { PLAY_MODE_PLAY = 0, PLAY_MODE_SEEK = 1 }
+        public enum PLAY_MODE_VAL
+        {
+            PLAY_MODE_SEEK = 1
+        }
         public int rsID;
         public int rpbID;
         public string mRPBSessionID;

@@ -21,7 +21,11 @@ namespace MeldaLor
     {
         public const string EXCEPTION_MSG_FORMAT = "{0} - {1}, {2}";
         public const string EmptyString = "";
-        public enum StreamType : byte { VIDEO = 0, AUDIO = 1 }
+        public enum StreamType : byte
+        {
+            VIDEO = 0,
+            AUDIO = 1
+        }
         public enum MxClipDownloadStatus : byte
         {
             OFF = 0x00,
