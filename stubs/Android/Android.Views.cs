@@ -641,7 +641,7 @@ namespace Android.Views
         public virtual void AddView(View child, LayoutParams lp) => AddView(child, -1, lp);
         public virtual void AddView(View child, int index, LayoutParams lp)
         {
-            if (child.Parent != null) throw new InvalidOperationException("The specified child already has a parent.");
+            if (child.Parent != null) throw new Java.Lang.Exception("IllegalStateException: The specified child already has a parent. You must call removeView() on the child's parent first.");
             child.LayoutParameters = lp;
             child.Parent = this;
             if (index < 0 || index > mChildren.Count) mChildren.Add(child); else mChildren.Insert(index, child);
