@@ -24,6 +24,8 @@ namespace DorriTor.Tests
         private readonly TaskCompletionSource<MxDeviceDBModel> mLogin = new TaskCompletionSource<MxDeviceDBModel>();
         private TaskCompletionSource<(bool, string)> mStatus = new TaskCompletionSource<(bool, string)>();
         private int mNotified;
+        // The tasks under way: the app's screens hold theirs, and a task nothing holds may be collected before it answers.
+        private readonly List<object> mTasks = new List<object>();
 
         public EventsPushTests(AppDataFixture fixture)
         {
@@ -50,6 +52,12 @@ namespace DorriTor.Tests
         void IMxNotificationConfigAdapterListener.onNotificationStatusResult(bool isSuccess, string errorMsg) => mStatus.TrySetResult((isSuccess, errorMsg));
         void IMxNotificationConfigAdapterListener.onEnableDisableNotificationResult(bool isSuccess, string errorMsg) { }
 
+        private T keep<T>(T task)
+        {
+            mTasks.Add(task);
+            return task;
+        }
+
         private static async Task<T> within<T>(Task<T> task, string what)
         {
             Assert.True(await Task.WhenAny(task, Task.Delay(10000)) == task, "no answer within 10 s: " + what);
@@ -68,7 +76,7 @@ namespace DorriTor.Tests
 
         private async Task<MxDeviceDBModel> loggedIn()
         {
-            new MxLoginTask(device(), this, true).startLoginTask();
+            keep(new MxLoginTask(device(), this, true)).startLoginTask();
             MxDeviceDBModel logged = await within(mLogin.Task, "login");
             Assert.False(string.IsNullOrEmpty(logged.mSession));
             return logged;
@@ -88,7 +96,7 @@ namespace DorriTor.Tests
                 mStartDateTime = now.AddMinutes(-10), mNvrName = dev.mDeviceName, mDeviceName = dev.mDeviceName, mDetails = "2", mAdvanceDetail = "Camera 2",
                 mDeviceUUID = dev.mDeviceUUID, mEventType = MxEventType.CAMERA, mEvent = 99, isNewEvent = "0" } });
 
-            new MxSearchEventsTask(dev, this).startSearchEventsTask(dev, request(now.AddDays(-1), now.AddMinutes(1), "1"));
+            keep(new MxSearchEventsTask(dev, this)).startSearchEventsTask(dev, request(now.AddDays(-1), now.AddMinutes(1), "1"));
             (int error, List<MxEventsDBModel> events) = await within(mSearch.Task, "search");
 
             Assert.Equal(MxError.ERR_NONE, error);
@@ -109,7 +117,7 @@ namespace DorriTor.Tests
                 mStartDateTime = start.AddMinutes(30), mNvrName = dev.mDeviceName, mDeviceName = dev.mDeviceName, mDetails = "1",
                 mDeviceUUID = dev.mDeviceUUID, mEventType = MxEventType.CAMERA, mEvent = 99, isNewEvent = "0" } });
 
-            new MxSearchEventsTask(dev, this).startSearchEventsTask(dev, request(start, start.AddHours(1), typeDecimal));
+            keep(new MxSearchEventsTask(dev, this)).startSearchEventsTask(dev, request(start, start.AddHours(1), typeDecimal));
             (int error, List<MxEventsDBModel> events) = await within(mSearch.Task, "search");
 
             Assert.Equal(expectedError, error);
@@ -168,20 +176,20 @@ namespace DorriTor.Tests
             dev.mIsPushNotificationEnable = true;
             MxNotificationConfigAdapter adapter = new MxNotificationConfigAdapter(this, dev, SightApplication.mApplicationNew);
 
-            new MxGetPushStatusTask(dev, adapter).startGetPushStatusTask();
+            keep(new MxGetPushStatusTask(dev, adapter)).startGetPushStatusTask();
             Assert.Equal((false, "Push Notifications are not enabled"), await within(mStatus.Task, "status before enabling"));
 
-            new MxEnablePushTask(dev, this).startEnablePushTask(true);
+            keep(new MxEnablePushTask(dev, this)).startEnablePushTask(true);
             Assert.Equal(MxError.ERR_NONE, await within(mEnable.Task, "enable"));
             mStatus = new TaskCompletionSource<(bool, string)>();
-            new MxGetPushStatusTask(dev, adapter).startGetPushStatusTask();
+            keep(new MxGetPushStatusTask(dev, adapter)).startGetPushStatusTask();
             Assert.Equal((true, string.Empty), await within(mStatus.Task, "status after enabling"));
 
             MxSightDBHelper.sharedInstance.insertDisablePushDevice(device());
             SightApplication.mApplicationNew.startDisablePushProcess();
             Assert.True(SpinWait.SpinUntil(() => MxSightDBHelper.sharedInstance.getDisablePushDeviceList().Count == 0, 10000), "device still stored for disabling");
             mStatus = new TaskCompletionSource<(bool, string)>();
-            new MxGetPushStatusTask(dev, adapter).startGetPushStatusTask();
+            keep(new MxGetPushStatusTask(dev, adapter)).startGetPushStatusTask();
             Assert.False((await within(mStatus.Task, "status after disabling")).Item1);
         }
 

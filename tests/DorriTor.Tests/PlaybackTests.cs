@@ -37,6 +37,7 @@ namespace DorriTor.Tests
         readonly LiveViewTests.Player mPlayer = new LiveViewTests.Player();
         readonly DateTime mDay = DateTime.Today.AddDays(-1);
         MxPlayBackMainAdapter mAdapter;
+        MxRPBSearchTask mSearchTask;
 
         public PlaybackTests()
         {
@@ -78,7 +79,7 @@ namespace DorriTor.Tests
         {
             mScreen.mFound = null;
             var model = new MxRPBSearchTaskDataModel { mNoOfRecords = records.ToString(), mCamNo = camera, mType = "15", mStartTime = mDay.ToString("ddMMyyyy") + from, mEndTime = mDay.ToString("ddMMyyyy") + to };
-            new MxRPBSearchTask(mDevice, mScreen, model, mApp).startRPBSearchTask();
+            (mSearchTask = new MxRPBSearchTask(mDevice, mScreen, model, mApp)).startRPBSearchTask();
             waitFor(() => mScreen.mFound != null, "the search answer");
             return mScreen.mFound;
         }
