@@ -168,6 +168,11 @@ namespace MeldaLor
         public MxDeviceDBModel.MxDeviceType_e mDeviceType;
         public bool mIsDVRTiModel;
 
+        internal MxRPBRequestModel copy()
+        {
+            return (MxRPBRequestModel)this.MemberwiseClone();
+        }
+
         public void dispose()
         {
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Newtonsoft.Json;
 using DorriTor;
 using static DorriTor.MxRPBPlayer;
 
@@ -543,7 +542,7 @@ namespace MeldaLor
                 string endTimeStr = endValue.ToString("ddMMyyyyHHmmss");
                 string startValueStr = startValue.ToString("ddMMyyyyHHmmss");
 
-                mClipDownloadManager = new MxClipDownloadManager(JsonConvert.DeserializeObject<MxRPBRequestModel>(JsonConvert.SerializeObject(mRPBChnlManager.getRequestObj())));
+                mClipDownloadManager = new MxClipDownloadManager(mRPBChnlManager.getRequestObj().copy());
                 mClipDownloadManager.mChannelModel = mRPBChnlManager.mChannelModel;
                 mClipDownloadManager.mChannelModel.mDeviceRefObj = mRPBChnlManager.mChannelModel.mDeviceRefObj;
                 mClipDownloadManager.startClipDownload(startTimeStr, endTimeStr, startValueStr, clipName);
