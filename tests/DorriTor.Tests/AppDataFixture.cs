@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
 using MeldaLor;
+using RecorderStandIn;
 using Xunit;
 
 namespace DorriTor.Tests
@@ -53,6 +55,32 @@ namespace DorriTor.Tests
             MxApplication app = new MxApplication();
             app.init();
             return app;
+        }
+    }
+
+    // The app started by the host on a new data folder, with the in-process recorder added through the device form.
+    public abstract class RecorderHostTests : IDisposable
+    {
+        protected readonly string mData = Path.Combine(Path.GetTempPath(), "dorritor-test-" + Guid.NewGuid().ToString("N"));
+        protected readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
+        protected readonly Recorder mRecorder;
+        protected readonly AndroidHost.Host mHost;
+
+        protected RecorderHostTests(string activity, params string[] extras)
+        {
+            TestApp.freshProcess();
+            mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
+            mRecorder.Start();
+            mHost = new AndroidHost.Host(TextWriter.Null) { DataDir = mData };
+            mHost.Launch(activity, extras);
+            HostSteps.addDevice(mHost, mRecorder.Port);
+        }
+
+        public void Dispose()
+        {
+            mHost.Stop();
+            mRecorder.Stop();
+            try { Directory.Delete(mData, true); } catch (IOException) { }
         }
     }
 

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using AndroidHost;
 using MeldaLor;
 using RecorderStandIn;
 using Xunit;
@@ -11,28 +9,10 @@ using Xunit;
 namespace DorriTor.Tests
 {
     [Collection("host")]
-    public class EventScreensTests : IDisposable
+    public class EventScreensTests : RecorderHostTests
     {
-        readonly string mData = Path.Combine(Path.GetTempPath(), "dorritor-test-" + Guid.NewGuid().ToString("N"));
-        readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
-        readonly Recorder mRecorder;
-        readonly Host mHost;
-
-        public EventScreensTests()
+        public EventScreensTests() : base("MxDeviceListActivity")
         {
-            TestApp.freshProcess();
-            mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
-            mRecorder.Start();
-            mHost = new Host(TextWriter.Null) { DataDir = mData };
-            mHost.Launch("MxDeviceListActivity");
-            HostSteps.addDevice(mHost, mRecorder.Port);
-        }
-
-        public void Dispose()
-        {
-            mHost.Stop();
-            mRecorder.Stop();
-            try { Directory.Delete(mData, true); } catch (IOException) { }
         }
 
         [Fact]

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using AndroidHost;
 using MeldaLor;
 using RecorderStandIn;
 using Xunit;
@@ -12,28 +10,10 @@ using Xunit;
 namespace DorriTor.Tests
 {
     [Collection("host")]
-    public class LiveScreenTests : IDisposable
+    public class LiveScreenTests : RecorderHostTests
     {
-        readonly string mData = Path.Combine(Path.GetTempPath(), "dorritor-test-" + Guid.NewGuid().ToString("N"));
-        readonly ConcurrentQueue<string> mRecorderLog = new ConcurrentQueue<string>();
-        readonly Recorder mRecorder;
-        readonly Host mHost;
-
-        public LiveScreenTests()
+        public LiveScreenTests() : base("MxHomeActivity", MxConstants.KEY_HOME_ACTION + "=" + (int)HomePageAction.DEVICE_LIST)
         {
-            TestApp.freshProcess();
-            mRecorder = new Recorder { Port = 0, HttpPort = -1, Log = mRecorderLog.Enqueue };
-            mRecorder.Start();
-            mHost = new Host(TextWriter.Null) { DataDir = mData };
-            mHost.Launch("MxHomeActivity", MxConstants.KEY_HOME_ACTION + "=" + (int)HomePageAction.DEVICE_LIST);
-            HostSteps.addDevice(mHost, mRecorder.Port);
-        }
-
-        public void Dispose()
-        {
-            mHost.Stop();
-            mRecorder.Stop();
-            try { Directory.Delete(mData, true); } catch (IOException) { }
         }
 
         [Fact]
