@@ -29,6 +29,8 @@ namespace Com.Arthenica.Ffmpegkit
     public class FFmpegKitConfig : Java.Lang.Object
     {
         internal static readonly HashSet<Signal> sIgnoredSignals = new HashSet<Signal>();
+        // the native libraries of FFmpegKit that this stand-in replaces (the app loads them at start)
+        internal static readonly string[] sReplacedLibraries = { "ffmpegkit_abidetect", "ffmpegkit" };
         public static void IgnoreSignal(Signal signal) { lock (sIgnoredSignals) sIgnoredSignals.Add(signal); }
 
         internal static string[] parseArguments(string command)

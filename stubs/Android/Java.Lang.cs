@@ -160,9 +160,26 @@ namespace Java.Lang
     {
         public static void LoadLibrary(string libName)
         {
-            string path = Path.Combine(AppContext.BaseDirectory, "lib" + libName + ".so");
-            if (!System.IO.File.Exists(path) || !NativeLibrary.TryLoad(path, out _))
-                throw new UnsatisfiedLinkError("dlopen failed: library \"lib" + libName + ".so\" not found");
+            // FFmpegKit's own libraries: the FFmpegKit stand-in replaces them
+            if (Array.IndexOf(Com.Arthenica.Ffmpegkit.FFmpegKitConfig.sReplacedLibraries, libName) >= 0)
+            {
+                return;
+            }
+            // beside DorriTor.dll, as the app's package holds it, else the system's copy (Debian's is versioned: libavformat.so.59)
+            string fileName = "lib" + libName + ".so";
+            List<string> paths = new List<string> { Path.Combine(AppContext.BaseDirectory, fileName) };
+            foreach (string dir in Directory.GetDirectories("/usr/lib", "*-linux-*"))
+            {
+                paths.AddRange(Directory.GetFiles(dir, fileName + "*"));
+            }
+            foreach (string path in paths)
+            {
+                if (System.IO.File.Exists(path) && NativeLibrary.TryLoad(path, out _))
+                {
+                    return;
+                }
+            }
+            throw new UnsatisfiedLinkError("dlopen failed: library \"" + fileName + "\" not found");
         }
     }
 
