@@ -413,14 +413,14 @@ namespace Android.Widget
                 bool expanded = mExpanded.Contains(g);
                 mRows.Add((g, -1));
                 var gv = mExpAdapter.GetGroupView(g, expanded, null, this);
-                if (gv != null && gv.Parent == null) AddView(gv);
+                if (gv != null) AddView(gv);
                 if (!expanded) continue;
                 int n = mExpAdapter.GetChildrenCount(g);
                 for (int c = 0; c < n; c++)
                 {
                     mRows.Add((g, c));
                     var cv = mExpAdapter.GetChildView(g, c, c == n - 1, null, this);
-                    if (cv != null && cv.Parent == null) AddView(cv);
+                    if (cv != null) AddView(cv);
                 }
             }
             UpdateEmptyStatus();
