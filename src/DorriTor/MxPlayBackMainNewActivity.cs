@@ -212,59 +212,38 @@ namespace DorriTor
         }
 
         public void onReversePlay(MxRPBChannelManager channelMgr, string time)
-
         {
-
             mAdapter.onReversePlay(channelMgr, time);
-
         }
 
         public void onPause(MxRPBChannelManager channelMgr)
-
         {
-
             mAdapter.onPause(channelMgr);
-
         }
 
         public void onResume(MxRPBChannelManager channelMgr)
-
         {
-
             mAdapter.onResume(channelMgr);
-
         }
 
         public void onStop(MxRPBChannelManager channelMgr, string time)
-
         {
-
             mAdapter.onStop(channelMgr, time);
-
         }
 
         public void onSpeedChange(MxRPBChannelManager channelMgr, int speed, string time)
-
         {
-
             mAdapter.onSpeedChange(channelMgr, speed, time);
-
         }
 
         public void onAudioOn(MxRPBChannelManager channelMgr, string time)
-
         {
-
             mAdapter.onAudioOn(channelMgr, time);
-
         }
 
         public void onAudioOff(MxRPBChannelManager channelMgr, string time)
-
         {
-
             mAdapter.onAudioOff(channelMgr, time);
-
         }
 
         public void onClipDownloadOn(MxRPBChannelManager channel, string time)

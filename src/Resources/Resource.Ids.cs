@@ -133,8 +133,6 @@ namespace DorriTor {
 			// aapt resource value: 0x7f0b0016
 			public const int btnLiveView = 2131427350;
 			
-			// aapt resource value: 0x7f0b0017
-			
 			// aapt resource value: 0x7f0b0018
 			public const int btnPlayback = 2131427352;
 			
@@ -143,8 +141,6 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f0b001a
 			public const int btnSearch = 2131427354;
-			
-			// aapt resource value: 0x7f0b001b
 			
 			// aapt resource value: 0x7f0b001c
 			public const int btnVedioErrorImg = 2131427356;
@@ -163,10 +159,6 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f0b0021
 			public const int btn_EventFilter_Done = 2131427361;
-			
-			// aapt resource value: 0x7f0b0022
-			
-			// aapt resource value: 0x7f0b0023
 			
 			// aapt resource value: 0x7f0b0024
 			public const int btn_cancel = 2131427364;
@@ -191,8 +183,6 @@ namespace DorriTor {
 			
 			// aapt resource value: 0x7f0b002b
 			public const int cb_p2p_relay = 2131427371;
-			
-			// aapt resource value: 0x7f0b002c
 			
 			// aapt resource value: 0x7f0b002d
 			public const int cb_use_udp = 2131427373;
