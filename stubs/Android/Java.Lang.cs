@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Android.Runtime;
 using Java.Interop;
@@ -167,11 +168,8 @@ namespace Java.Lang
             }
             // beside DorriTor.dll, as the app's package holds it, else the system's copy (Debian's is versioned: libavformat.so.59)
             string fileName = "lib" + libName + ".so";
-            List<string> paths = new List<string> { Path.Combine(AppContext.BaseDirectory, fileName) };
-            foreach (string dir in Directory.GetDirectories("/usr/lib", "*-linux-*"))
-            {
-                paths.AddRange(Directory.GetFiles(dir, fileName + "*"));
-            }
+            IEnumerable<string> paths = new[] { Path.Combine(AppContext.BaseDirectory, fileName) }
+                .Concat(Directory.EnumerateDirectories("/usr/lib", "*-linux-*").SelectMany(dir => Directory.EnumerateFiles(dir, fileName + "*")));
             foreach (string path in paths)
             {
                 if (System.IO.File.Exists(path) && NativeLibrary.TryLoad(path, out _))
