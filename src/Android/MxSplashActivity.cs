@@ -47,6 +47,27 @@ namespace DorriTor
             try
             {
                 base.OnResume();
+                var timer = mTimer;
+                if (timer != null)
+                {
+                    timer.Start();
+                }
+            }
+            catch (Exception ex)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, String.Format("{0} - {1}, {2}", MethodInfo.GetCurrentMethod().DeclaringType, MethodInfo.GetCurrentMethod().Name, ex.Message));
+            }
+        }
+        protected override void OnPause()
+        {
+            try
+            {
+                var timer = mTimer;
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                base.OnPause();
             }
             catch (Exception ex)
             {
