@@ -375,6 +375,7 @@ namespace DorriTor
 
                 }
                 mRPBSeekBar = null;
+                _RPBSeekBar = null;
             }
             catch (Exception ex)
             {
@@ -387,6 +388,7 @@ namespace DorriTor
             try
             {
                 mRPBSeekBar = null;
+                _RPBSeekBar = null;
             }
             catch (Exception ex)
             {
