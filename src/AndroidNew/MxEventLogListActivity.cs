@@ -14,7 +14,7 @@ namespace DorriTor
 {
     [Activity(ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize,
           LaunchMode = Android.Content.PM.LaunchMode.SingleTop,
-          Exported = true)]
+          Exported = false)]
     [IntentFilter(new[] { "notification_search" }, Categories = new[] { "android.intent.category.DEFAULT" })]
     public class MxEventLogListActivity : MxBaseActivity, IMxEventLogListAdapterListener, View.IOnClickListener ,MxEventsListAdapter.IMxEventsListAdapterListener, IMxFilterViewListener
     {
