@@ -127,7 +127,7 @@ namespace MeldaLor
         {
             try
             {
-                return mDeviceList[mSelectedDeviceIndex].mChannelList.FindAll(arg => arg.mHasPlaybackRights)[mSelectedCameraIndex - 1];
+                return mDeviceList[mSelectedDeviceIndex].mChannelList.FindAll(arg => (arg != null && arg.GetType() == typeof(MxChannelDBModel) && arg.mHasPlaybackRights))[mSelectedCameraIndex - 1];
             }
             catch (Exception e) { MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType, System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message)); }
             return null;
