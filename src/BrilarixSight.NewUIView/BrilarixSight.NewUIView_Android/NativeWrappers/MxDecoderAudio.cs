@@ -38,11 +38,14 @@ namespace MeldaLor
 
         public void uinitAudioDecoder()
         {
-            if( bAudDecInit == 1 )
+            lock( mLock )
             {
-                MxNativeCodec.UninitAudDecoder( mAudioDecoderAddress );
-                mAudioDecoderAddress = 0;
-                bAudDecInit = 0;
+                if( bAudDecInit == 1 )
+                {
+                    MxNativeCodec.UninitAudDecoder( mAudioDecoderAddress );
+                    mAudioDecoderAddress = 0;
+                    bAudDecInit = 0;
+                }
             }
         }
 
