@@ -28,9 +28,10 @@ namespace MeldaLor
                 if (mApplication.mFavouriteViewId == favouriteModel.mFavouriteId)
                 {
                     // update selected channel list
+                    var remainingChannels = favouriteModel.mChannelList.ToList();
                     mApplication.mSelectedChannelList = mApplication.mSelectedChannelList.Select(channel => {
-                        channel = favouriteModel.mChannelList.Find(chnl => { return chnl.mChannelID != null; });
-                        favouriteModel.mChannelList.Remove(channel);
+                        channel = remainingChannels.Find(chnl => { return chnl.mChannelID != null; });
+                        remainingChannels.Remove(channel);
                         return channel;
                     }).ToList();
 
