@@ -94,6 +94,11 @@ namespace DorriTor.Tests
             Assert.Equal(fav.mFavouriteId, app.mFavouriteViewId);
             Assert.Equal(MxConstants.ViewMode_e.ViewMode_MYVIEW, app.mCurrViewMode);
             Assert.Equal(new[] { "1", "2" }, app.mSelectedChannelList.Take(2).Select(c => c.mChannelID));
+            app.mFavouriteViewId = string.Empty;
+            var favourites = new MxFavouriteListAdapter(app);
+            MxFavouriteDBModel opened = favourites.getFavouritesList(true)[0];
+            favourites.startLiveStreamOfFavouriteView(opened);
+            Assert.Equal(2, opened.mChannelList.Count);
 
             mHost.Do("start MxFavouriteActivity");
             mHost.Do("tap favlist_item_fav_btn");

@@ -215,9 +215,10 @@ namespace MeldaLor
                             }
                         }
 
+                        List<MxChannelDBModel> favChannelList = new List<MxChannelDBModel>(favModel.mChannelList);
                         mApplication.mSelectedChannelList = mApplication.mSelectedChannelList.Select(channel => {
-                            channel = favModel.mChannelList.Find(chnl => { return chnl.mChannelID != null; });
-                            favModel.mChannelList.Remove(channel);
+                            channel = favChannelList.Find(chnl => { return chnl.mChannelID != null; });
+                            favChannelList.Remove(channel);
                             if (channel != null)
                             {
                                 channel.mIsAudioOn = false;
