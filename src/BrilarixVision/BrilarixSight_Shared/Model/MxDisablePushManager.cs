@@ -28,6 +28,8 @@ namespace MeldaLor
                     if (hasDevices())
                     {
                         MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, string.Format("{0} - {1}, device count = {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, mDeviceList.Count));
+                        currentIndex = -1;
+                        mFailureDeviceList.Clear();
                         thread = new Thread(new ThreadStart(() =>
                         {
                             startNextProcess();
