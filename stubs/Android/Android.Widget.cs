@@ -428,6 +428,16 @@ namespace Android.Widget
 
         public bool IsGroupExpanded(int groupPosition) => mExpanded.Contains(groupPosition);
 
+        // Packed as on Android: bit 63 the child type, bits 32-62 the group, bits 0-31 the child; 0xFFFFFFFF is no position.
+        public long GetExpandableListPosition(int flatListPosition)
+        {
+            if (flatListPosition < 0 || flatListPosition >= mRows.Count) return 0xFFFFFFFFL;
+            var r = mRows[flatListPosition];
+            return r.child < 0 ? ((long)r.group << 32) | 0xFFFFFFFFL : long.MinValue | ((long)r.group << 32) | (uint)r.child;
+        }
+
+        public static int GetPackedPositionGroup(long packedPosition) => packedPosition == 0xFFFFFFFFL ? -1 : (int)((packedPosition & 0x7FFFFFFF00000000L) >> 32);
+
         public bool ExpandGroup(int groupPosition)
         {
             if (!mExpanded.Add(groupPosition)) return false;

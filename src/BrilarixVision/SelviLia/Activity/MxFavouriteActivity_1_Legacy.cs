@@ -162,7 +162,8 @@ namespace DorriTor
                                             }
                                             alertPopup = null;
                                         }
-                                        onDeviceSelect(listView.SelectedPosition, mFavouriteList[listView.SelectedPosition]);
+                                        int groupPos = ExpandableListView.GetPackedPositionGroup(listView.GetExpandableListPosition(listView.SelectedPosition));
+                                        onDeviceSelect(groupPos, mFavouriteList[groupPos]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -404,6 +405,7 @@ namespace DorriTor
             try
             {
                 mFavView = myView;
+                mFavChildView = null;
                 // close popup if open
                 if (alertPopup != null)
                 {
