@@ -135,7 +135,7 @@ namespace MeldaLor
                         dateInString = dateTime.ToString("ddMMyyyyHHmmss", culture);
                         break;
                     case Mx_DateTime_Formate_e.mmddyyyy:
-                        dateInString = dateTime.ToString("dd-mm-yyyy", culture);
+                        dateInString = dateTime.ToString("MM-dd-yyyy", culture);
                         break;
                     case Mx_DateTime_Formate_e.hhmmss:
                         dateInString = dateTime.ToString("hh:mm:ss", culture);
@@ -493,7 +493,7 @@ namespace MeldaLor
 
                 DateTime currentDate = DateTime.Now;
 
-                if (dateTimeParam.Month == currentDate.Month)
+                if (dateTimeParam.Month == currentDate.Month && dateTimeParam.Year == currentDate.Year)
                 {
                     dateRange = "01" + dateTimeParam.Month.ToString("D2") + dateTimeParam.Year.ToString("D4")
                                   + "-" + currentDate.Day.ToString("D2") + dateTimeParam.Month.ToString("D2") + dateTimeParam.Year.ToString("D4");
