@@ -266,7 +266,7 @@ namespace DorriTor
                 var numberOfSecs = getSecondsFromTimeStemp(timeStamp);
                 if (timeStamp == 0)
                 {
-                    numberOfSecs = getTimeStampFromDateTime(startDateTime);
+                    numberOfSecs = 0;
                 }
 
                 mCurTimePosition = numberOfSecs;
