@@ -74,6 +74,11 @@ namespace MeldaLor
                                     mListener.onGetMACTaskResult(error, "Parsing Error", MacAddress);
                             }
                         }
+                        else
+                        {
+                            if (mListener != null)
+                                mListener.onGetMACTaskResult(error, "Device Error", MacAddress);
+                        }
                     }
                     else
                     {
