@@ -114,6 +114,8 @@ namespace DorriTor
         {
             try
             {
+                if (keyCode != Keycode.Back)
+                    return base.OnKeyPreIme(keyCode, e);
                 if (mNoTimesBackPressed == 1 && e.Action == KeyEventActions.Down)
                 {
                     mListener.searchBarCancelClicked();
