@@ -256,6 +256,10 @@ namespace MeldaLor
         public MxChannelManager(MxChannelDBModel channelModel)
         {
             mChannelModel = channelModel;
+            mVideoDecoderLock = new object();
+            mManualResetEvent = new ManualResetEvent(true);
+            mClipOutputPathsList = new List<MxClipDetailModel>();
+            mClipDetailModelList = new List<MxClipDetailModel>();
             mVideoQueue = new MxMediaQueue(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_VIDEO);
             mAudioQueue = new MxMediaQueue(MxMediaQueue.MEDIA_QUEUE_TYPE_e.MEDIA_QUEUE_TYPE_AUDIO);
         }
@@ -975,6 +979,7 @@ namespace MeldaLor
                 if (clipCreate)
                 {
                     mFileCount = 0;
+                    timeStamp = 0;
 
                     Java.IO.File androidFilesDir = Android.App.Application.Context.FilesDir;
 
@@ -1087,8 +1092,16 @@ namespace MeldaLor
         {
             try
             {
-                while (mIsAudioDecoderOn)
+                while (true)
                 {
+                    lock (mVideoDecoderLock)
+                    {
+                        if (!_isAudioDecoderOn)
+                        {
+                            _isAudioDecoderOn = true;
+                            break;
+                        }
+                    }
                     Task.Delay(250).Wait();
                 }
                 mAudioDecoderToken = new CancellationTokenSource();
@@ -1627,6 +1640,11 @@ namespace MeldaLor
         {
             try
             {
+                List<MxClipDetailModel> clipsToCreate;
+                lock (mClipDetailModelList)
+                {
+                    clipsToCreate = mClipDetailModelList.ToList();
+                }
                 new Thread(() =>
                 {
 
@@ -1637,9 +1655,9 @@ namespace MeldaLor
                     int errorCode = MxError.ERR_NONE;
 
                     mClipOutputPathsList.Clear();
-                    if (mClipDetailModelList.Any())
+                    if (clipsToCreate.Any())
                     {
-                        foreach (var clipdetail in mClipDetailModelList)
+                        foreach (var clipdetail in clipsToCreate)
                         {
                             if (clipdetail.mAudioDetailList.Any())
                             {
@@ -1654,13 +1672,13 @@ namespace MeldaLor
                         }
                     }
 
-                    for (int i = 0; i < mClipDetailModelList.ToList().Count; i++)
+                    for (int i = 0; i < clipsToCreate.Count; i++)
                     {
                         if (mVideoDecoder == null)
                         {
                             mVideoDecoder = new MxDecoder();
                         }
-                        MxClipDetailModel clipDetail = mClipDetailModelList[i];
+                        MxClipDetailModel clipDetail = clipsToCreate[i];
                         if (clipDetail.mAudioDetailList.Any())
                         {
                             MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Total Audio Clips count before : " + clipDetail.mAudioDetailList.Count + " For : " + clipDetail.mVideoFileInputPath);
@@ -1679,9 +1697,11 @@ namespace MeldaLor
                             errorCode = MxConstants.ERROR_CLIP_DOWNLOAD_FAIL;
                         }
 
-                        mClipOutputPathsList.Clear();
                         mClipOutputPathsList.Add(clipDetail);
-                        mClipDetailModelList.RemoveAt(i);
+                        lock (mClipDetailModelList)
+                        {
+                            mClipDetailModelList.Remove(clipDetail);
+                        }
                     }
 
                     if (mListener is not null)
@@ -1782,6 +1802,7 @@ namespace MeldaLor
 
                     if (!File.Exists(mp4FileName))
                     {
+                        mVideoFileStream?.Dispose();
                         mVideoFileStream = File.Open(mp4FileName, FileMode.Create);
                     }
                     MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "File Creation Start at : " + getHHMMSSFromSecond(mediaFrame.frameHeader.timeStampSec) + " For : " + name + " With Codec : " + mediaFrame.frameHeader.codecType + " and FPS : " + mediaFrame.frameHeader.fps);
@@ -1800,7 +1821,10 @@ namespace MeldaLor
                     modelT.mClipName = name;
                     if (mClipDetailModelList is not null)
                     {
-                        mClipDetailModelList.Add(modelT);
+                        lock (mClipDetailModelList)
+                        {
+                            mClipDetailModelList.Add(modelT);
+                        }
                     }
 
 
@@ -1833,6 +1857,7 @@ namespace MeldaLor
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Mp4 Path Audio : " + wavFileName);
                 if (!File.Exists(wavFileName))
                 {
+                    mAudioFileStream?.Dispose();
                     mAudioFileStream = File.Open(wavFileName, FileMode.Create);
                 }
                 mAudioCodecType = mediaFrame.frameHeader.codecType;
