@@ -143,11 +143,11 @@ namespace DeveloperGit
                 T obj = null;
                 lock (mLock)
                 {
-                    while (mIsExecuting && mEntries.Count == 0)
+                    while (mIsExecuting && mWorker == Thread.CurrentThread && mEntries.Count == 0)
                     {
                         Monitor.Wait(mLock);
                     }
-                    if (!mIsExecuting)
+                    if (!mIsExecuting || mWorker != Thread.CurrentThread)
                     {
                         break;
                     }
