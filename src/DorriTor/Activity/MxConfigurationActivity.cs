@@ -29,6 +29,7 @@ namespace DorriTor
 
         private MeldaLor.MxDeviceConfigurationAdapter mAdapter;
         private string mMacAddress = null;
+        private bool mIsQrScanInProgress = false;
 
         private MeldaLor.MxPreferredNetworkMode mPreferredNetworkMode { get; set; }
 
@@ -170,7 +171,9 @@ namespace DorriTor
             {
                 hideAlertPopup();
                 MeldaLor.MxUtils.runOnMainUIThread(() => { hideIndicatorPopup(); }, false);
-                if (mCurrentMode == MeldaLor.MxDeviceConfigurationPageMode.MODE_EDIT_MODIFY)
+                bool isQrScanInProgress = mIsQrScanInProgress;
+                mIsQrScanInProgress = false;
+                if (mCurrentMode == MeldaLor.MxDeviceConfigurationPageMode.MODE_EDIT_MODIFY && isQrScanInProgress == false)
                 {
                     /* Need to move back to edit mode */
                     mCurrentMode = MeldaLor.MxDeviceConfigurationPageMode.MODE_EDIT;
@@ -554,6 +557,7 @@ namespace DorriTor
             try
             {
                 StartActivityForResult(typeof(MxQRScanActivity), 2001);
+                mIsQrScanInProgress = true;
                 MeldaLor.MxLogger.printLine(MeldaLor.MxLogger.LOG_TAG.DEBUG_INTERNAL, $"Open QR Scan Activity");
             }
             catch (Exception exc)
