@@ -87,6 +87,7 @@ namespace DorriTor
                 {
                     resetData();
                 }
+                isFromPermission = false;
                 updateQRScanningFrame();
             }
             catch (Exception ex)
@@ -218,7 +219,7 @@ namespace DorriTor
                                 selectedImagePath = cursor.GetString(column_index);
                             }
                         }
-                        using (var streamReader = new StreamReader(selectedImagePath))
+                        using (var streamReader = new StreamReader(this.ContentResolver.OpenInputStream(contentURI)))
                         {
                             using (var memoryStream = new MemoryStream())
                             {
