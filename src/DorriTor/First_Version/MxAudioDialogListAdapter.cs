@@ -50,7 +50,7 @@ namespace DorriTor
         {
             get
             {
-                return mItemList!.Count;
+                return mItemList?.Count ?? 0;
             }
         }
 
