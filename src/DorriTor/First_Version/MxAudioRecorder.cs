@@ -21,7 +21,7 @@ namespace DorriTor
     {
         private Thread? mLoopThread = null;
         private AudioRecord? mRecord = null;
-        private bool mIsRuning = false;
+        private volatile bool mIsRuning = false;
         private short[]? mAudioData = null;
 
         private MxAudioEncoderType_e mEncoderType;
@@ -103,6 +103,10 @@ namespace DorriTor
                 mIsRuning = false;
                 if (mLoopThread != null)
                 {
+                    if (mLoopThread != Thread.CurrentThread())
+                    {
+                        mLoopThread.Join();
+                    }
                     mLoopThread.Dispose();
                     mLoopThread = null;
                 }
