@@ -33,6 +33,10 @@ namespace DorriTor
         {
         }
 
+        public MxDeviceModelFragment() : base()
+        {
+        }
+
         public MxDeviceModelFragment(Dictionary<string, bool> dataList, string title) : base()
         {
             mDataList = dataList;
@@ -48,6 +52,21 @@ namespace DorriTor
             try
             {
                 base.OnCreate(savedInstanceState);
+                if (savedInstanceState != null)
+                {
+                    string[] keys = savedInstanceState.GetStringArray("dataListKeys");
+                    bool[] values = savedInstanceState.GetBooleanArray("dataListValues");
+                    if (keys != null && values != null)
+                    {
+                        mDataList = new Dictionary<string, bool>();
+                        for (int i = 0; i < keys.Length && i < values.Length; i++)
+                        {
+                            mDataList[keys[i]] = values[i];
+                        }
+                    }
+                    mDialogTitle = savedInstanceState.GetString("dialogTitle", mDialogTitle);
+                    mSelectedIndex = savedInstanceState.GetInt("selectedIndex", mSelectedIndex);
+                }
             }
             catch (Exception ex)
             {
@@ -72,6 +91,18 @@ namespace DorriTor
         public override void OnDetach()
         {
             base.OnDetach();
+        }
+
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            if (mDataList != null)
+            {
+                outState.PutStringArray("dataListKeys", mDataList.Keys.ToArray());
+                outState.PutBooleanArray("dataListValues", mDataList.Values.ToArray());
+            }
+            outState.PutString("dialogTitle", mDialogTitle);
+            outState.PutInt("selectedIndex", mSelectedIndex);
         }
 
         public override void OnDestroy()

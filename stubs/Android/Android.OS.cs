@@ -47,6 +47,8 @@ namespace Android.OS
         public double GetDouble(string key) => get(key, 0d);
         public void PutStringArray(string key, string[] value) => mValues[key] = value;
         public string[] GetStringArray(string key) => get<string[]>(key, null);
+        public void PutBooleanArray(string key, bool[] value) => mValues[key] = value;
+        public bool[] GetBooleanArray(string key) => get<bool[]>(key, null);
         public void PutByteArray(string key, byte[] value) => mValues[key] = value;
         public byte[] GetByteArray(string key) => get<byte[]>(key, null);
         public void PutBundle(string key, Bundle value) => mValues[key] = value;

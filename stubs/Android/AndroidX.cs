@@ -134,6 +134,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
+        public virtual void OnSaveInstanceState(Bundle outState) { }
 
         internal void PerformAdd(FragmentManager manager, string tag)
         {
