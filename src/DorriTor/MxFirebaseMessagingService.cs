@@ -64,6 +64,7 @@ namespace DorriTor
                     MxDBAppSettingsModel mDBAppSettings = MxSightDBHelper.sharedInstance.getAppSettingInfoDBModel();
                     if (mDBAppSettings == null)
                     {
+                        mDBAppSettings = new MxDBAppSettingsModel();
                         mDBAppSettings.mNotificationToken = token;
                         MxSightDBHelper.sharedInstance.updateData(mDBAppSettings);
                         MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Token inserted into db :::");
