@@ -23,7 +23,7 @@ namespace DorriTor
         {
             DisplayMetrics metrics = context.Resources.DisplayMetrics;
             float px = dp * ((int)metrics.DensityDpi / (float)160);
-            return px / metrics.Density;
+            return px;
         }
 
         public static float convertPixelsToDp(float px, Context context)
