@@ -337,6 +337,12 @@ namespace DorriTor
                                 mToastView.Visibility = ViewStates.Visible;
                                 this.Visibility = ViewStates.Visible;
 
+                                if (mTimer != null)
+                                {
+                                    mTimer.Elapsed -= timerElapsed;
+                                    mTimer.Stop();
+                                    mTimer.Dispose();
+                                }
                                 mTimer = new Timer(timeOutTimeInMili);
                                 mTimer.Elapsed += timerElapsed;
                                 mTimer.Start();
@@ -401,6 +407,12 @@ namespace DorriTor
                     mInformationView.Visibility = ViewStates.Visible;
                     this.Visibility = ViewStates.Visible;
 
+                    if (mTimer != null)
+                    {
+                        mTimer.Elapsed -= timerElapsed;
+                        mTimer.Stop();
+                        mTimer.Dispose();
+                    }
                     mTimer = new Timer(timerToHide);
                     mTimer.Elapsed += timerElapsed;
                     mTimer.Start();
