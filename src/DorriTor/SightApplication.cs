@@ -56,7 +56,7 @@ namespace DorriTor
 
         public SightApplication()
         {
-            Java.Lang.JavaSystem.LoadLibrary("libMxNativeEngine.so");
+            Java.Lang.JavaSystem.LoadLibrary("MxNativeEngine");
         }
 
         ~SightApplication()
