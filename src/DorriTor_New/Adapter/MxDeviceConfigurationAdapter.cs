@@ -118,6 +118,7 @@ namespace MeldaLor
         {
             try
             {
+                mIsUpdating = false;
                 if (!isDisablePushCommandSent())
                 {
                     if(mDisablePushOnAppLaunch)
@@ -1677,6 +1678,10 @@ namespace MeldaLor
                 }
                 else
                 {
+                    if (mDisablePushOnAppLaunch)
+                    {
+                        MxSightDBHelper.sharedInstance.insertDisablePushDevice(mOriginDeviceConfigModel);
+                    }
                     deleteDeviceConfiguration();
                 }
             }
