@@ -357,6 +357,11 @@ namespace MeldaLor
                             {
                                 mDeviceDBModel.mClientLocalPort = localPort;
                             }
+                            else
+                            {
+                                mP2PManager.Dispose();
+                                mP2PManager = null;
+                            }
                         }
 
                         if (error == MxError.ERR_NONE)
