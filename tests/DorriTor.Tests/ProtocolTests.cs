@@ -126,6 +126,7 @@ namespace DorriTor.Tests
             Assert.Equal(5, MxResponseParser.parseLoginResponse(Encoding.UTF8.GetBytes(msg("ACK_LOG", "5")), dev));
             Assert.Null(dev.mSession);
             Assert.Equal(10, MxResponseParser.parseGetConfigResponse(msg("RPL_CFG", "10"), ref pairs, dev));
+            Assert.Equal(MxError.ERR_FAILED, MxResponseParser.parseGetConfigResponse(head("RPL_CFG", "0") + SOT + "17" + EOT + EOM, ref pairs, dev));
             Assert.Same(before, dev.mChannelList);
             Assert.Equal(MxError.ERR_FAILED, MxResponseParser.parseHeaderErrorMsg(SOM + "RPL_CMD" + EOM));
         }

@@ -662,6 +662,7 @@ namespace MeldaLor
             }
             catch (Exception ex)
             {
+                errResId = MxError.ERR_FAILED;
                 MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, (string.Format("{0} - {1}, {2}", MethodInfo.GetCurrentMethod().DeclaringType, MethodInfo.GetCurrentMethod().Name, ex.Message)));
             }
             return errResId;
