@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -52,19 +53,31 @@ namespace DorriTor.Tests
             db.updateData(yard);
             var mixed = new MxFavouriteDBModel { mFavouriteName = "Mixed", mChannelList = gate.mChannelList.Concat(yard.mChannelList).ToList() };
             var gateOnly = new MxFavouriteDBModel { mFavouriteName = "Gate only", mChannelList = gate.mChannelList.ToList() };
-            db.insertFavouritesConfiguration(mixed);
+            Assert.True(db.insertFavouritesConfiguration(mixed));
             db.insertFavouritesConfiguration(gateOnly);
 
             mixed.mFavouriteName = "Front";
-            db.updateFavouritesConfiguration(mixed);
+            Assert.True(db.updateFavouritesConfiguration(mixed));
             Assert.Equal(new[] { "Front:3", "Gate only:2" }, db.getFavouritesList().Select(f => f.mFavouriteName + ":" + f.mChannelList.Count));
 
             db.deleteDeviceConfiguaration(gate);
             var left = db.getFavouritesList().Single();
             Assert.Equal("Front: Yard1", left.mFavouriteName + ": " + string.Join(",", left.mChannelList.Select(c => c.mChannelName)));
 
-            db.deleteFavouritesConfiguration(left);
+            Assert.True(db.deleteFavouritesConfiguration(left));
             Assert.Empty(db.getFavouritesList());
+        }
+
+        [Fact]
+        public void LocalRecordingEventsAreFoundAcrossTheEndOfAMonth()
+        {
+            var db = mFixture.freshDatabase();
+            MxDeviceDBModel gate = device("Gate", 1);
+            db.insertLocalRecordingEventList(new List<MxEventsLRCDBModel> {
+                new MxEventsLRCDBModel { mStartDateTime = new DateTime(2026, 1, 31, 12, 0, 0), mNvrName = "Gate", mDeviceUUID = gate.mDeviceUUID, mEventType = MxEventType.CAMERA } });
+
+            var request = new MxSearchEventsRequestModel { mStartTime = new DateTime(2026, 1, 30, 23, 0, 0), mEndTime = new DateTime(2026, 2, 1, 1, 0, 0) };
+            Assert.Single(db.getLocalRecordingEventList(request, gate));
         }
 
         [Fact]

@@ -387,7 +387,7 @@ namespace MeldaLor
 
             try
             {
-                result = Convert.ToBoolean(updateData(favModel));
+                result = updateData(favModel) == 0;
             }
             catch (Exception ex)
             {
@@ -403,7 +403,7 @@ namespace MeldaLor
 
             try
             {
-                result = Convert.ToBoolean(insertData(favModel));
+                result = insertData(favModel) == 0;
             }
             catch (Exception ex)
             {
@@ -435,7 +435,7 @@ namespace MeldaLor
 
             try
             {
-                result = Convert.ToBoolean(deleteData(favModel));
+                result = deleteData(favModel) == 0;
             }
             catch (Exception ex)
             {
@@ -700,8 +700,8 @@ namespace MeldaLor
 
                 try
                 {
-                    fromDateString = mSearchEventsRequestModel.mStartTime.ToString("ddMMyyyyHHmmss");
-                    toDateString = mSearchEventsRequestModel.mEndTime.ToString("ddMMyyyyHHmmss");
+                    fromDateString = mSearchEventsRequestModel.mStartTime.ToString("yyyyMMddHHmmss");
+                    toDateString = mSearchEventsRequestModel.mEndTime.ToString("yyyyMMddHHmmss");
 
                     fromDateInt = double.Parse(fromDateString);
                     toDateInt = double.Parse(toDateString);
@@ -717,8 +717,8 @@ namespace MeldaLor
                 if (list.Count > 0)
                 {
                     list = searchData<MxEventsLRCDBModel>();
-                    list.RemoveAll(evt => Convert.ToDouble(evt.mStartDateTime.ToString("ddMMyyyyHHmmss")) <= fromDateInt);
-                    list.RemoveAll(evt => Convert.ToDouble(evt.mStartDateTime.ToString("ddMMyyyyHHmmss")) >= toDateInt);
+                    list.RemoveAll(evt => Convert.ToDouble(evt.mStartDateTime.ToString("yyyyMMddHHmmss")) <= fromDateInt);
+                    list.RemoveAll(evt => Convert.ToDouble(evt.mStartDateTime.ToString("yyyyMMddHHmmss")) >= toDateInt);
                     list.ForEach(evt => evt.isNewEvent = "0");
 
                     list.RemoveAll(evt => evt.mNvrName != mDeviceDBModel.mDeviceName);
