@@ -124,13 +124,11 @@ namespace DorriTor
                                 float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                 canvas.DrawLine(0, 1, stopPoint, 1, mRecPaint);
                             }
-                            mArrRecordings.RemoveAt(0);
-
                             //Draw 'start point' to end 
-                            if (mArrRecordings.Count == 1)
+                            if (mArrRecordings.Count == 2)
                             {
                                 //Draw 'start point' to End
-                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrRecordings[0];
+                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrRecordings[1];
                                 if (dic1 != null)
                                 {
                                     float startPoint = (float)dic1[RPB_EVENT_STATUS.RPB_EVENT_START_POINT];
@@ -140,7 +138,7 @@ namespace DorriTor
                             else
                             {
                                 //Draw rest of line sequentially
-                                drawSingleLine(canvas, mArrRecordings, mRecPaint, 1f);
+                                drawSingleLine(canvas, mArrRecordings.GetRange(1, mArrRecordings.Count - 1), mRecPaint, 1f);
 
                                 Console.WriteLine("Out of for loop1");
 
@@ -201,8 +199,7 @@ namespace DorriTor
                                     float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                     canvas.DrawLine(0, 1, stopPoint, 1, mRecPaint);
                                 }
-                                mArrRecordings.RemoveAt(0);
-                                drawSingleLine(canvas, mArrRecordings, mRecPaint, 1f);
+                                drawSingleLine(canvas, mArrRecordings.GetRange(1, mArrRecordings.Count - 1), mRecPaint, 1f);
                             }
                         }
                     }
@@ -229,13 +226,11 @@ namespace DorriTor
                                 float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                 canvas.DrawLine(0, 3, stopPoint, 3, mDevicePaint);
                             }
-                            mArrDeviceRecordings.RemoveAt(0);
-
                             //Draw 'start point' to end 
-                            if (mArrDeviceRecordings.Count == 1)
+                            if (mArrDeviceRecordings.Count == 2)
                             {
                                 //Draw 'start point' to End
-                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrDeviceRecordings[0];
+                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrDeviceRecordings[1];
                                 if (dic1 != null)
                                 {
                                     float startPoint = (float)dic1[RPB_EVENT_STATUS.RPB_EVENT_START_POINT];
@@ -245,7 +240,7 @@ namespace DorriTor
                             else
                             {
                                 //Draw rest of line sequentially
-                                drawSingleLine(canvas, mArrDeviceRecordings, mDevicePaint, 3f);
+                                drawSingleLine(canvas, mArrDeviceRecordings.GetRange(1, mArrDeviceRecordings.Count - 1), mDevicePaint, 3f);
 
                                 Console.WriteLine("Out of for loop1");
 
@@ -306,8 +301,7 @@ namespace DorriTor
                                     float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                     canvas.DrawLine(0, 3, stopPoint, 3, mDevicePaint);
                                 }
-                                mArrDeviceRecordings.RemoveAt(0);
-                                drawSingleLine(canvas, mArrDeviceRecordings, mDevicePaint, 3f);
+                                drawSingleLine(canvas, mArrDeviceRecordings.GetRange(1, mArrDeviceRecordings.Count - 1), mDevicePaint, 3f);
                             }
                         }
                     }
@@ -342,13 +336,11 @@ namespace DorriTor
                                 float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                 canvas.DrawLine(0, 7, stopPoint, 7, mMotionPaint);
                             }
-                            mArrMotionEvents.RemoveAt(0);
-
                             //Draw 'start point' to end 
-                            if (mArrMotionEvents.Count == 1)
+                            if (mArrMotionEvents.Count == 2)
                             {
                                 //Draw 'start point' to End
-                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrMotionEvents[0];
+                                Dictionary<RPB_EVENT_STATUS, double> dic1 = mArrMotionEvents[1];
                                 if (dic1 != null)
                                 {
                                     float startPoint = (float)dic1[RPB_EVENT_STATUS.RPB_EVENT_START_POINT];
@@ -358,7 +350,7 @@ namespace DorriTor
                             else
                             {
                                 //Draw rest of line sequentially
-                                drawSingleLine(canvas, mArrMotionEvents, mMotionPaint, 7f);
+                                drawSingleLine(canvas, mArrMotionEvents.GetRange(1, mArrMotionEvents.Count - 1), mMotionPaint, 7f);
 
                                 Console.WriteLine("Out of for loop1");
 
@@ -419,8 +411,7 @@ namespace DorriTor
                                     float stopPoint = (float)dic[RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT];
                                     canvas.DrawLine(0, 7, stopPoint, 7, mMotionPaint);
                                 }
-                                mArrMotionEvents.RemoveAt(0);
-                                drawSingleLine(canvas, mArrMotionEvents, mMotionPaint, 7f);
+                                drawSingleLine(canvas, mArrMotionEvents.GetRange(1, mArrMotionEvents.Count - 1), mMotionPaint, 7f);
                             }
                         }
                     }

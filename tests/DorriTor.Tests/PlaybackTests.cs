@@ -162,5 +162,17 @@ namespace DorriTor.Tests
             double seconds = double.Parse(output.Trim().Split('\n').Last(), System.Globalization.CultureInfo.InvariantCulture);
             Assert.InRange(seconds, 2.5, 4.5);
         }
+
+        [Fact]
+        public void TimelineRedrawKeepsARecordingListThatStartsWithAStop()
+        {
+            var cell = new MxSeekbarCell(Android.App.Application.Context, 0);
+            cell.mArrRecordings.AddRange(new[] { 10d, 20d, 30d, 40d }.Select((x, i) => new Dictionary<RPB_EVENT_STATUS, double> {
+                [i % 2 == 0 ? RPB_EVENT_STATUS.RPB_EVENT_STOP_POINT : RPB_EVENT_STATUS.RPB_EVENT_START_POINT] = x }));
+            var canvas = new Android.Graphics.Canvas(Android.Graphics.Bitmap.CreateBitmap(240, 20, Android.Graphics.Bitmap.Config.Argb8888));
+            cell.Draw(canvas);
+            cell.Draw(canvas);
+            Assert.Equal(4, cell.mArrRecordings.Count);
+        }
     }
 }
