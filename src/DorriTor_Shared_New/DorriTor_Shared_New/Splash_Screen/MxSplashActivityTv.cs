@@ -63,6 +63,23 @@ namespace DorriTor
             }
         }
 
+        protected override void OnDestroy()
+        {
+            try
+            {
+                if (mTimer != null)
+                {
+                    mTimer.Stop();
+                    mTimer.Elapsed -= mTimerTriggered;
+                }
+                base.OnDestroy();
+            }
+            catch (Exception exception)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, exception.Message));
+            }
+        }
+
         public override void OnConfigurationChanged(Configuration newConfig)
         {
             try
