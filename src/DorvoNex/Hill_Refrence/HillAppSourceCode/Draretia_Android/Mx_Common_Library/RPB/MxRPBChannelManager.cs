@@ -76,6 +76,7 @@ namespace MeldaLor
 
 
         private Task mVideoDecodingTask;
+        private CancellationTokenSource mVideoDecodingToken;
 
         //Object for lock
         private object mVideoDecoderLock;
@@ -266,6 +267,15 @@ namespace MeldaLor
                 //*--------Break the RPB connection---------*
                 startTaskDispose(false);
 
+                if (mVideoDecodingToken != null)
+                    mVideoDecodingToken.Cancel();
+                lock (mVideoDecoderLock)
+                {
+                    Monitor.Pulse(mVideoDecoderLock);
+                }
+                if (mPauseEvent != null)
+                    mPauseEvent.Set();
+
                 if (getRequestObj() != null)
                     getRequestObj().dispose();
 
@@ -445,16 +455,19 @@ namespace MeldaLor
                     mAudioQueue.resetQueue();
 
                 /*--------reset variables--------*/
-                if (mVideoDecoder != null)
+                lock (mVideoDecoderLock)
                 {
-                    mVideoDecoder.flushDecoder(); //flush the decoder
-                    mVideoDecoder.UninitVidDecoder(); //flush the decoder
-                }
-                if (mAudioDecoder != null)
-                    mAudioDecoder.uinitAudioDecoder(); //flush the decoder
+                    if (mVideoDecoder != null)
+                    {
+                        mVideoDecoder.flushDecoder(); //flush the decoder
+                        mVideoDecoder.UninitVidDecoder(); //flush the decoder
+                    }
+                    if (mAudioDecoder != null)
+                        mAudioDecoder.uinitAudioDecoder(); //flush the decoder
 
-                mVideoDecoder = null;
-                mAudioDecoder = null;
+                    mVideoDecoder = null;
+                    mAudioDecoder = null;
+                }
 
                 mGotIFrame = false;
                 mRPBState = MxRPB_State_e.RPB_State_STOP;
@@ -500,6 +513,7 @@ namespace MeldaLor
                 if (mVideoDecodingTask == null)
                 {
                     CancellationTokenSource token = new CancellationTokenSource();
+                    mVideoDecodingToken = token;
                     mVideoDecodingTask = Task.Factory.StartNew(decodingVideo, token.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
                 }
                 mIsVideoDecoderOn = true;
@@ -728,7 +742,8 @@ namespace MeldaLor
                         {
                             lock (mVideoDecoderLock)
                             {
-                                Monitor.Wait(mVideoDecoderLock);
+                                if (!mVideoDecodingToken.IsCancellationRequested)
+                                    Monitor.Wait(mVideoDecoderLock);
                             }
                         }
 
@@ -882,9 +897,9 @@ namespace MeldaLor
                                 {
                                     lock (mVideoDecoderLock)
                                     {
-                                        if (videoFrameInfo.frameHeader.streamType == 0 && videoFrameInfo.frameHeader.frmType == 0)
+                                        if (mVideoDecoder != null && videoFrameInfo.frameHeader.streamType == 0 && videoFrameInfo.frameHeader.frmType == 0)
                                             mVideoDecoder.flushDecoder();
-                                        if (mIsVideoDecoderOn)
+                                        if (mIsVideoDecoderOn && mVideoDecoder != null)
                                         {
                                             dequeueStatus = mVideoDecoder.DecodeOneFrame(ref videoFrameInfo.payload,
                                                 videoFrameInfo.frameHeader.mediaFrmLen - MxConstants.FSH_LEN, out width, out height);
@@ -902,10 +917,13 @@ namespace MeldaLor
 
                                     var trimmedBMPHeight = (int) height - (topTrimRawCnt + bottomTrimRawCnt);
 
-                                    if (mVideoPlayer != null)
-                                        mVideoPlayer.displayFrame(null, null, (int) width, trimmedBMPHeight,
-                                            (int) videoFrameInfo.frameHeader.timeStampSec,
-                                            MxError.ERR_NONE, mVideoDecoder);
+                                    lock (mVideoDecoderLock)
+                                    {
+                                        if (mVideoPlayer != null && mVideoDecoder != null)
+                                            mVideoPlayer.displayFrame(null, null, (int) width, trimmedBMPHeight,
+                                                (int) videoFrameInfo.frameHeader.timeStampSec,
+                                                MxError.ERR_NONE, mVideoDecoder);
+                                    }
                                 }
                                 else if (mIsVideoDecoderOn && mVideoPlayer != null)
                                     mVideoPlayer.displayFrame(null, null, (int) width, (int) height,
@@ -935,7 +953,7 @@ namespace MeldaLor
                             $"{MethodBase.GetCurrentMethod().DeclaringType} - {MethodBase.GetCurrentMethod().Name}, {ex.Message}");
                         if (mIsVideoDecoderOn) Task.Delay(200).Wait();
                     }
-                } while (true);
+                } while (!mVideoDecodingToken.IsCancellationRequested);
             }
             catch (Exception ex)
             {
