@@ -44,11 +44,14 @@ namespace MeldaLor
 
         public void uinitAudioEncoder()
         {
-            if (bAudDecInit == 1)
+            lock (mLock)
             {
-                MxNativeCodec.UninitAudEncoder(mAudioDecoderAddress);
-                mAudioDecoderAddress = 0;
-                bAudDecInit = (byte)0;
+                if (bAudDecInit == 1)
+                {
+                    MxNativeCodec.UninitAudEncoder(mAudioDecoderAddress);
+                    mAudioDecoderAddress = 0;
+                    bAudDecInit = (byte)0;
+                }
             }
         }
 
