@@ -848,10 +848,10 @@ namespace MeldaLor
                         MxLogger.printLine(MxLogger.LOG_TAG.DEBUG_INTERNAL, "mCurrentCommandDetails.mListener Null");
                     }
 
-                    performPostReceiveOperation(false);
                     removeFromListener(mCurrentCommandDetails);
+                    performPostReceiveOperation(false);
                 }
-                else if (mListenerList != null && mListenerList.Count > 0)
+                else if (mListenerList != null && mListenerList.Count > 0 && !(baseModel.mMessageType == MxP2PMessageType.P2PSession && (baseModel as MxP2PTCPSessionModel).mP2PSessionMsgType == MxP2PSessionMsgType.CLOSE))
                 {
                     MxP2PCommandDetails srchDetails = mListenerList.FindLast((cmd) => cmd.mUniqueId == baseModel.mMsgUniqueId);
                     if (srchDetails != null && srchDetails.mListener != null)
