@@ -322,6 +322,6 @@ namespace MeldaLor
         private static readonly String REGEX_MAC2 = @"^([0-9a-fA-F]{2}:[0-9a-fA-F]{2}:[0-9a-fA-F]{2}:[0-9a-fA-F]{2}:[0-9a-fA-F]{2}:[0-9a-fA-F]{2})$";
         private static readonly String REGEX_MDNSHOST_NAME = @"[a-zA-Z0-9_]*";
         private static readonly String REGEX_USER_NAME_PASSWD = @"[0-9a-zA-Z-_.,()\[\]\\:@!#$*+/]*";
-        private static readonly String CLIP_NAME_REGEX = @"[a-zA-Z0-9_]";
+        private static readonly String CLIP_NAME_REGEX = @"^[a-zA-Z0-9_]+$";
     }
 }
