@@ -455,7 +455,7 @@ namespace MeldaLor
                 dataReceived = dataReceived.Substring(0, eomIndex + 1);
 
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "\n \t>>>>>>>>>> EOM Receive String : " + dataReceived);
-                mRecvBytes.RemoveRange(0, eomIndex + 1);
+                mRecvBytes.RemoveRange(0, Encoding.UTF8.GetByteCount(dataReceived));
                 if (!string.IsNullOrEmpty(dataReceived))
                 {
                     string[] dataReceivedArr = dataReceived.Split(MxConstants.SOM);
@@ -907,10 +907,12 @@ namespace MeldaLor
 				{
 					if (mClientSocket.Connected && data != null && data.Length != 0)
 					{
+						bool sendPending = mSendBytes.Count > 0;
 						mSendBytes.AddRange (data.ToList ());
-						SocketError err;
+						SocketError err = SocketError.Success;
 
-						mClientSocket.BeginSend(data, 0, data.Length, 0, out err, new AsyncCallback(sendCallBack), mClientSocket);
+						if (!sendPending)
+							mClientSocket.BeginSend(data, 0, data.Length, 0, out err, new AsyncCallback(sendCallBack), mClientSocket);
 						if (!isSocketEror(err))
 						{
 							retVal = true;
