@@ -115,6 +115,7 @@ namespace AndroidX.Fragment.App
         public Context Context => Activity;
         public FragmentManager FragmentManager { get; private set; }
         public FragmentManager ParentFragmentManager => FragmentManager;
+        public Fragment ParentFragment => null;
         public string Tag { get; private set; }
         public Bundle Arguments { get; set; }
         public bool IsAdded { get; private set; }

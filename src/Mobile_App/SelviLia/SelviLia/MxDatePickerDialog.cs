@@ -34,6 +34,11 @@ namespace DorriTor
                 mYear = datetime.Year;
                 mMonth = datetime.Month - 1;
                 mDay = datetime.Day;
+                var args = new Bundle();
+                args.PutInt(KEY_YEAR, mYear);
+                args.PutInt(KEY_MONTH, mMonth);
+                args.PutInt(KEY_DAY, mDay);
+                Arguments = args;
             }
             catch (Exception e)
             {
@@ -44,6 +49,13 @@ namespace DorriTor
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            Bundle args = Arguments;
+            if (args != null)
+            {
+                mYear = args.GetInt(KEY_YEAR, mYear);
+                mMonth = args.GetInt(KEY_MONTH, mMonth);
+                mDay = args.GetInt(KEY_DAY, mDay);
+            }
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
@@ -69,7 +81,8 @@ namespace DorriTor
             {
                 var dt = new DateTime(year, monthOfYear + 1, dayOfMonth);
 
-                mxDateSetListner.onMxDialogDateSet(year, monthOfYear, dayOfMonth, dt);
+                var listner = mxDateSetListner ?? (ParentFragment as IMxOnDateSetListner) ?? (Activity as IMxOnDateSetListner);
+                listner.onMxDialogDateSet(year, monthOfYear, dayOfMonth, dt);
 
             }
             catch (Exception e)
