@@ -12,6 +12,8 @@ namespace DorriTor
     {
         public const string KEY_HOUR = "hour";
         public const string KEY_MINUTE = "minute";
+        private const string KEY_DATE_TICKS = "date_ticks";
+        private const string KEY_DIALOG_TAG = "dialog_tag";
         string dialog_tag = "";
         int mHour, mMinute;
         IMxOnTimeSetListner mxTimeSetListner;
@@ -45,6 +47,26 @@ namespace DorriTor
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (savedInstanceState != null)
+            {
+                mHour = savedInstanceState.GetInt(KEY_HOUR, mHour);
+                mMinute = savedInstanceState.GetInt(KEY_MINUTE, mMinute);
+                mDateTime = new DateTime(savedInstanceState.GetLong(KEY_DATE_TICKS, mDateTime.Ticks));
+                dialog_tag = savedInstanceState.GetString(KEY_DIALOG_TAG, dialog_tag);
+            }
+            if (mxTimeSetListner == null)
+            {
+                mxTimeSetListner = (ParentFragment as IMxOnTimeSetListner) ?? (Activity as IMxOnTimeSetListner);
+            }
+        }
+
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutInt(KEY_HOUR, mHour);
+            outState.PutInt(KEY_MINUTE, mMinute);
+            outState.PutLong(KEY_DATE_TICKS, mDateTime.Ticks);
+            outState.PutString(KEY_DIALOG_TAG, dialog_tag);
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
