@@ -200,9 +200,13 @@ namespace MeldaLor
 
                 int startJPEG = -1, endJPEG = -1, startMxJPEG = -1;
 
-                startJPEG = mediaFrame.payload.ToList<byte>().IndexOf((byte)0xD8);
-                endJPEG = mediaFrame.payload.ToList<byte>().IndexOf((byte)0xD9);
-                startMxJPEG = mediaFrame.payload.ToList<byte>().IndexOf((byte)0xED);
+                startJPEG = indexOfMarker(mediaFrame.payload, 0xD8, 0);
+                endJPEG = indexOfMarker(mediaFrame.payload, 0xD9, Math.Max(startJPEG, 0));
+                if (endJPEG >= 0)
+                {
+                    endJPEG++;
+                }
+                startMxJPEG = indexOfMarker(mediaFrame.payload, 0xED, Math.Max(endJPEG, 0));
 
                 if (endJPEG > startJPEG)
                 {
@@ -211,23 +215,35 @@ namespace MeldaLor
                     videoFrame.payload = new byte[v_len];
                     videoFrame.frameHeader.mediaFrmLen = (uint)(MxConstants.FSH_LEN + v_len);
 
-                    Array.Copy(mediaFrame.payload, videoFrame.payload, v_len);
+                    Array.Copy(mediaFrame.payload, startJPEG, videoFrame.payload, 0, v_len);
                 }
                 if (startMxJPEG > endJPEG)
                 {
                     audioFrame = new MxMediaFrame(mediaFrame.frameHeader);
                     audioFrame.frameHeader.streamType = (byte)MxCommandManager.StreamType_e.AUDIO;
                     audioFrame.frameHeader.codecType = (byte)eMainEncoderType.AUDIO_ENCODER_FFMPEG_MP2;
-                    int a_len = mediaFrame.payload.Length - startMxJPEG + 1;
+                    int a_len = mediaFrame.payload.Length - startMxJPEG;
                     audioFrame.payload = new byte[a_len];
                     audioFrame.frameHeader.mediaFrmLen = (uint)(MxConstants.FSH_LEN + a_len);
-                    Array.Copy(mediaFrame.payload, audioFrame.payload, a_len);
+                    Array.Copy(mediaFrame.payload, startMxJPEG, audioFrame.payload, 0, a_len);
                 }
             }
             catch (Exception ex)
             {
                 MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, string.Format("{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, ex.Message));
             }
+        }
+
+        private static int indexOfMarker(byte[] data, byte marker, int from)
+        {
+            for (int i = from; i < data.Length - 1; i++)
+            {
+                if (data[i] == 0xFF && data[i + 1] == marker)
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
     }
 }
