@@ -1052,7 +1052,7 @@ namespace MeldaLor
         {
             try
             {
-                if (mVideoDecodingTask == null)
+                if (mVideoDecodingTask == null || mVideoDecodingTask.IsCompleted)
                 {
                     var cancelToken = new CancellationTokenSource();
                     mVideoDecodingTask = Task.Factory.StartNew(decodingVideo, cancelToken.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
@@ -1269,6 +1269,8 @@ namespace MeldaLor
                             {
                                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Clip Download Ends at : " + getHHMMSSFromSecond(mediaFrame.frameHeader.timeStampSec));
                                 mClipEndReceived = true;
+                                mVideoFileStream?.Dispose();
+                                mAudioFileStream?.Dispose();
                                 createClips();
                                 break;
                             }
@@ -1372,6 +1374,7 @@ namespace MeldaLor
                 {
                     File.Delete(mp4File);
                 }
+                mVideoFileStream?.Dispose();
                 mVideoFileStream = File.Open(mp4File, System.IO.FileMode.Create);
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "File Creation Start at : " + getHHMMSSFromSecond(mediaFrame.frameHeader.timeStampSec) + " For : " + fileNameWithoutExt +
                     " With Codec : " + mediaFrame.frameHeader.codecType.ToString() + " and FPS : " + mediaFrame.frameHeader.fps.ToString());
@@ -1411,6 +1414,7 @@ namespace MeldaLor
                 }
 
                 mAudioCodecType = mediaFrame.frameHeader.codecType; // Current file Codec type
+                mAudioFileStream?.Dispose();
                 mAudioFileStream = File.Open(aacFile, System.IO.FileMode.Create);
                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Audio File Creation Start at : " + getHHMMSSFromSecond(mediaFrame.frameHeader.timeStampSec) + " For : " + fileName +
                         " With Codec : " + mediaFrame.frameHeader.codecType.ToString() + " and SampleRate : " + mediaFrame.frameHeader.audSampleFrq.ToString());
