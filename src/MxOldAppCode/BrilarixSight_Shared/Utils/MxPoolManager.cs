@@ -498,7 +498,7 @@ namespace MeldaLor
                             continue;
                         }
 
-                        audioFileId++;
+                        audioFileId = numberOfInputSamplingFiles + 1;
                         switch (singleAudioFile.mAudioCodecType)
                         {
                             case (int)Mx2WayAudioModel.ePlaybackCodecType.AUD_DECODER_G711_MU_FH:
