@@ -35,6 +35,8 @@ namespace DorriTor
 
         public MxDialogModelFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
+        public MxDialogModelFragment() { }
+
         public MxDialogModelFragment(List<String> dataList, String title)
         {
             mDataList = dataList;
@@ -162,7 +164,8 @@ namespace DorriTor
 
                 if (this.mDialogListAdapter != null)
                 {
-                    this.mDialogListAdapter.NotifyDataSetChanged();
+                    this.mDialogListAdapter = new MxDialogModelListAdapter(this.Activity, this.mDataList, this.mSelectedIndex);
+                    this.mDialogListView.Adapter = this.mDialogListAdapter;
                 }
             }
             catch (Exception ex)
