@@ -204,13 +204,18 @@ namespace DorriTor
                 }
                 else if (this.mFavouriteList.mFavouriteStyle == MxConstants.MxFavouritesStyle.FAVOURITES_STYLE_EDITING)
                 {
-                    viewHolder.mDeleteImgView.Click += delegate
+                    if (viewHolder.mDeleteHandler != null)
+                    {
+                        viewHolder.mDeleteImgView.Click -= viewHolder.mDeleteHandler;
+                    }
+                    viewHolder.mDeleteHandler = delegate
                     {
                         if (this.mFavouriteList.mFavListner != null)
                         {
                             mFavouriteList.mFavListner.deleteAction(this.mFavouriteList.mListAdapter.getFavouritesList(false)[position]);
                         }
                     };
+                    viewHolder.mDeleteImgView.Click += viewHolder.mDeleteHandler;
 
                     viewHolder.mDeleteImgView.Visibility = Android.Views.ViewStates.Visible;
 
@@ -247,6 +252,7 @@ namespace DorriTor
         {
             public TextView mTxtViewHolder { get; set; }
             public ImageView mDeleteImgView { get; set; }
+            public EventHandler mDeleteHandler { get; set; }
         }
     }
 }
