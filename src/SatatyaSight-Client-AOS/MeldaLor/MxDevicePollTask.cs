@@ -339,6 +339,7 @@ namespace MeldaLor
                 {
                     MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Polling failed at : --> " + DateTime.Now.ToString());
                     mLastFailPollTime = DateTime.Now;
+                    startPollingTimer();
 
                     if (isReachedPollingAttempt() || error == (MxError.ERR_SOCK_CONNECT ) || error == MxError.ERR_RECV_TO_SOCK)
                     {
