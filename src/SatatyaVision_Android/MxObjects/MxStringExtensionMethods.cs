@@ -15,7 +15,7 @@ namespace MeldaLor
             while (!exit)
             {
                 indexStart = text.IndexOf(startString, StringComparison.Ordinal);
-                indexEnd = text.IndexOf(endString, StringComparison.Ordinal);
+                indexEnd = indexStart == -1 ? -1 : text.IndexOf(endString, indexStart + startString.Length, StringComparison.Ordinal);
 
                 if (startString.Equals(endString))
                 {
