@@ -84,7 +84,7 @@ namespace MeldaLor
                 //1) first it tries to update from main stream etc (first array)
                 //2) we might have got record list response which means first array is empty and had value in 2nd array
                 //   so we will check if have any values in 1st array, then timestamp will be at 0th index, other wise 2nd array
-                time = firstArray.Count > 0 ? firstArray[0] : secondArray[0];
+                time = firstArray.Count > 0 ? firstArray[0] : (secondArray.Count > 0 ? secondArray[0] : 0.0);
             }
 
             return time;
@@ -185,6 +185,7 @@ namespace MeldaLor
                     MxEvent evt1 = null;
                     foreach (var evt in list)
                     {
+                        evt1 = null;
                         device = MxApplication.mSharedInstance.mDeviceList.Find(dvc => dvc.mDeviceUUID == evt.mDeviceUUID);
                         if (device != null)
                         {
