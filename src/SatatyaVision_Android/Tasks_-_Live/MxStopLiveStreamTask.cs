@@ -51,7 +51,16 @@ namespace MeldaLor
             }
         }
 
-        public MxStopLiveStreamTask(MxChannelDBModel chnlDbModel,IMxStopLiveStreamTaskListner listner) : base(chnlDbModel.mDeviceRefObj.mLocalIP, chnlDbModel.mDeviceRefObj.mLocalPort)
+        private static MxChannelDBModel resolveDeviceRef(MxChannelDBModel chnlDbModel)
+        {
+            if (chnlDbModel.mDeviceRefObj == null)
+            {
+                chnlDbModel.mDeviceRefObj = MxApplication.mSharedInstance.getDeviceList().Find(obj => obj.mDeviceUUID.Equals(chnlDbModel.mDeviceUUID));
+            }
+            return chnlDbModel;
+        }
+
+        public MxStopLiveStreamTask(MxChannelDBModel chnlDbModel,IMxStopLiveStreamTaskListner listner) : base(resolveDeviceRef(chnlDbModel).mDeviceRefObj.mLocalIP, chnlDbModel.mDeviceRefObj.mLocalPort)
         {
             try
             {
