@@ -492,7 +492,6 @@ namespace DorriTor
 
                 }
 
-                mSeekStatus = SeekStatus_NoSeek;
                 mCurTimePosition = (double)perscroll;
 
 
@@ -875,6 +874,7 @@ namespace DorriTor
                         break;
                     }
                 case MotionEventActions.Up:
+                case MotionEventActions.Cancel:
                     {
                         startScrollTask();
                         break;
