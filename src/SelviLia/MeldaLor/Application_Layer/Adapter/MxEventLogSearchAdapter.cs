@@ -86,7 +86,7 @@ namespace MeldaLor
                 {
                     foreach (MxDeviceDBModel d in mDeviceList)
                     {
-                        mDeviceNameList.Add(d.mDeviceName, false);
+                        mDeviceNameList[d.mDeviceName] = false;
                     }
                 }
             }
