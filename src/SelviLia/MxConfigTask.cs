@@ -278,7 +278,7 @@ namespace MeldaLor
                 }
                 else
                 {
-                    if (errorCode == MxError.ERR_NONE)
+                    if (errorCode == MxError.ERR_NONE && mIsConfigRespSuccess)
                     {
                         if (mConfigTaskListener != null)
                         {
