@@ -195,7 +195,7 @@ namespace MeldaLor
         {
             try
             {
-                DateTime searchStart = MxDateTimeUtil.getDateFromStringFormat(task.mSearchTaskDataModel.mStartTime, "ddMMyyyyHHmmss");
+                DateTime searchStart = MxDateTimeUtil.getDateFromStringFormat(task.mSearchTaskDataModel.mStartTime, "ddMMyyyyHHmm");
                 playback = rpbInfoModel?
                     .Where(pb => MxDateTimeUtil.getDateFromStringFormat(pb.mStartTimeCmd, "ddMMyyyyHHmmss") >= searchStart)
                     .OrderBy(pb => MxDateTimeUtil.getDateFromStringFormat(pb.mStartTimeCmd, "ddMMyyyyHHmmss"))
