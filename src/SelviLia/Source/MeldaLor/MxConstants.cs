@@ -134,7 +134,7 @@ namespace MeldaLor
                                                "RSM_PLY_RCD_STRM",
                                                "STP_RCD_STRM",
                                                "CLR_PLY_STRM_ID",
-                                               "STEP _RCD_STRM",
+                                               "STEP_RCD_STRM",
                                                "GET_MOB_NO",
                                                "RESUME_PTZ_TOUR"};
 
