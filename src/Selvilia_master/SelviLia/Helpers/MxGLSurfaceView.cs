@@ -1219,8 +1219,8 @@ namespace DorriTor
                         left = -1.0f;
                         right = 1.0f;
 
-                        top = stdHeight / mWidth;
-                        bottom = (stdHeight / mWidth) * -1.0f;
+                        top = stdHeight / mHeight;
+                        bottom = (stdHeight / mHeight) * -1.0f;
                     }
                 }
                 else
