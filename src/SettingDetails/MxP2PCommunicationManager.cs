@@ -387,7 +387,8 @@ namespace MeldaLor
                     if (mPauseReceiving)
                     {
                         mPauseReceivingEvent.Reset();
-                        mPauseReceivingEvent.WaitOne();
+                        if (mPauseReceiving)
+                            mPauseReceivingEvent.WaitOne();
                     }
                     receiveDataFromSocket();
                 }
