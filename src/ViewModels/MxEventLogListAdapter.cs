@@ -266,8 +266,8 @@ namespace MeldaLor
                         foreach (var nDevice in mDevicesOfMAC)
                         {
                             MxDeviceManager? manager = null;
-                            MxApplication.mSharedInstance.mPoolManager.mDevicePool.mDeviceMgrs.TryGetValue(nDevice.mDeviceUUID, out manager);
-                            if (manager.mDeviceStatus == MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE)
+                            if (MxApplication.mSharedInstance.mPoolManager.mDevicePool.mDeviceMgrs.TryGetValue(nDevice.mDeviceUUID, out manager)
+                                && manager.mDeviceStatus == MxDeviceManager.DEVICE_STATUS.CONNECTED_DEVICE)
                             {
                                 mDeviceCount = -1;
                                 mDevice = nDevice;
@@ -572,7 +572,7 @@ namespace MeldaLor
                     {
                         foreach (var pb in rpbInfoModel.ToList())
                         {
-                            if (MxDateTimeUtil.getDateFromStringFormat(pb.mStartTimeCmd, "ddMMyyyyHHmmss").Subtract(MxDateTimeUtil.getDateFromStringFormat(task.mSearchTaskDataModel.mStartTime, "ddMMyyyyHHmmss")).TotalSeconds < 0)
+                            if (MxDateTimeUtil.getDateFromStringFormat(pb.mStartTimeCmd, "ddMMyyyyHHmmss").Subtract(MxDateTimeUtil.getDateFromStringFormat(task.mSearchTaskDataModel.mStartTime, "ddMMyyyyHHmm")).TotalSeconds < 0)
                             {
                                 rpbInfoModel.Remove(pb);
                             }
