@@ -142,7 +142,7 @@ namespace MeldaLor
             {
                 STUN.STUNClient.ReceiveTimeout = 5000;
                 System.Net.IPEndPoint server;
-                if (queryProtocol == STUN.STUNQueryProtocol.UDP)
+                if (queryProtocol == STUN.STUNQueryProtocol.TCP)
                 {
                     if (STUN.Attributes.STUNUtils.TryParseHostAndPort(MxSettingAdapter.STUN_SERVER_TCP, out server) == false)
                         return STUN.STUNQueryError.Failed;
