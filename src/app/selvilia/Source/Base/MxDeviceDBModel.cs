@@ -179,6 +179,9 @@ namespace MeldaLor
                 this.mCreatedDate = oldModel.mCreatedDate;
                 this.mDeviceUUID = oldModel.mDeviceUUID;
                 this.mDeviceName = oldModel.mDeviceName;
+                this.mUrl = oldModel.mUrl;
+                this.mPort = oldModel.mPort;
+                this.mIsActive = oldModel.mIsActive;
                 this.mDeviceIdentifier = oldModel.mDeviceIdentifier;
                 this.mLocalIP = oldModel.mLocalIP;
                 this.mUsrNm = oldModel.mUsrNm;
@@ -189,6 +192,7 @@ namespace MeldaLor
                 this.mSWversion = oldModel.mSWversion;
                 this.mCommVersion = oldModel.mCommVersion;
                 this.mCommVersionFlt = oldModel.mCommVersionFlt;
+                this.mSWversionFlt = oldModel.mSWversionFlt;
                 this.mKlvTime = oldModel.mKlvTime;
                 this.mRspTime = oldModel.mRspTime;
                 this.mModelDeviceType = oldModel.mModelDeviceType;
@@ -206,12 +210,17 @@ namespace MeldaLor
                 this.mConnectionMode = oldModel.mConnectionMode;
                 this.mP2PPublicIP = oldModel.mP2PPublicIP;
                 this.mP2PPublicPort = oldModel.mP2PPublicPort;
+                this.mCloudServerIP = oldModel.mCloudServerIP;
+                this.mCloudServerPort = oldModel.mCloudServerPort;
                 this.mDeviceToken = oldModel.mDeviceToken;
                 this.mClientLocalIP = oldModel.mClientLocalIP;
                 this.mClientLocalPort = oldModel.mClientLocalPort;
                 this.mClientPublicIP = oldModel.mClientPublicIP;
                 this.mClientPublicPort = oldModel.mClientPublicPort;
                 this.mP2PDeviceStatus = oldModel.mP2PDeviceStatus;
+                this.mLastUpdatedTime = oldModel.mLastUpdatedTime;
+                this.mDeviceHasAutoSwitchNetworkDetails = oldModel.mDeviceHasAutoSwitchNetworkDetails;
+                this.mCurrentModeRelay = oldModel.mCurrentModeRelay;
                 this.mChannelList = new List<MxChannelDBModel>();
                 this.mChannelList.AddRange(oldModel.mChannelList.Select((c) => { return new MxChannelDBModel(c); }));
                 this.mP2PConnectionMode = oldModel.mP2PConnectionMode;
@@ -309,8 +318,13 @@ namespace MeldaLor
         {
             try
             {
+                this.mStrKey = oldmodel.mStrKey;
+                this.mCreatedDate = oldmodel.mCreatedDate;
                 this.mDeviceUUID = oldmodel.mDeviceUUID;
                 this.mChannelID = oldmodel.mChannelID;
+                this.mIsEnableRecording = oldmodel.mIsEnableRecording;
+                this.mPageNo = oldmodel.mPageNo;
+                this.mCameraType = oldmodel.mCameraType;
                 this.mChannelName = oldmodel.mChannelName;
                 this.mIsSelected = oldmodel.mIsSelected;
                 this.mCurrentStream = oldmodel.mCurrentStream;
