@@ -787,7 +787,7 @@ namespace MeldaLor
                 }
                 else if (downloadedFrame.frameHeader.streamType == 2)
                 {
-                    if (downloadedFrame.frameHeader.playBackStatus == 7)
+                    if (downloadedFrame.frameHeader.playBackStatus == MxConstants.ERROR_PB_OVER)
                     {
                         MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "File Read Over for Clip Download");
                         mVideoQueue.enque(downloadedFrame, out totalTime);
@@ -1265,7 +1265,7 @@ namespace MeldaLor
                         {
                             MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Video Decoding Success");
                             // Check RPB End Time Reached;
-                            if (mediaFrame.frameHeader.playBackStatus == 7)
+                            if (mediaFrame.frameHeader.playBackStatus == MxConstants.ERROR_PB_OVER)
                             {
                                 MxLogger.printLine(MxLogger.LOG_TAG.DEBUG, "Clip Download Ends at : " + getHHMMSSFromSecond(mediaFrame.frameHeader.timeStampSec));
                                 mClipEndReceived = true;

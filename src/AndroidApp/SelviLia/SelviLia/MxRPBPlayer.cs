@@ -713,7 +713,7 @@ namespace DorriTor
                 else if(status == MxConstants.ERROR_FAILED || status == MxConstants.ERROR_DECODE_FAILED)
                 {
                 }
-                else if(status == 7 )
+                else if(status == MxConstants.ERROR_PB_OVER )
                 {
                     System.Console.WriteLine("==-=------=========   Video over ---=====0--");
                     MxUtils.runOnMainUIThread(() =>
@@ -782,7 +782,7 @@ namespace DorriTor
                 else if (status == MxConstants.ERROR_NO_FRAME || status == MxConstants.ERROR_FAILED || status == MxConstants.ERROR_DECODE_FAILED)
                 {
                 }
-                else if (status == 7)
+                else if (status == MxConstants.ERROR_PB_OVER)
                 {
                     System.Console.WriteLine("==-=------=========   Video over ---=====0--");
                     MxUtils.runOnMainUIThread(() =>

@@ -129,7 +129,7 @@ namespace MeldaLor
         {
             try
             {
-                if (errorCode != MxConstants.ERROR_NONE && errorCode != 1026)
+                if (errorCode != MxConstants.ERROR_NONE && errorCode != MxConstants.ERROR_NOTIFICATION_NOT_ALLOWED)
                 {
                     mFailureDeviceList.Add(mDeviceList[currentIndex]);
                 }

@@ -135,7 +135,7 @@ namespace MeldaLor
                             () => { mListener.onNotificationStatusResult(true, string.Empty); }
                         );
                 }
-                else if (errorCode == 1027)
+                else if (errorCode == MxConstants.ERROR_NOTIFICATION_DISABLED)
                 {
                     mEnablePushFlagValue = false;
                     if (!mDevice.mIsPushNotificationEnable)
@@ -180,7 +180,7 @@ namespace MeldaLor
                         MxUtils.runOnMainUIThread(
                             () => { mListener.onEnableDisableNotificationResult(false, MxErrorCodeHelper.getSharedInstance().getErrorMsg(errorCode.ToString())); }
                         );
-                    if (errorCode == 1026)
+                    if (errorCode == MxConstants.ERROR_NOTIFICATION_NOT_ALLOWED)
                         updatePushStatusInDB(false);
                 }
                 else
