@@ -316,6 +316,20 @@ namespace DorriTor
             hidePopUpControl();
         }
 
+        // Replaces the auto-hide timer, so an earlier one never hides a later popup
+        void startHideTimer(double interval)
+        {
+            if (mTimer != null)
+            {
+                mTimer.Elapsed -= timerElapsed;
+                mTimer.Stop();
+                mTimer.Dispose();
+            }
+            mTimer = new Timer(interval);
+            mTimer.Elapsed += timerElapsed;
+            mTimer.Start();
+        }
+
 
         public void showPopControl(string strMessage, int timeOutTimeInMili = timerToHide)
         {
@@ -337,15 +351,7 @@ namespace DorriTor
                                 mToastView.Visibility = ViewStates.Visible;
                                 this.Visibility = ViewStates.Visible;
 
-                                if (mTimer != null)
-                                {
-                                    mTimer.Elapsed -= timerElapsed;
-                                    mTimer.Stop();
-                                    mTimer.Dispose();
-                                }
-                                mTimer = new Timer(timeOutTimeInMili);
-                                mTimer.Elapsed += timerElapsed;
-                                mTimer.Start();
+                                startHideTimer(timeOutTimeInMili);
                             }
                             break;
 
@@ -407,15 +413,7 @@ namespace DorriTor
                     mInformationView.Visibility = ViewStates.Visible;
                     this.Visibility = ViewStates.Visible;
 
-                    if (mTimer != null)
-                    {
-                        mTimer.Elapsed -= timerElapsed;
-                        mTimer.Stop();
-                        mTimer.Dispose();
-                    }
-                    mTimer = new Timer(timerToHide);
-                    mTimer.Elapsed += timerElapsed;
-                    mTimer.Start();
+                    startHideTimer(timerToHide);
                 }
             }
             catch (Exception e1)
