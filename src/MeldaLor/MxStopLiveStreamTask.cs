@@ -65,10 +65,6 @@ namespace MeldaLor
             try
             {
                 this.mChnlDbModel = chnlDbModel;
-                if (mChnlDbModel.mDeviceRefObj == null)
-                {
-                    mChnlDbModel.mDeviceRefObj = MxApplication.mSharedInstance.getDeviceList().Find(obj => obj.mDeviceUUID.Equals(mChnlDbModel.mDeviceUUID));
-                }
                 this.mDeviceDBModel = this.mChnlDbModel.mDeviceRefObj;
                 this.mStopLiveStreamTaskListener = listner;
 
