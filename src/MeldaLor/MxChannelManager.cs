@@ -2014,7 +2014,7 @@ namespace MeldaLor
                             }
                             else
                             {
-                                this.onStartLiveTaskRetry(startTask, chnlDbModel);
+                                Task.Run(() => this.onStartLiveTaskRetry(startTask, chnlDbModel));
                             }
                         }
                         return;

@@ -47,6 +47,27 @@ namespace DorriTor.Tests
         }
 
         [Fact]
+        public void OfflineRetryOnAWorkerThreadReturnsAndTriesAgainOnAnother()
+        {
+            mHost.Do("tap img_chkbox");
+            mHost.Do("tap ivStartLiveStreaming");
+            mHost.Do("wait 2000");
+            var manager = (MxChannelManager)SightApplication.mApplicationNew.mPoolManager.mChannelPool.mChannelManagerList[0];
+            var task = (MxStartLiveStreamTask)typeof(MxChannelManager).GetField("mStartLiveTask", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            var network = ((Android.Net.ConnectivityManager)mHost.Top.GetSystemService(Android.Content.Context.ConnectivityService)).ActiveNetworkInfo;
+            network.IsConnected = false;
+            try
+            {
+                // each retry waits 2 s; one that calls itself on its own thread would not return until the network is back
+                Assert.True(System.Threading.Tasks.Task.Run(() => manager.onStartLiveTaskRetry(task, manager.mChannelModel)).Wait(5000));
+            }
+            finally
+            {
+                network.IsConnected = true;
+            }
+        }
+
+        [Fact]
         public void SnapshotSavesTheRecordersPicture()
         {
             mHost.Do("tap img_chkbox");
