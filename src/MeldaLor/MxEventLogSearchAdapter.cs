@@ -255,8 +255,6 @@ namespace MeldaLor
                 mDeviceList = null;
                 mDeviceNameList?.Clear();
                 mDeviceNameList = null;
-                searchedEventsList?.Clear();
-                searchedEventsList = null;
                 mSearchEventsRequestModel = null;
                 _listener = null;
                 mListener = null;

@@ -29,6 +29,10 @@ namespace DorriTor.Tests
             Assert.IsType<MxEventLogListActivity>(mHost.Top);
             Assert.Contains("title \"Motion Detection - Active\"", screen);
             Assert.DoesNotContain("Power ON", screen);
+
+            // another search screen's adapter, disposed as its finalizer does, leaves these results to the list screen
+            new MxEventLogSearchAdapter(null, SightApplication.mApplicationNew).dispose();
+            Assert.Contains(MxEventLogSearchAdapter.searchedEventsList, e => e.mEventType == MxEventType.CAMERA);
         }
 
         [Fact]
