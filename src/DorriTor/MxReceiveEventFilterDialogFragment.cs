@@ -13,6 +13,7 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using Google.Android.Material.BottomSheet;
 using MeldaLor;
+using Newtonsoft.Json;
 
 using Java.Lang;
 using JavaObject = Java.Lang.Object;
@@ -27,6 +28,10 @@ namespace DorriTor
 
         public MxReceiveEventFilterDialogFragment(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
+        {
+        }
+
+        public MxReceiveEventFilterDialogFragment()
         {
         }
 
@@ -58,6 +63,32 @@ namespace DorriTor
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            try
+            {
+                if (savedInstanceState != null)
+                {
+                    mDialogTitle = savedInstanceState.GetString("dialogTitle");
+                    mDeviceFilterList = JsonConvert.DeserializeObject<List<MxFilterDialogModel>>(savedInstanceState.GetString("deviceFilterList"));
+                    mEventFilterList = JsonConvert.DeserializeObject<List<MxFilterDialogModel>>(savedInstanceState.GetString("eventFilterList"));
+                    mDeviceSelectedItemList = JsonConvert.DeserializeObject<List<int>>(savedInstanceState.GetString("deviceSelectedItemList"));
+                    mEventSelectedItemList = JsonConvert.DeserializeObject<List<int>>(savedInstanceState.GetString("eventSelectedItemList"));
+                }
+            }
+            catch (System.Exception exc)
+            {
+                MxLogger.printLine(MxLogger.LOG_TAG.EXCEPTION, "{0} - {1}, {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, exc.Message);
+            }
+        }
+
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString("dialogTitle", mDialogTitle);
+            outState.PutString("deviceFilterList", JsonConvert.SerializeObject(mDeviceFilterList));
+            outState.PutString("eventFilterList", JsonConvert.SerializeObject(mEventFilterList));
+            outState.PutString("deviceSelectedItemList", JsonConvert.SerializeObject(mDeviceSelectedItemList));
+            outState.PutString("eventSelectedItemList", JsonConvert.SerializeObject(mEventSelectedItemList));
         }
 
         public override void OnAttach(Context context)

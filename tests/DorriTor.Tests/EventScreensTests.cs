@@ -88,6 +88,24 @@ namespace DorriTor.Tests
             string screen = mHost.Do("wait 11000");
             Assert.Contains("tvEventStartTime \"" + raised.mTime.ToString("dd-MM-yyyy HH:mm:ss") + "\"", screen);
             Assert.Contains("tvEmpty \"You have no notification yet\" [gone]", screen);
+
+            mHost.Do("tap ivFilter");
+            mHost.Do("item listView_EventFilter 1");
+            var manager = ((MxEventNotificationListActivity)mHost.Top).SupportFragmentManager;
+            var state = new Android.OS.Bundle();
+            manager.FindFragmentByTag("Filter").OnSaveInstanceState(state);
+            string before = dialog(mHost.Screen());
+            mHost.Do("back");
+            // a rotation re-creates the open filter by its parameterless constructor and hands it the saved state
+            var again = (MxReceiveEventFilterDialogFragment)Activator.CreateInstance(typeof(MxReceiveEventFilterDialogFragment));
+            again.OnCreate(state);
+            again.Show(manager, "Filter");
+            Assert.Equal(before, dialog(mHost.Screen()));
+        }
+
+        static string dialog(string screen)
+        {
+            return screen.Substring(screen.IndexOf("== dialog"));
         }
     }
 }
