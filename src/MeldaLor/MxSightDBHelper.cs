@@ -116,8 +116,6 @@ namespace MeldaLor
                 {
                     result = this.mDatabase.updateDataForKey(strKey, dbObj.getTypeName<MxBaseDBClass>(), dbObj);
                 }
-
-                result = 0;
             }
             catch (Exception ex)
             {

@@ -66,6 +66,8 @@ namespace DorriTor.Tests
 
             Assert.True(db.deleteFavouritesConfiguration(left));
             Assert.Empty(db.getFavouritesList());
+            left.mFavouriteName = "Back";
+            Assert.False(db.updateFavouritesConfiguration(left));
         }
 
         [Fact]
