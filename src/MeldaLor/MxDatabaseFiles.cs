@@ -328,7 +328,7 @@ namespace MeldaLor
 							while ((s = reader.ReadLine()) != null)
 							{
 
-								if (s.Contains(key))
+								if (s.Contains("\"mStrKey\":\"" + key + "\""))
 								{
 									s = Newtonsoft.Json.JsonConvert.SerializeObject(objToUpdate);
 									res = 0;
