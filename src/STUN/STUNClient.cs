@@ -20,9 +20,9 @@ namespace STUN
     // RFC 3489 ("classic STUN") NAT type discovery: tests I, II and III over UDP, mapping test over TCP
     public static class STUNClient
     {
-        private const ushort ATTR_MAPPED_ADDRESS = 0x0001;
-        private const ushort ATTR_CHANGE_REQUEST = 0x0003;
-        private const ushort ATTR_CHANGED_ADDRESS = 0x0005;
+        private const ushort ATTR_MAPPED_ADDRESS = (ushort)StunAttributeTypes.MappedAddress;
+        private const ushort ATTR_CHANGE_REQUEST = (ushort)StunAttributeTypes.ChangeRequest;
+        private const ushort ATTR_CHANGED_ADDRESS = (ushort)StunAttributeTypes.ChangedAddress;
         private const ushort ATTR_XOR_MAPPED_ADDRESS = 0x0020;
         private const ushort ATTR_XOR_MAPPED_ADDRESS_OLD = 0x8020;
         private const ushort ATTR_OTHER_ADDRESS = 0x802C;
