@@ -2005,17 +2005,10 @@ namespace MeldaLor
                         if (mVideoPlayer is not null && mStartLiveTask is not null && !mIsPollFailed)
                         {
                             mVideoPlayer.setPlayerStatus(MxVideoPlayerStatus_e.SURFACE_STATUS_CONNECTING);
-                            if (Android.OS.Looper.MainLooper.Thread == Java.Lang.Thread.CurrentThread())
+                            Task.Run(() =>
                             {
-                                Task.Run(() =>
-                                {
-                                    this.onStartLiveTaskRetry(startTask, chnlDbModel);
-                                });
-                            }
-                            else
-                            {
-                                Task.Run(() => this.onStartLiveTaskRetry(startTask, chnlDbModel));
-                            }
+                                this.onStartLiveTaskRetry(startTask, chnlDbModel);
+                            });
                         }
                         return;
                     }
